@@ -1,0 +1,4 @@
+/// <summary>
+/// FloatParameterDel用デリゲート
+/// </summary>
+public delegate void FloatParameterDel (float f);

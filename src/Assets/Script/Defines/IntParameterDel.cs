@@ -1,0 +1,4 @@
+/// <summary>
+/// IntParameterDel用デリゲート
+/// </summary>
+public delegate void IntParameterDel (int i);

@@ -1,0 +1,8 @@
+[System.Serializable]
+public struct MotionBlinkParam
+{
+	public MotionType MType;
+	public UnityEngine.Color MBColor;
+	public float MBDuration;
+	public float MBDelay;
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// NoParameterDel用デリゲート
+/// </summary>
+public delegate void NoParameterDel();

@@ -1,0 +1,4 @@
+/// <summary>
+/// EffectButtonがクリックされた時に呼ばれるデリゲート
+/// </summary>
+public delegate void OnEffectButtonClick(EffectButton btn);

@@ -1,0 +1,4 @@
+/// <summary>
+/// ロード完了時に呼ばれるデリゲート
+/// </summary>
+public delegate void OnLoadCompleted();

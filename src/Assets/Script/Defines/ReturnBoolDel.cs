@@ -1,0 +1,4 @@
+/// <summary>
+/// bool値を返すデリゲート
+/// </summary>
+public delegate bool ReturnBoolDel();

@@ -1,0 +1,72 @@
+/// <summary>
+/// サーバー設定ID
+/// </summary>
+public enum SERVER_CONFIG_ID : int
+{
+	MAINTENANCE_MODE_IOS          = 100,	// 100:メンテナンス状態（iOS)
+	MAINTENANCE_MODE_ANDROID      = 101,	// 101:メンテナンス状態（Android)
+	MAINTENANCE_END_DATETIME_IOS  = 102,	// 102:メンテナンス終了予定日時（iOS)
+	MAINTENANCE_END_DATETIME_ANDROID = 103,	// 103:メンテナンス終了予定日時（Android)
+	APP_REVIEW_VERSION_IOS        = 110,	// 110:アプリ審査中バージョン（iOS)
+	APP_OLDEST_VERSION_IOS        = 111,	// 111:クライアントバージョン（iOS)
+	APP_REVIEW_VERSION_ANDROID    = 120,	// 120:アプリ審査中バージョン（Android)
+	APP_OLDEST_VERSION_ANDROID    = 121,	// 121:クライアントバージョン（Android)
+	APP_BUNDLE_VERSION			  = 130,	// 130:通信Bundle強制更新バージョン
+	APP_BUNDLE_CACHE_SIZE		  = 131,	// 131:Cacheサイズ
+	SMART_BEAT_FLAG				  = 140,	// 140:smart beat有効フラグ
+	GASHA_LINEUP_ORDER_BY_GROUP   = 150,    // 150:ガシャ対象リストのソートオーダー
+	SEASON_DECORATION			  = 160,	// SEASON_DECORATION
+	BEGINNER_LEVEL				  = 170,	// 170:初期に使用できる初級者キャラレベル（入門用）
+	ROOKIE_LEVEL				  = 171,	// 171:初期に使用できる初級者キャラレベル（初級者用）
+	TUTORIAL_RENUAL_VERSION		  = 180,	// 180:チュートリアルのリニューアルバージョン
+	PUZZLE_BATTLE_INFO_BANNER_OEDER = 190,    // 190:パズルバトルのバナー表示順のオーダー
+	PUZZLE_BATTLE_INFO_BANNER_VERSION_GAME = 191,      // 191:パズルバトルのゲームバナー表示バージョン
+	PUZZLE_BATTLE_INFO_BANNER_VERSION_EVENT = 192,    // 192:パズルバトルのイベントバナー表示バージョン
+	PUZZLE_BATTLE_INFO_BANNER_VERSION_ADVENT = 193,    // 193:パズルバトルのアドベントバナー表示バージョン
+	ADD_HEART_NUM                =200,	// ハート加算キャップ
+	COLLECT_PASS_PHRASE			  = 900,	// 900:合言葉連続可能回数
+	USER_MAX_CHARACTER			  = 1000,	// 1000:user．キャラクター所持制限数
+	USER_MAX_FOLLOW				  = 1001,	// 1001:user．フォロー上限数
+	USER_MAX_FOLLOWER			  = 1002,	// 1002:user．フォロワー上限数
+	USER_MAX_HEART				  = 1003,	// 1003:user．HEART MAX
+	USER_MAX_EXT_HEART			  = 1004,	// 1004:user.ハート拡張MAX
+	USER_HEART_RECOVERY_INTERVAL  = 1005,	// 1005:user.ハート増加間隔
+	USER_MAX_PRESENT			  = 1006,	// 1006:user．プレゼント受取可能数
+	USER_PRESENT_LIMIT_DAYS		  = 1007,	// 1007:user．プレゼント受取期限
+	USER_MAX_NAME				  = 1008,	// 1008:user．名前の文字数制限
+	USER_DEFAULT_NAME			  = 1009,	// 1009:user．デフォルト名
+	USER_HEART_LIMIT_DAYS		  = 1010,	// 1010:user．ハート@@期限
+	CHEST_MIN_NUM				  = 1020,	// 1020:チェスト数下限
+	CHEST_MAX_NUM				  = 1021,	// 1021:チェスト数上限
+	CHEST_MIN_POINT				  = 1022,	// 1022:チェスト獲得ポイント数下限
+	CHEST_MAX_POINT				  = 1023,	// 1023:チェスト獲得ポイント数上限
+	CHEST_MIN_COIN				  = 1024,	// 1024:チェスト獲得コイン数下限乗数
+	CHEST_MAX_COIN				  = 1025,	// 1025:チェスト獲得コイン数上限乗数
+	CHEST_ADJ_HEART				  = 1026,	// 1026:チェスト追加ハート数調整値
+	CHEST_ADJ_DIAMOND			  = 1027,	// 1027:チェスト追加ダイヤ数調整値
+	SYSTEM_USER_ID				  = 1030,	// 1030:システムユーザID
+	SCORE_MAX					  = 1040,	// 1040:スコア上限
+	DIAMOND_MAX_PAY				  = 1050,	// 1050:ダイヤモンド所有最大数（有償）
+	DIAMOND_MAX_FREE			  = 1051,	// 1051:ダイヤモンド所有最大数（無償）
+	COIN_MAX					  = 1052,	// 1052:コイン所有最大数
+	GAME_DAY_START_HOUR			  = 1060,	// 1060:ゲームデーの起算時間
+	TRANSFER_LIMIT_DAYS			  = 1070,	// 1070:引き継ぎ可能期限（日数）
+	ENEMY_NORMAL_RATE			  = 1080,	// 1080:出現率が高い敵の発生率（パーセント）
+	ENEMY_RARE_RATE				  = 1081,	// 1081:出現率が低い敵の発生率（パーセント）
+	ENEMY_RARE2_RATE              = 1082,    // 1082:激レア敵の発生率（パーセント）
+	ENEMY_LOTTO_BOTTOM_MIN		  = 1090,	// 1090:大物獲得ラインの加算値の下限
+	ENEMY_LOTTO_BOTTOM_MAX		  = 1091,	// 1091:大物獲得ラインの加算値の上限
+	ENEMY_LOTTO_TOP_MIN			  = 1092,	// 1092:大物獲得ラインの到達数の下限
+	ENEMY_LOTTO_TOP_MAX			  = 1093,	// 1093:大物獲得ラインの到達数の上限
+	ENEMY_MAX					  = 1100,	// 1100:敵出現ターン
+	ENEMY_HP_MIN				  = 1101,	// 1101:敵のHP下限値
+	ENEMY_DEFAULT				  = 1102,	// 1102:EDITOR敵初期値
+	START_DATE_FRIEND_RANKING_REWARD = 1200,// 1200:フレンドイベントランキング報酬の開始日
+	EVENT_HIGH_SCORE_LIMIT		  = 1300,	// 1300:historyのためのハイスコアと過去スコアの保存上限値
+	EVENT_POINT_DEFAULT			  = 1301,	// イベントのデフォルトポイント
+	PUZZLE_CONTINUE_DIAMOND 	  = 1401,   // 1401:パズル演出中のデッドライン到達を防ぎコンテニューするのに必要なダイヤ
+	PUZZLE_SKIP_TICKET_ID		  = 1402,   // 1402:パズル演出スキップに使用するチケットID
+	PUZZLE_SKIP_TICKET_NUM		  = 1403,   // 1403:パズル演出スキップに使用するチケットの必要枚数
+	PUZZLE_SKIP_MAX_COUNT		  = 1404,   // 1404:パズル演出スキップで使用可能な最大数
+	USER_HEART_RECOVERY_DIAMOND	  = 1405,	// 1405:ハート回復に必要なダイヤ数(毎日登場するふたご座星のハッピースロット)
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// TypeOrder
+/// </summary>
+public enum TypeOrder{
+	LOW,
+	HIGH,
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PieceHint : MonoBehaviour
+{
+    public Piece piece;
+
+    public void OnHintDone()
+    {
+        piece.StopHint();
+    }
+}

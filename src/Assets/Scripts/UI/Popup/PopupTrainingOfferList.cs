@@ -1,0 +1,58 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+using Extension;
+
+public class PopupTrainingOfferList : UIPopup
+{
+    [SerializeField]
+    private GameObject[] m_Lists;
+    [SerializeField]
+    private OfferListHandler m_Handler;
+    [SerializeField]
+    private EffectButton[] m_Buttons;
+    [SerializeField]
+    private Sprite[] m_ButtonSprites;
+
+	private bool m_Lock = false;
+
+    public override void Init(Dictionary<string, object> _Data, System.Action<object> _CallBackOnDone)
+    {
+        base.Init(_Data, _CallBackOnDone);
+
+		m_Handler.ParentPopup = this;
+        SwitchList(0);
+    }
+    
+    public void SwitchList(int listIndex)
+    {
+        if (m_Lock) return;
+
+        for (int i = 0; i < m_Lists.Length; i++)
+        {
+            m_Lists[i].SetActive(i == listIndex);
+
+            int buttonSpriteIndex = i == listIndex ? 0 : 1;
+            m_Buttons[i].GetComponent<Image>().sprite = m_ButtonSprites[buttonSpriteIndex];
+        }
+
+        if (listIndex == 0)
+        {
+            m_Handler.DoneMaxMasterAndRookie();
+        }
+
+        m_Handler.Setup((TRAINING_OFFER_LIST)listIndex);
+    }
+
+	public void SwitchLock(bool flag)
+	{
+		m_Lock = flag;
+	}
+
+	public override void Hide ()
+	{
+		if (m_Lock) return;
+		base.Hide ();
+	}
+}

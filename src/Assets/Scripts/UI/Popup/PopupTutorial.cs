@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PopupTutorial : UIPopup {
+
+    public void OnClick_OK()
+    {
+        Hide();
+    }
+}

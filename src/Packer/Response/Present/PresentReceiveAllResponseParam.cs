@@ -1,0 +1,26 @@
+using ApiData;
+using MasterData;
+using System.Collections.Generic;
+
+/// <summary>
+/// プレゼント受取
+/// </summary>
+public class PresentReceiveAllResponseParam : ResponseUnpack
+{
+	public PresentReceiveAllResponseParam()
+		: base()
+	{
+	}
+
+	public override void Unpack(string json)
+	{
+		base.Unpack(json);
+		var root = (Dictionary<string, object>)m_Data;
+		var api_return = root.GetChildAsDict("api_return");
+		var type_PresentReceive = Utility.StringToType("ApiData.PresentReceive");
+		var present_receive_all = api_return.GetChildAsList("present_receive_all");
+		var typeList_PresentReceive = (typeof(List<>)).CreateGenericType(type_PresentReceive);
+		var List_PresentReceive = (List<PresentReceive>)MasterTableUtil.ParseFromObject(present_receive_all, typeList_PresentReceive);
+		StaticMonoBehaviour<ApiDataManager>.instance.UpdateApiData(ApiDataEnum.PRESENT_RECEIVE, List_PresentReceive);
+	}
+}

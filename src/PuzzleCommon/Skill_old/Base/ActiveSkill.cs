@@ -1,0 +1,10 @@
+public struct ActiveSkill 
+{
+	public int skill;
+	public int subIndex;
+	
+	public bool IsValid()
+	{
+		return skill > 0 && subIndex > 0;
+	}
+}

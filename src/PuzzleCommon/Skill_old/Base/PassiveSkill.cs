@@ -1,0 +1,10 @@
+public struct PassiveSkill
+{
+	public int passive;
+	public int category;
+	
+	public bool IsValid()
+	{
+		return passive > 0 && category > 0;
+	}
+}

@@ -1,0 +1,4 @@
+public class SkillDefine
+{
+	public const int SKILL_MAX_LV = 6;
+}

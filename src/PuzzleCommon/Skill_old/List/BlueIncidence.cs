@@ -1,0 +1,7 @@
+public class BlueIncidence : ColorIncidence 
+{
+	public BlueIncidence()
+	{
+		m_TargetType = PIECE_TYPE.BLUE;
+	}
+}

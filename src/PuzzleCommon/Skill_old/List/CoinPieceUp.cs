@@ -1,0 +1,7 @@
+public class CoinPieceUp : IncidenceUp 
+{
+	public CoinPieceUp()
+	{
+		m_Incidence = PIECE_CATEGORY.COIN;
+	}
+}

@@ -1,0 +1,10 @@
+public class ExpPercentUp: PassiveBase 
+{
+	public ExpPercentUp()
+	{
+	}
+
+	public override void Setup ()
+	{
+	}
+}

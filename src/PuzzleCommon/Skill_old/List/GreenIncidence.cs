@@ -1,0 +1,7 @@
+public class GreenIncidence : ColorIncidence 
+{
+	public GreenIncidence()
+	{
+		m_TargetType = PIECE_TYPE.GREEN;
+	}
+}

@@ -1,0 +1,7 @@
+public class ScorePieceUp : IncidenceUp 
+{
+	public ScorePieceUp()
+	{
+		m_Incidence = PIECE_CATEGORY.SCORE;
+	}
+}

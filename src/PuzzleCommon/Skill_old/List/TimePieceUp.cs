@@ -1,0 +1,7 @@
+public class TimePieceUp : IncidenceUp 
+{
+	public TimePieceUp()
+	{
+		m_Incidence = PIECE_CATEGORY.TIME;	
+	}
+}

@@ -1,0 +1,7 @@
+public class WhiteIncidence : ColorIncidence 
+{
+	public WhiteIncidence()
+	{
+		m_TargetType = PIECE_TYPE.PINK;
+	}
+}

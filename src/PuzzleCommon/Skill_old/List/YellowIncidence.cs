@@ -1,0 +1,7 @@
+public class YellowIncidence : ColorIncidence 
+{
+	public YellowIncidence()
+	{
+		m_TargetType = PIECE_TYPE.YELLOW;
+	}
+}

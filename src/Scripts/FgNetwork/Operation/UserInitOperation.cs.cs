@@ -1,0 +1,10 @@
+public class UserInitRequestParam : RequestPack
+{
+
+	public UserInitRequestParam() : base()
+	{
+	}
+
+	public string name { get ; set ; }
+	public int chara_id {get ; set ; }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MissionRewardListItemData : EndlessListItemData
+{
+    public ApiData.MissionReward MissionReward { get; set; }
+}

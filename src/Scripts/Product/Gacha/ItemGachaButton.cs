@@ -1,0 +1,10 @@
+using ApiData;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ItemGachaButton : MonoBehaviour {
+
+	[SerializeField] Text _textNum;
+
+}

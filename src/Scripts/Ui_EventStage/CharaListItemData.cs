@@ -1,0 +1,5 @@
+public class CharaListItemData : EndlessListItemData
+{
+    public ApiData.UserCharacter CharaData;
+    public CharacterType         CharaType;
+}

@@ -1,0 +1,15 @@
+namespace ApiData
+{
+	public class EventPoint {
+		public int game_id { get; set; }
+		public int event_point { get; set; }
+		public int total_point { get; set; }
+
+		public EventPoint() {
+		}
+
+		public void Dump() {
+			Debug.Log((object)event_point);
+		}
+	}
+}
