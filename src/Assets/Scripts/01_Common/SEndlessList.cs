@@ -1,6 +1,5 @@
 using UnityEngine;
 
-public delegate  void NoParameterDel( );
 public delegate void Vector3ParameterDel( Vector3 pos );
 public class SEndlessList : EndlessList {
 

@@ -4,7 +4,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-using CardUtility;
+using static CardUtility;
 
 
 public class QuestEnemyIcon : MonoBehaviour
