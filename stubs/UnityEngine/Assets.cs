@@ -69,7 +69,10 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
+        public Vector2 mainTextureOffset { get; set; }
         public int renderQueue { get; set; }
+        public void SetMatrix(string name, Matrix4x4 value) { m_Values[name] = value; }
         public void SetFloat(string name, float value) { m_Values[name] = value; }
         public void SetFloat(int id, float value) { m_Values[id.ToString()] = value; }
         public float GetFloat(string name) { return m_Values.TryGetValue(name, out var v) ? (float)v : 0f; }

@@ -88,11 +88,20 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((p.x - c.x) / UnitsPerPixel + Screen.width / 2f, (p.y - c.y) / UnitsPerPixel + Screen.height / 2f, p.z - c.z);
         }
+        public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.TRS(-transform.position, Quaternion.identity, Vector3.one); } }
         public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
         public Vector3 ViewportToWorldPoint(Vector3 p) { return ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z)); }
         public Vector3 WorldToViewportPoint(Vector3 p) { return ScreenToViewportPoint(WorldToScreenPoint(p)); }
         public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(p), Vector3.forward); }
         public void Render() { }
+    }
+    /// <summary>A translation and scale matrix (rotation is not kept: nothing is rendered).</summary>
+    public struct Matrix4x4
+    {
+        public Vector3 translation;
+        public Vector3 scale;
+        public static Matrix4x4 identity { get { return new Matrix4x4 { scale = Vector3.one }; } }
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) { return new Matrix4x4 { translation = pos, scale = s }; }
     }
     public struct Ray
     {

@@ -179,7 +179,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = All().FirstOrDefault(x => type.IsInstanceOfType(x));
-            if (c == null && m_Placeholder && Engine.IsEngineType(type) && typeof(Component).IsAssignableFrom(type))
+            if (c == null && m_Placeholder && typeof(Component).IsAssignableFrom(type) && Engine.Concrete(type) != null)
                 c = AddComponent(Engine.Concrete(type));
             return c;
         }
@@ -387,7 +387,16 @@ namespace UnityEngine
         internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), true)) return false;
-            return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+            return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType);
+        }
+        /// <summary>The field types Unity serializes: primitives, enums, strings, engine objects and value types, [Serializable] types, arrays and lists of them.</summary>
+        static bool IsSerializable(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
+            if (t.IsGenericType) return false;
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || t.IsValueType && t.Assembly == typeof(Object).Assembly || t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t);
         }
         internal static IEnumerable<FieldInfo> Fields(Type t)
         {

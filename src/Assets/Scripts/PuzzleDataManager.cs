@@ -384,7 +384,7 @@ public class PuzzleDataManager {
             PuzzleStartResponseParam param = APIParamBuilder.MakeResponseParam<PuzzleStartResponseParam>(API.PUZZLE_START);
             param.Unpack((string)packet.response);
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
-            AudioManager.StopStream();
+            AudioManager.StopStream(0);
             UIManager.UpdateHeaderUseHeart(NumHeart);
             PuzzleFirstSave ();
         }
@@ -404,7 +404,7 @@ public class PuzzleDataManager {
         //復帰 
         if (restore && subTutStep > 0)
         {
-            AudioManager.StopStream();
+            AudioManager.StopStream(0);
             SceneDirector.instance.NextScene(
                 Scenes.PUZZLEGAME
             );
@@ -448,7 +448,7 @@ public class PuzzleDataManager {
             PuzzleStartTutorialResponseParam param = APIParamBuilder.MakeResponseParam<PuzzleStartTutorialResponseParam>(api);
             param.Unpack((string)packet.response);
             Screen.sleepTimeout = SleepTimeout.NeverSleep ;
-            AudioManager.StopStream();
+            AudioManager.StopStream(0);
             PuzzleFirstSave();
         }
     }

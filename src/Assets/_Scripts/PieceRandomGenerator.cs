@@ -13,7 +13,7 @@ public class PieceRandomGenerator
 	
 	public int RandomPiece {
 		get {
-			float rate = Random.Range( 0.0f, 101.0f );
+			float rate = Random.Range( 0.0f, 100.0f );
 			float sum = 0.0f;
 			int result = 0;
 			if(m_Rates[0] == 0)

@@ -17,6 +17,8 @@ public enum AUDIOCHANNELSTATE
 	PAUSE,
 	PAUSED,
 	MUTE,
+	EMPTY,
+	WAIT,
 }
 
 // トラックデータ

@@ -1251,8 +1251,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
 
 
         useItemParam.chara_id = chara_id;
-        useItemParam.item_id = Utility.ConvertSplitCommaString(item_ids);
-        useItemParam.num = Utility.ConvertSplitCommaString(nums);
+        useItemParam.item_id = MasterData.Utility.ConvertSplitCommaString(item_ids);
+        useItemParam.num = MasterData.Utility.ConvertSplitCommaString(nums);
 
         return HTTP.Request(
             new Dictionary<string, object>() {

@@ -1,3 +1,4 @@
+using UnityEngine;
 using System;
 using System.Collections.Generic;
 
@@ -143,7 +144,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
 		string d = API.TRANSFER_DO.ToString().ToLower();
 		c[(object)d] = a.Pack();
-		string f = "https://api.game.example//v1/init/exec";
+		string f = GlobalSettings.SERVER_URL + "v1/init/exec";
 		string g = f;
 		System.Collections.IDictionary h = c;
 		OnHTTPRequestEvent i = b;
@@ -161,7 +162,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
 		string d = API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower();
 		c[(object)d] = a.Pack();
-		string f = "https://api.game.example//v1/api/exec";
+		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
 		string g = f;
 		System.Collections.IDictionary h = c;
 		OnHTTPRequestEvent i = b;
@@ -187,7 +188,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
 		string d = API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower();
 		c[(object)d] = a.Pack();
-		string f = "https://api.game.example//v1/api/exec";
+		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
 		string g = f;
 		System.Collections.IDictionary h = c;
 		OnHTTPRequestEvent i = b;
@@ -214,7 +215,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
 		string d = API.TRANSFER_PASSWORD_EDIT.ToString().ToLower();
 		c[(object)d] = a.Pack();
-		string f = "https://api.game.example//v1/api/exec";
+		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
 		string g = f;
 		System.Collections.IDictionary h = c;
 		OnHTTPRequestEvent i = b;
@@ -260,7 +261,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		string b = API.GASHA_FIRST.ToString().ToLower();
 		a[(object)b] = (object)MasterData.Utility.NewDictionary;
 		HTTPPacket d = HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, (OnHTTPRequestEvent)null, false);
-		d.urlOverride = "https://api.game.example//v1/init/exec";
+		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
 		return d;
 	}
 
@@ -324,7 +325,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		string b = API.VERSION_CHECK.ToString().ToLower();
 		a[(object)b] = (object)MasterData.Utility.NewDictionary;
 		HTTPPacket d = HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, (OnHTTPRequestEvent)null, false);
-		d.urlOverride = "https://api.game.example//v1/init/exec";
+		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
 		return d;
 	}
 

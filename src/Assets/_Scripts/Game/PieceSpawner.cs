@@ -37,7 +37,7 @@ public class PieceSpawner : MonoBehaviour
 
     public int RandomPiece {
 		get {
-			float rate = UnityEngine.Random.Range( 0.0f, 101.0f );
+			float rate = UnityEngine.Random.Range( 0.0f, 100.0f );
 			float sum = 0.0f;
 			int result = 0;
 			if(m_Rates[0] == 0)
@@ -143,6 +143,8 @@ public class PieceSpawner : MonoBehaviour
 				Piece piece = instance.GetComponent<Piece>();
 				piece.PieceType = (PIECE_TYPE)type;
                 piece.Category = (PIECE_CATEGORY)category;
+				Skill_StartAppearBombCheck( index, piece );
+				SetupPieceLife( piece );
 				piece.PositionMap = new Vector2( x, y );
 				piece.BaseIndex = y;
 				piece.UpdateImage();

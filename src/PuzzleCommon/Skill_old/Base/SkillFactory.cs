@@ -1,5 +1,6 @@
 using MasterData;
 using System;
+using UnityEngine;
 
 public class SkillFactory
 {

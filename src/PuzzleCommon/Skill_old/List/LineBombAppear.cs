@@ -14,7 +14,7 @@ public class LineBombAppear : StartAppear
 		for(int i = 0; i < m_Power; ++i)
 		{
 			PieceData pieceData = new PieceData();
-			pieceData.Category = Random.Range(0, 10) < 5 ? PIECE_CATEGORY.HORIZONTAL : PIECE_CATEGORY.VERTICAL;
+			pieceData.Category = Random.Range(0, 10) < 5 ? PIECE_CATEGORY.HLINE : PIECE_CATEGORY.VLINE;
 			pieceData.SetRandomIndexNoRepeat(pieceDatas);
 			pieceDatas.Add(pieceData);
 		}

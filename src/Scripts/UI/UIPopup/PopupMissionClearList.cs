@@ -22,7 +22,7 @@ public class PopupMissionClearList : UIPopup
 
         var missionReward = (List<ApiData.MissionReward>)_Data[MISSION_REWARD_PARAM];
 
-		_endlessList.Init();
+		_endlessList.Init(null);
 		_endlessList.ClearAllItem();
 
 		foreach( var m in missionReward)

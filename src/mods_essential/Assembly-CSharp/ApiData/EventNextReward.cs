@@ -1,3 +1,4 @@
+using UnityEngine;
 namespace ApiData
 {
 	public class EventNextReward {

@@ -111,7 +111,7 @@ public class StatusHandler : StaticMonoBehaviour<StatusHandler> {
 		foreach (Transform child in go.transform)
 		{
 			if (child.GetComponent<EffectButton>() != null)
-				child.GetComponent<EffectButton>().SetActive(false);
+				child.GetComponent<EffectButton>().SetButtonActive(false);
 		}
 	}
 

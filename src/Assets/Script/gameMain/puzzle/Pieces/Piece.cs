@@ -84,7 +84,7 @@ public class Piece : MonoBehaviour {
 
     public bool IsBomb {
         get {
-            return ((Category > PIECE_CATEGORY.NORMAL && Category <= PIECE_CATEGORY.SQUARE_BOMB)
+            return ((Category > PIECE_CATEGORY.NORMAL && Category <= PIECE_CATEGORY.AREA)
                     || PieceType == PIECE_TYPE.COLOR);
         }
     }

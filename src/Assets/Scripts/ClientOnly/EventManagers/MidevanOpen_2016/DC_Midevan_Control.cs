@@ -109,7 +109,7 @@ public class MatchProcess : MonoBehaviour
     private void SetupCategoryDict()
     {
         m_DestroyedPiecesCategory = new Dictionary<PIECE_CATEGORY, int[]>();
-        for (int i = (int)PIECE_CATEGORY.FIXED; i <= (int)PIECE_CATEGORY.NEXT_AREA; i++)
+        for (int i = (int)PIECE_CATEGORY.NORMAL; i <= (int)PIECE_CATEGORY.NEXT_AREA; i++)
         {
             m_DestroyedPiecesCategory[(PIECE_CATEGORY)i] = new int[6];
         }
@@ -488,7 +488,7 @@ public class MatchProcess : MonoBehaviour
             m_ChestCount.Add(treasureChest);
         }
 
-        if (category >= PIECE_CATEGORY.FIXED)
+        if (category >= PIECE_CATEGORY.NORMAL)
         {
             if (!m_DestroyedPiecesCategory.ContainsKey(category))
             {

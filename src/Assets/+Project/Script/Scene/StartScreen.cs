@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// タイトル（START シーン）
+/// サウンドとマスタデータを準備し、Tips を表示しながらログインして、チュートリアルかメインへ進む
+/// </summary>
+public class StartScreen : SceneBase
+{
+	/// <summary>ホームのバナーの切り替え間隔（秒）</summary>
+	public const float BANNER_SWITCH_TIME = 5.0f;
+
+	[SerializeField] private Loading m_Loading;
+
+	private void Awake()
+	{
+		m_SceneStart = OnStart();
+	}
+
+	private IEnumerator OnStart()
+	{
+		if (AudioManager.instance == null) AudioManager.Create();
+		StaticMonoBehaviour<MasterDataManager>.instance.MasterLoad();
+		m_State = SCENE_STATE.READY;
+
+		while (!StaticMonoBehaviour<MasterDataManager>.instance.IsReady) yield return null;
+
+		UserDataManager userData = StaticMonoBehaviour<UserDataManager>.instance;
+		if (CryptographicProtection.IsUserCreated())
+		{
+			userData.LoginUser();
+			while (userData.IsBusy) yield return null;
+			userData.FetchTutorial(-1);
+			while (userData.IsBusy) yield return null;
+			if (userData.TutorialSystem.IsTutorialDone)
+			{
+				SceneDirector.instance.NextScene(Scenes.MAIN);
+				yield break;
+			}
+		}
+		userData.TutorialSystem.Execute();
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// アバターの大きさ
+/// </summary>
+public enum AVATAR_SIZE : int {
+	SMALL,
+	MEDIUM,
+	LARGE,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// アバターの種類
+/// </summary>
+public enum AvatarType : int {
+	PLAYER,
+	ENEMY,
+}

@@ -1,0 +1,21 @@
+/// <summary>
+/// 複数色変換系スキルの項目
+/// </summary>
+public enum COLOR_CONVERT_MULTIPLE : int {
+	NONE,               //!< 0:未設定（該当無し）
+	TO_CONVERT_COLOR_POWER,
+	TO_CONVERT_COLOR_SPEED,
+	TO_CONVERT_COLOR_TECHNIC,
+	TO_CONVERT_COLOR_WISE,
+	GREEN_BLUE,
+	RED_CYAN,
+	RED_YELLOW,
+	RED_BLUE,
+	RED_GREEN,
+	CYAN_YELLOW,
+	CYAN_BLUE,
+	CYAN_GREEN,
+	YELLOW_BLUE,
+	YELLOW_GREEN,
+	BLUE_GREEN,
+}

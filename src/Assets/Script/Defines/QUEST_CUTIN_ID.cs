@@ -1,0 +1,16 @@
+/// <summary>
+/// クエスト中のカットインの種類
+/// </summary>
+public enum QUEST_CUTIN_ID : int {
+	START,
+	WAVE,
+	BOSS_ALERT,
+	SHUFFLE,
+	HP_RECOVERY,
+	WIN,
+	LOSE,
+	SKILL_POWER_CUTIN,
+	SKILL_SPEED_CUTIN,
+	SKILL_TECHNIQUE_CUTIN,
+	SKILL_WISE_CUTIN,
+}

@@ -1,0 +1,9 @@
+public class TrainingRequestListRequestParam : RequestPack
+{
+
+	public TrainingRequestListRequestParam() : base()
+	{
+	}
+
+	public int type { get ; set ; }
+}

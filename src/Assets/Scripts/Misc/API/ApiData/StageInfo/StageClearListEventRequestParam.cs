@@ -1,0 +1,9 @@
+public class StageClearListEventRequestParam : RequestPack
+{
+
+	public StageClearListEventRequestParam() : base()
+	{
+	}
+
+	public int event_id { get ; set ; }
+}

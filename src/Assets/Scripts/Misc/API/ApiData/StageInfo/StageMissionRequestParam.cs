@@ -1,0 +1,12 @@
+public class StageMissionRequestParam : RequestPack
+{
+
+	public StageMissionRequestParam() : base()
+	{
+	}
+
+	public int event_id { get ; set ; }
+	public int quest_id { get ; set ; }
+	public int stage_id { get ; set ; }
+	public int difficulty { get ; set ; }
+}

@@ -1,0 +1,9 @@
+public class TrainingAchivementRequestParam : RequestPack
+{
+
+	public TrainingAchivementRequestParam() : base()
+	{
+	}
+
+	public int friend_id { get ; set ; }
+}

@@ -1,0 +1,9 @@
+public class TrainingCancelRequestParam : RequestPack
+{
+
+	public TrainingCancelRequestParam() : base()
+	{
+	}
+
+	public int friend_id { get ; set ; }
+}

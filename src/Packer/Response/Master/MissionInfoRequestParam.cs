@@ -1,0 +1,9 @@
+public class MissionInfoRequestParam : RequestPack
+{
+
+	public MissionInfoRequestParam() : base()
+	{
+	}
+
+	public int done { get ; set ; }
+}

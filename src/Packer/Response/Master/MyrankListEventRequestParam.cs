@@ -1,0 +1,9 @@
+public class MyrankListEventRequestParam : RequestPack
+{
+
+	public MyrankListEventRequestParam() : base()
+	{
+	}
+
+	public int game_id { get ; set ; }
+}

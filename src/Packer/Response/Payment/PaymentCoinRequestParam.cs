@@ -1,0 +1,9 @@
+public class PaymentCoinRequestParam : RequestPack
+{
+
+	public PaymentCoinRequestParam() : base()
+	{
+	}
+
+	public int receipt { get ; set ; }
+}

@@ -1,0 +1,10 @@
+public class PresentListRequestParam : RequestPack
+{
+
+	public PresentListRequestParam() : base()
+	{
+	}
+
+	public int offset { get ; set ; }
+	public int limit { get ; set ; }
+}

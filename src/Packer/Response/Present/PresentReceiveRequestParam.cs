@@ -1,0 +1,10 @@
+public class PresentReceiveRequestParam : RequestPack
+{
+
+	public PresentReceiveRequestParam() : base()
+	{
+	}
+
+	public int id { get ; set ; }
+	public int kind { get ; set ; }
+}

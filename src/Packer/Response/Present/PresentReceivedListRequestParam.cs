@@ -1,0 +1,10 @@
+public class PresentReceivedListRequestParam : RequestPack
+{
+
+	public PresentReceivedListRequestParam() : base()
+	{
+	}
+
+	public int offset { get ; set ; }
+	public int limit { get ; set ; }
+}

@@ -1,0 +1,13 @@
+public class PuzzleStartRequestParam : RequestPack
+{
+
+	public PuzzleStartRequestParam() : base()
+	{
+	}
+
+	public int event_id { get ; set ; }
+	public int quest_id { get ; set ; }
+	public int stage_id { get ; set ; }
+	public int difficulty { get ; set ; }
+	public int type { get ; set ; }
+}

@@ -1,0 +1,7 @@
+public class QuestListRequestParam : RequestPack
+{
+
+	public QuestListRequestParam() : base()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+public class QuestTicketListRequestParam : RequestPack
+{
+
+	public QuestTicketListRequestParam() : base()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// デバッグ用パラメータ
+/// </summary>
+public class DebugParams : ScriptableObject
+{
+}

@@ -1,0 +1,9 @@
+public class EventBingoInfoRequestParam : RequestPack
+{
+
+	public EventBingoInfoRequestParam() : base()
+	{
+	}
+
+	public int event_id { get ; set ; }
+}

@@ -1,0 +1,9 @@
+public class EventNextRewardPointRequestParam : RequestPack
+{
+
+	public EventNextRewardPointRequestParam() : base()
+	{
+	}
+
+	public int game_id { get ; set ; }
+}

@@ -1,0 +1,10 @@
+public class FollowersListRequestParam : RequestPack
+{
+
+	public FollowersListRequestParam() : base()
+	{
+	}
+
+	public int offset { get ; set ; }
+	public int limit { get ; set ; }
+}

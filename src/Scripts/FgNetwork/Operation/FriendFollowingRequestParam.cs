@@ -1,0 +1,9 @@
+public class FriendFollowingRequestParam : RequestPack
+{
+
+	public FriendFollowingRequestParam() : base()
+	{
+	}
+
+	public int follow_id { get ; set ; }
+}

@@ -1,0 +1,9 @@
+public class GashaDoRequestParam : RequestPack
+{
+
+	public GashaDoRequestParam() : base()
+	{
+	}
+
+	public string gasha_id { get ; set ; }
+}

@@ -1,0 +1,7 @@
+public class GashaTicketListRequestParam : RequestPack
+{
+
+	public GashaTicketListRequestParam() : base()
+	{
+	}
+}

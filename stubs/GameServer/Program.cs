@@ -1,0 +1,115 @@
+// Stand-in for the game server: answers the game's API requests on 127.0.0.1 from the JSON files of a data folder.
+//   dotnet GameServer.dll [port] [dataFolder]      (defaults: 8765 and the "data" folder beside the program)
+// A request is a JSON object keyed by API name (e.g. {"user_info":{}, "present_list":{"offset":0,"limit":500}}).
+// For each key the reply's api_return gets the "api_return" value of <dataFolder>/<key>.json, or {} when there is no file.
+// The reply's envelope is error_code 10000, retry 0, is_enable_version true, is_review_version false, bundle_version "1",
+// server_date_time (now) and season_decoration 0; any other top-level key of a data file (e.g. "error_code": 99999,
+// "retry": 1, "is_enable_version": false) overrides that field of the envelope when its API is requested.
+// Data files may hold // comments.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+public static class GameServer
+{
+    static readonly JsonDocumentOptions s_FileOptions = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+
+    public static int Main(string[] args)
+    {
+        int port = args.Length > 0 ? int.Parse(args[0]) : 8765;
+        string dataFolder = args.Length > 1 ? Path.GetFullPath(args[1]) : Path.Combine(AppContext.BaseDirectory, "data");
+        var listener = new HttpListener();
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + "/ with data from " + dataFolder);
+        while (true)
+        {
+            HttpListenerContext context = listener.GetContext();
+            try
+            {
+                Answer(context, dataFolder);
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + e.Message);
+                Write(context.Response, 500, e.Message);
+            }
+        }
+    }
+
+    static void Answer(HttpListenerContext context, string dataFolder)
+    {
+        string body;
+        using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+            body = reader.ReadToEnd();
+
+        JsonObject request;
+        try
+        {
+            request = body.Trim().Length == 0 ? new JsonObject() : JsonNode.Parse(body) as JsonObject;
+        }
+        catch (JsonException)
+        {
+            request = null;
+        }
+        if (request == null)
+        {
+            Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " (not a JSON object)");
+            Write(context.Response, 400, "the request is not a JSON object");
+            return;
+        }
+
+        var reply = new JsonObject
+        {
+            ["error_code"] = 10000,
+            ["retry"] = 0,
+            ["is_enable_version"] = true,
+            ["is_review_version"] = false,
+            ["bundle_version"] = "1",
+            ["server_date_time"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
+            ["season_decoration"] = 0,
+        };
+        var apiReturn = new JsonObject();
+        foreach (var api in request)
+        {
+            JsonNode entry = new JsonObject();
+            string path = Path.Combine(dataFolder, api.Key + ".json");
+            if (File.Exists(path))
+            {
+                var file = JsonNode.Parse(File.ReadAllText(path), null, s_FileOptions).AsObject();
+                foreach (var field in file)
+                {
+                    if (field.Key == "api_return")
+                        entry = field.Value == null ? null : field.Value.DeepClone();
+                    else
+                        reply[field.Key] = field.Value == null ? null : field.Value.DeepClone();
+                }
+            }
+            apiReturn[api.Key] = entry;
+        }
+        reply["api_return"] = apiReturn;
+
+        Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + string.Join(",", Keys(request)) + " -> " + reply["error_code"]);
+        Write(context.Response, 200, reply.ToJsonString());
+    }
+
+    static IEnumerable<string> Keys(JsonObject request)
+    {
+        foreach (var api in request)
+            yield return api.Key;
+    }
+
+    static void Write(HttpListenerResponse response, int status, string text)
+    {
+        byte[] bytes = Encoding.UTF8.GetBytes(text);
+        response.StatusCode = status;
+        response.ContentType = status == 200 ? "application/json; charset=utf-8" : "text/plain; charset=utf-8";
+        response.ContentLength64 = bytes.Length;
+        response.OutputStream.Write(bytes, 0, bytes.Length);
+        response.OutputStream.Close();
+    }
+}
