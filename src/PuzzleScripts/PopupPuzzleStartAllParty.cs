@@ -205,13 +205,13 @@ public class PopupPuzzleStartAllParty : UIPopup
 			else
 			{
 				skillblock_Value.gameObject.SetActive( true );
-				skillblock_Value.FindChild<Text>( "value" ).text = skillBlock.ToString();
+				Helper.FindChild<Text>( skillblock_Value, "value" ).text = skillBlock.ToString();
 			}
 		}
 		else
 		{
 			skillName.text = "設定されていません。";
-			skillblock_Value.FindChild<Text>( "value" ).text = "0";
+			Helper.FindChild<Text>( skillblock_Value, "value" ).text = "0";
 		}
 	}
 }

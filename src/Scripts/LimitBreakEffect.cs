@@ -23,7 +23,7 @@ public class LimitBreakEffect : MonoBehaviour
 
     public IEnumerator Init()
     {
-        UIManager.DrawShareMenu(isHideButton: false);
+        UIManager.DrawShareMenu(flag: false);
 
         isFinish = false;
 
@@ -66,7 +66,7 @@ public class LimitBreakEffect : MonoBehaviour
             {
                 isFinish = true;
 
-                UIManager.DrawShareMenu(isHideButton: true);
+                UIManager.DrawShareMenu(flag: true);
 
                 if (CbEnd != null) CbEnd();
             }

@@ -184,11 +184,13 @@ public class OfferListHandler : MonoBehaviour
     /// </summary>
     public void DoneMaxMasterAndRookie()
     {
-        // 師匠・弟子の登録が最大の５件である場合
+        // 師匠・弟子の登録が最大の５件である場合（一覧を未取得なら登録なし）
+        var masterAndRookieList = StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList;
+        int relationCount = masterAndRookieList != null ? masterAndRookieList.Count : 0;
         if ((StaticMonoBehaviour<UserDataManager>.instance.Proxy.UserInfoData.is_rookie 
-            && StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList.Count >= 1)
+            && relationCount >= 1)
             || !StaticMonoBehaviour<UserDataManager>.instance.Proxy.UserInfoData.is_rookie
-            && StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList.Count >= 6)
+            && relationCount >= 6)
         {
             for (int i = 0; i < m_NoDataDisplay.Length; i++)
             {

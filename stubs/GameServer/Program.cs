@@ -18,27 +18,46 @@ public static class GameServer
 {
     static readonly JsonDocumentOptions s_FileOptions = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
 
+    /// <summary>The data folder the answers come from; it may be changed while the server runs.</summary>
+    public static string DataFolder;
+
     public static int Main(string[] args)
     {
         int port = args.Length > 0 ? int.Parse(args[0]) : 8765;
-        string dataFolder = args.Length > 1 ? Path.GetFullPath(args[1]) : Path.Combine(AppContext.BaseDirectory, "data");
+        Serve(port, args.Length > 1 ? Path.GetFullPath(args[1]) : Path.Combine(AppContext.BaseDirectory, "data"));
+        Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + "/ with data from " + DataFolder);
+        System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        return 0;
+    }
+
+    /// <summary>Starts answering on 127.0.0.1:port, on a background thread.</summary>
+    public static HttpListener Serve(int port, string dataFolder)
+    {
+        DataFolder = dataFolder;
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
-        Console.WriteLine("Game server stand-in on http://127.0.0.1:" + port + "/ with data from " + dataFolder);
-        while (true)
+        var thread = new System.Threading.Thread(() =>
         {
-            HttpListenerContext context = listener.GetContext();
-            try
+            while (listener.IsListening)
             {
-                Answer(context, dataFolder);
+                HttpListenerContext context;
+                try { context = listener.GetContext(); }
+                catch (HttpListenerException) { return; }
+                try
+                {
+                    Answer(context, DataFolder);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("error: " + e.Message);
+                    Write(context.Response, 500, e.Message);
+                }
             }
-            catch (Exception e)
-            {
-                Console.WriteLine("error: " + e.Message);
-                Write(context.Response, 500, e.Message);
-            }
-        }
+        });
+        thread.IsBackground = true;
+        thread.Start();
+        return listener;
     }
 
     static void Answer(HttpListenerContext context, string dataFolder)

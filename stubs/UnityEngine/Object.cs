@@ -117,6 +117,8 @@ namespace UnityEngine
         internal bool m_DontDestroy;
         internal bool m_InScene;
         internal bool m_Placeholder;
+        /// <summary>Made by GameObject.Find: it stands for the scene object of that name, so it answers GetComponent of a game type with the scene's only one.</summary>
+        internal bool m_FoundByName;
         internal int m_FillDepth;
         Transform m_Transform;
 
@@ -179,6 +181,11 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = All().FirstOrDefault(x => type.IsInstanceOfType(x));
+            if (c == null && m_FoundByName && !Engine.IsEngineType(type))
+            {
+                var existing = FindObjectsOfType(type);
+                if (existing.Length == 1) return (Component)existing[0];
+            }
             if (c == null && m_Placeholder && typeof(Component).IsAssignableFrom(type) && Engine.Concrete(type) != null)
                 c = AddComponent(Engine.Concrete(type));
             return c;
@@ -242,6 +249,7 @@ namespace UnityEngine
                     if (t.gameObject.activeInHierarchy && t.name == first && path == first) return t.gameObject;
             }
             var made = MakePlaceholder(first, null);
+            made.m_FoundByName = true;
             return path == first ? made : made.transform.Find(path.Substring(first.Length + 1)).gameObject;
         }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }

@@ -7,19 +7,66 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>A run of the game in the player loop, with its own Assets and persistent folders.</summary>
+/// <summary>A run of the game in the player loop, with its own Assets, persistent and server data folders.</summary>
 public sealed class GameRun : IDisposable
 {
+    static readonly int s_Port = FreePort();
+
+    static GameRun()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + s_Port + "/");
+        GameServer.Serve(s_Port, null);
+    }
+
+    static int FreePort()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     public readonly string Root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
     public readonly List<string> Log = new List<string>();
     public string Assets { get { return Path.Combine(Root, "Assets"); } }
+    public string ServerData { get { return Path.Combine(Root, "ServerData"); } }
 
+    /// <summary>The run starts with the shipped Assets data and the server's default data set.</summary>
     public GameRun()
     {
-        Directory.CreateDirectory(Assets);
+        Copy(Path.Combine(Repo, "src", "Assets", "StreamingAssets"), Path.Combine(Assets, "StreamingAssets"));
+        Copy(Path.Combine(AppContext.BaseDirectory, "data"), ServerData);
+        GameServer.DataFolder = ServerData;
         Application.dataPath = Assets;
         Application.persistentDataPath = Path.Combine(Root, "Persistent");
         Engine.LogHandler = (type, text) => Log.Add(type + ": " + text);
+    }
+
+    static string Repo
+    {
+        get
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(dir.FullName, "src", "Assets"))) dir = dir.Parent;
+            return dir.FullName;
+        }
+    }
+
+    static void Copy(string from, string to)
+    {
+        foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+    }
+
+    /// <summary>Sets what the server answers for one API (its api_return, or a whole file with envelope fields).</summary>
+    public void Serve(string api, string json)
+    {
+        File.WriteAllText(Path.Combine(ServerData, api + ".json"), json);
     }
 
     /// <summary>Writes a file under the run's Assets folder.</summary>

@@ -76,7 +76,7 @@ public class EndlessList : MonoBehaviour, IBeginDragHandler, IEndDragHandler, ID
         if (itemPrefab.gameObject.scene.name != null)
         {
             itemPrefab.gameObject.SetActive(false);
-            transform.parent.SetParent(itemPrefab.transform, false);
+            itemPrefab.transform.SetParent(transform.parent, false);
         }
     }
 

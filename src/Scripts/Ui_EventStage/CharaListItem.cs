@@ -76,7 +76,7 @@ public class CharaListItem : HorEndlessListItem
         {
             Destroy(n.gameObject);
         }
-        GameObject avatar = StaticMonoBehaviour<CommonAvatarLoader>.instance.LoadByUserCharaId(id, AVATAR_SIZE.MEDIUM);
+        GameObject avatar = StaticMonoBehaviour<CommonAvatarLoader>.instance.LoadByMasterId(id, AvatarType.PLAYER, m_Data.CharaData.evolve > 0, AVATAR_SIZE.MEDIUM, true);
         UIUtil.AddChild(m_SpawnPoint.gameObject, avatar);
         var chara = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(id);
         m_RarityIcon.sprite = m_Rarity[(int)chara.rarity];

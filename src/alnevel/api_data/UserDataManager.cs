@@ -708,8 +708,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             var response = (string)packet.response;
             var resp = APIParamBuilder.MakeResponseParam<PresentReceivedListResponseParam>(API.PRESENT_RECEIVED_LIST);
             resp.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     private void SetReceiveOnePresent(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
@@ -719,8 +719,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             var response = (string)packet.response;
             var resp = APIParamBuilder.MakeResponseParam<PresentReceiveResponseParam>(API.PRESENT_RECEIVE);
             resp.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     private void SetReceiveAllPresent(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
@@ -730,8 +730,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             var response = (string)packet.response;
             var resp = APIParamBuilder.MakeResponseParam<PresentReceiveAllResponseParam>(API.PRESENT_RECEIVE_ALL);
             resp.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     private void SetMissionList(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
@@ -1006,7 +1006,9 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
         return HTTP.Request(new Dictionary<string, object>()
         {
             {API.EVENT_INFO.ToString().ToLower(), MasterData.Utility.NewDictionary},
-            {API.USER_MESSAGE.ToString().ToLower(), MasterData.Utility.NewDictionary}
+            {API.USER_MESSAGE.ToString().ToLower(), MasterData.Utility.NewDictionary},
+            {API.BATTLE_INFO.ToString().ToLower(), MasterData.Utility.NewDictionary},
+            {API.ADVENT_INFO_LIST.ToString().ToLower(), MasterData.Utility.NewDictionary}
         }, null, ResponseDataForMain).packetNumber;
     }
 
@@ -1019,6 +1021,10 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             responseEventInfo.Unpack(response);
             var resUserMessage = APIParamBuilder.MakeResponseParam<UserMessageResponseParam>(API.USER_MESSAGE);
             resUserMessage.Unpack(response);
+            var resBattleInfo = APIParamBuilder.MakeResponseParam<BattleInfoResponseParam>(API.BATTLE_INFO);
+            resBattleInfo.Unpack(response);
+            var resAdventInfoList = APIParamBuilder.MakeResponseParam<AdventInfoListResponseParam>(API.ADVENT_INFO_LIST);
+            resAdventInfoList.Unpack(response);
         }
 
         m_IsBusy = false;
@@ -1266,7 +1272,7 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
 
     public int RequestExecUseItem(int item_id, int num, int chara_id)
     {
-        return -1;
+        return RequestExecUseItems(chara_id, new List<int> { item_id }, new List<int> { num });
     }
 
     public void SetResultUseItem(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)

@@ -74,6 +74,12 @@ public static class Helper
 		UIManager.ShowPopup("PopupCommon", param, (data) => { if (onClose != null) onClose(); });
 	}
 
+	/// <summary>クラス名と同じ名前のポップアップを開く</summary>
+	public static UIBase ShowPopup<T>(Dictionary<string, object> param, System.Action<object> callback = null) where T : UIPopup
+	{
+		return UIManager.ShowPopup(typeof(T).Name, param, callback);
+	}
+
 	/// <summary>ワールド座標を UI（キャンバス）上の位置に変換する</summary>
 	public static Vector3 WorldPositionToUGUIPosition(Camera worldCamera, Canvas canvas, Vector3 worldPosition)
 	{

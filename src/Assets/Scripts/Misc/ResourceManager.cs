@@ -111,11 +111,19 @@ public class ResourceManager : StaticMonoBehaviour<ResourceManager>
 	public Coroutine SetupCharacterStandById(int id, UnityAction<Sprite> onComplete) { return SetupSprite("Character/Stand/" + id, onComplete); }
 	public Coroutine SetupCharacterGcThumbnailById(int id, Image image) { return SetupSprite("Character/GcThumbnail/" + id, ToImage(image)); }
 	public Coroutine SetupFrontThumbnailById(int id, bool isEvolved, Image image) { return SetupSprite("Character/FrontThumbnail/" + id + (isEvolved ? "_evo" : ""), ToImage(image)); }
+	public Coroutine SetupThumbnailByIdAndSetActive(int id, bool isEvolved, Image image)
+	{
+		image.gameObject.SetActive(true);
+		return SetupFrontThumbnailById(id, isEvolved, image);
+	}
 	public Coroutine SetupItemIconById(int id, UnityAction<Sprite> onComplete) { return SetupSprite("Item/Icon/" + id, onComplete); }
 	public Coroutine SetupItemIconById(int id, Image image) { return SetupItemIconById(id, ToImage(image)); }
+	public Coroutine SetupItemIconNoFrameById(int id, UnityAction<Sprite> onComplete) { return SetupSprite("Item/IconNoFrame/" + id, onComplete); }
 	public Coroutine SetupSkillIconById(int id, Image image) { return SetupSprite("Skill/Icon/" + id, ToImage(image)); }
 	public Coroutine SetupSkillNameById(int id, int lv, UnityAction<Sprite> onComplete) { return SetupSprite("Skill/Name/" + id + "_" + lv, onComplete); }
 	public Coroutine SetupSkillStandById(int id, UnityAction<Sprite> onComplete) { return SetupSprite("Skill/Stand/" + id, onComplete); }
 	public Coroutine SetupPuzzleBg(string name, Image image) { return SetupSprite("Puzzle/" + name, ToImage(image)); }
+	public Coroutine SetupEventQuestBanner(int eventId, Image image) { return SetupSprite("Event/QuestBanner/" + eventId, ToImage(image)); }
+	public void LoadSkillCutin(int controlId, int rarity, int type, UnityAction<GameObject> onLoaded) { onLoaded(LoadPrefab("Cutin/Skill/" + controlId + "_" + rarity + "_" + type)); }
 	public Coroutine SetupImageFromPackedSprite(string atlas, string sprite, Image image) { return SetupSprite(atlas + "/" + sprite, ToImage(image)); }
 }

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using ApiData;
-using Extensions; // 20180218 Extensions 追加
 
 /// <summary>
 /// ガチャ

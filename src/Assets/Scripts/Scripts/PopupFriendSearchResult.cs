@@ -142,7 +142,7 @@ public class PopupFriendSearchResult : UIPopup
 	{
 		Debug.Log("************************************************** PopupFriendSearchResult.ExecSeacrchFollower() --- m_Page : " + m_Page + " / m_LimitDraw : " + m_LimitDraw);
 		UIManager.ConnectionWait(true);
-		int packetNumber = StaticMonoBehaviour<UserDataManager>.instance.RequestListFollower(m_LimitDraw, m_Page * m_LimitDraw);
+		int packetNumber = StaticMonoBehaviour<UserDataManager>.instance.RequestListFollower(m_Page * m_LimitDraw, m_LimitDraw);
 		while (StaticMonoBehaviour<UserDataManager>.instance.IsBusy)
 		{
 			yield return null;

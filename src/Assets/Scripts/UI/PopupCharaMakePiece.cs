@@ -14,6 +14,8 @@ public class PopupCharaMakePiece : UIPopup
 
 	public override void Init(Dictionary<string,object> _Data, System.Action<object> _CallBackOnDone )
 	{
+		base.Init(_Data, _CallBackOnDone);
+
 		int master_chara_id	= (int)_Data["character_master_id"];
 
 		MasterData.MasterCharcter character	= MasterDataManager.instance.GetCharaById(master_chara_id);

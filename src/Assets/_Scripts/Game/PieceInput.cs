@@ -14,11 +14,6 @@ public class PieceInput : MonoBehaviour
 	const float HINT_WAIT_TIME = 5f;
 
 	/// <summary>
-	/// 入れ替えとみなすなぞりの距離（マス）
-	/// </summary>
-	const float SWAP_DISTANCE = 0.5f;
-
-	/// <summary>
 	/// タッチを受け付けるマス（null なら全て）
 	/// </summary>
 	public List<Vector2> HitLockList { get; set; }
@@ -118,8 +113,9 @@ public class PieceInput : MonoBehaviour
 			return;
 		}
 
+		// 指がまだ同じマスの上
 		Vector2 delta = ScreenToBoard(finger.ScreenPosition) - m_Selected.PositionMap;
-		if (Mathf.Abs(delta.x) < SWAP_DISTANCE && Mathf.Abs(delta.y) < SWAP_DISTANCE)
+		if (delta == Vector2.zero)
 		{
 			return;
 		}

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 	
-public abstract class SkillBase : Base.Object
+public abstract class SkillBase : ActiveSkillBase
 {
 	public const float SKILL_COVER_HIDING_TIME = 1f; // スキル演出終了後、待機演出を隠すまで
 	protected PuzzleManager m_PuzzleManager;
@@ -11,6 +11,7 @@ public abstract class SkillBase : Base.Object
 	protected int m_PlayerIndex;
 	
 	public abstract void Perform(NoParameterDel onSkillOver);
+	public override void Perform() { m_Power = skillValue; Perform(null); }
 	
 	public SkillBase()
 	{

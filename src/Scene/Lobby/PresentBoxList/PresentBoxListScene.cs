@@ -1,4 +1,3 @@
-using Master;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,6 +46,11 @@ public class PresentBoxListScene : SceneBase
 	{
 		this.ReceiveAllPresent(delegate(bool isSuccess, List<ApiData.PresentReceive> prResult)
 		{
+			if (!isSuccess)
+			{
+				onServerCallback(isSuccess, prResult);
+				return;
+			}
 			foreach (KeyValuePair<int, PresentBoxListItemData> current in this.pDatas)
 			{
 				foreach (ApiData.PresentReceive current2 in prResult)

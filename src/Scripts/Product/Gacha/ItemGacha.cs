@@ -5,11 +5,9 @@ using System.Text;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using StoryDataUtils;
 using ApiData;
 using MasterData;
 using Constants;
-using BackModeCommon;
 using DG.Tweening;
 
 /// <summary>ガチャ一覧アイテム</summary>
@@ -117,6 +115,12 @@ public class ItemGacha : MonoBehaviour {
 		ApiData.GachaList eventPointGacha = itemData.m_Member.FirstOrDefault(x => x.payment_id == 1003);
 		_eventPoint.gameObject.SetActive(eventPointGacha != null);
 		if(eventPointGacha != null) {
+			StaticMonoBehaviour<ApiDataManager>.instance.RequestEventPoint(eventPointGacha.event_id);
+			while (StaticMonoBehaviour<ApiDataManager>.instance.IsBusy) {
+				yield return null;
+			}
+			useEventPoint = GetUseNum(ButtonType.Point, eventPointGacha, null);
+			_textEventPoint.text = useEventPoint.ToString();
 		}
 		for (int i = 0; i < _buttons.Length; i++) {
 			_buttons[i].SetActive(false);
@@ -236,7 +240,8 @@ public class ItemGacha : MonoBehaviour {
 		switch (buttonType) {
 			case ButtonType.Point :
 			case ButtonType.Point10 :
-				useNum = 0;
+				EventPoint eventPoint = (EventPoint)StaticMonoBehaviour<ApiDataManager>.instance.GetApiData(ApiDataEnum.EVENT_POINT);
+				useNum = (eventPoint != null) ? eventPoint.event_point : 0;
 				break;
 			case ButtonType.Diamond:
 			case ButtonType.Diamond10:
@@ -263,7 +268,7 @@ public class ItemGacha : MonoBehaviour {
 
 		int useNum = GetUseNum(buttonType, gacha, ticket);
 
-		if (ticket != null && useNum >= ticket.num) {
+		if (ticket != null && useNum >= gacha.payment_num) {
 			// チケット
 			ConfirmGacha(buttonType, useNum, gacha, ticket);
 		} else if (gacha != null && useNum >= gacha.payment_num) {
@@ -296,7 +301,9 @@ public class ItemGacha : MonoBehaviour {
 		switch(buttonType) {
 			case ButtonType.Point:
 			case ButtonType.Point10:
-				
+				param["title"] = gacha.name;
+				builder.AppendFormat("イベントポイントを{0}Pt消費してガチャを引きますか？\n＜所持イベントポイント＞\n{1}Pt", gacha.payment_num, useNum);
+				param["message"] = builder.ToString();
 				break;
 			case ButtonType.Diamond:
 			case ButtonType.Diamond10:
@@ -364,7 +371,7 @@ public class ItemGacha : MonoBehaviour {
 			case ButtonType.Ticket:
 			case ButtonType.Ticket10:
 				param["title"] = "チケット不足";
-				builder.AppendFormat("チケットを{0}枚消費してガチャを引きますか？\n＜所持チケット＞\n{1}枚", gacha.payment_num, useNum);
+				builder.AppendFormat("チケットが不足しています\n＜所持チケット＞\n{0}枚", useNum);
 				param["message"] = builder.ToString();
 				param["type"] = 0;
 				UIManager.ShowPopup("PopupCommon", param, (data)=>{

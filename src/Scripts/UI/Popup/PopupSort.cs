@@ -36,6 +36,7 @@ public class PopupSort : UIPopup
 	{
 		//  データがnullになることがあるため、回収
 		if(_Data == null){
+			base.Init(_Data, _CallBackOnDone);
 			return;
 		}
 

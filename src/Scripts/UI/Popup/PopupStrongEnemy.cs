@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using miniJSON;
-using ClassExtender;
 
 using System.Collections.Generic;
 

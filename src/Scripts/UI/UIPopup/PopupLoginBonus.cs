@@ -108,7 +108,7 @@ public class PopupLoginBonus : UIPopup
         int targetDayIndex = itemList.FindIndex(t => t.IsTargetDay);
 
         Animator acquiredAnim = _acquiredIcon.GetComponent<Animator>();
-        if( acquiredAnim != null)
+        if( acquiredAnim != null && targetDayIndex >= 0)
         {
             _acquiredIcon.transform.position = itemList[targetDayIndex].transform.position;
             _acquiredIcon.SetActive(true);

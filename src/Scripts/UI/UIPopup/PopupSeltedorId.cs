@@ -11,7 +11,7 @@ public class PopupSeltedorId : UIPopup
 
 	public override void Init( Dictionary<string, object> _Data, Action<object> _CallBackOnDone )
 	{
-
+		base.Init( _Data, _CallBackOnDone );
 	}
 
 	public void OnCopy()

@@ -210,6 +210,7 @@ public class Main : SceneBase
 		}
 		yield return new WaitForSeconds(0.1f);
 		yield return StartCoroutine(PrepareHomeBanners());
+		yield return StartCoroutine(PrepareTrainingPopup());
 		yield return _characterSet.Setup();
         UIManager.UpdateHeaderMenu();
 
@@ -679,7 +680,7 @@ public class Main : SceneBase
 	private IEnumerator PrepareTrainingPopup()
 	{
 		int packetNumber = StaticMonoBehaviour<UserDataManager>.instance.FetchTrainingPopup();
-		while (StaticMonoBehaviour<ApiDataManager>.instance.IsBusy)
+		while (StaticMonoBehaviour<UserDataManager>.instance.IsBusy)
 		{
 			yield return new WaitForSeconds(1.0f);
 		}

@@ -16,14 +16,19 @@ public abstract class SceneBase : MonoBehaviour
 	protected IEnumerator m_SceneStart;
 	protected SCENE_STATE m_State = SCENE_STATE.LOADING;
 
+	/// <summary>遷移の最大待ち時間（秒、0 なら READY まで待つ）</summary>
+	protected float MaxTrasitionWaitTime { get; set; }
+
 	private IEnumerator Start()
 	{
 		if (m_SceneStart != null)
 		{
 			StartCoroutine(m_SceneStart);
 		}
-		while (m_State != SCENE_STATE.READY)
+		float waitTime = 0f;
+		while (m_State != SCENE_STATE.READY && (MaxTrasitionWaitTime <= 0f || waitTime < MaxTrasitionWaitTime))
 		{
+			waitTime += Time.deltaTime;
 			yield return null;
 		}
 		UIManager.OnNewScene();

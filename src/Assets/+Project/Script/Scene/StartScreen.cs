@@ -20,6 +20,7 @@ public class StartScreen : SceneBase
 	private IEnumerator OnStart()
 	{
 		if (AudioManager.instance == null) AudioManager.Create();
+		if (ParameterManager.instance == null) DontDestroyOnLoad(new GameObject("ParameterManager").AddComponent<ParameterManager>().gameObject);
 		StaticMonoBehaviour<MasterDataManager>.instance.MasterLoad();
 		m_State = SCENE_STATE.READY;
 

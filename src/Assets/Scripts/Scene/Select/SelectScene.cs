@@ -14,7 +14,7 @@ public class SelectScene : SceneBase
     /////////////// Private Functions ///////////////
     IEnumerator OnStart()
     {
-        UIManager.DrawShareMenu(isViewLogin: true, isViewHome: true, isViewBack: true);
+        UIManager.DrawShareMenu(true, true, true);
 
 		m_State	= SCENE_STATE.READY;
 

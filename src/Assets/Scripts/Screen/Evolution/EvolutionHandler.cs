@@ -76,7 +76,7 @@ public class EvolutionHandler : MonoBehaviour
             frontChara = StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleCharacter.front;
         }
 
-        var charaMaster = MasterDataTable.character[frontChara.id];
+        var charaMaster = StaticMonoBehaviour<MasterDataManager>.instance.GetCharacterMasterByID(frontChara.id);
 
         // 進化前のキャラのアバター表示
         var before = StaticMonoBehaviour<CommonAvatarLoader>.instance.LoadByMasterId(frontChara.id, AvatarType.PLAYER, false, AVATAR_SIZE.LARGE, true);

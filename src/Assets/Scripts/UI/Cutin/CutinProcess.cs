@@ -155,10 +155,10 @@ public class CutinProcess : MonoBehaviour {
 	/// </summary>
 	private void PlayJingleByCutin(CUTIN cutin) {
 		switch (cutin) {
-			case (CUTIN.BAD):       AudioManager.PlayEffect(AudioConstants.SE(SE.LOSE_JG), volume: 1f, unique: 128); break;
-			case (CUTIN.GOOD):      AudioManager.PlayEffect(AudioConstants.SE(SE.GOOD_JG), volume: 1f, unique: 128); break;
-			case (CUTIN.GREAT):     AudioManager.PlayEffect(AudioConstants.SE(SE.GREAT_JG), volume: 1f, unique: 128); break;
-			case (CUTIN.EXCELLENT): AudioManager.PlayEffect(AudioConstants.SE(SE.EXCELLENT_JG), volume: 1f, unique: 128); break;
+			case (CUTIN.BAD):       AudioManager.PlayEffect(AudioConstants.SE(SE.LOSE_JG), 1f, 128); break;
+			case (CUTIN.GOOD):      AudioManager.PlayEffect(AudioConstants.SE(SE.GOOD_JG), 1f, 128); break;
+			case (CUTIN.GREAT):     AudioManager.PlayEffect(AudioConstants.SE(SE.GREAT_JG), 1f, 128); break;
+			case (CUTIN.EXCELLENT): AudioManager.PlayEffect(AudioConstants.SE(SE.EXCELLENT_JG), 1f, 128); break;
 		}
 	}
 

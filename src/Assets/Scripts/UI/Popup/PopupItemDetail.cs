@@ -126,7 +126,7 @@ public class PopupItemDetail : UIPopup
 		Debug.Log("***** m_TargetCharEvo : " + m_TargetCharEvo);
 		m_Cm = StaticMonoBehaviour<MasterDataManager>.instance.GetCharacterMasterByID(m_TargetChar);
 		m_Uc = StaticMonoBehaviour<UserDataManager>.instance.GetUserCharacterByMasterId(m_TargetChar);
-		m_Sm = StaticMonoBehaviour<MasterDataManager>.instance.GetSkillMasterByID(m_Cm.active_skill_id);
+		m_Sm = StaticMonoBehaviour<MasterDataManager>.instance.GetSkillMasterByID(m_Cm.skill_id);
 		m_ListItemMaster = StaticMonoBehaviour<MasterDataManager>.instance.GetItemMaster();
 		for (int i = 0; i < m_ListItemMaster.Count; i++)
 		{
@@ -152,7 +152,7 @@ public class PopupItemDetail : UIPopup
 		}
 		m_NumItemUse = 1;
 		m_NumItemUsable = m_NumItemHave;
-		if (m_Type == TYPE_ITEM_POWER_UP.HYRAL)
+		if (m_Type == TYPE_ITEM_POWER_UP.UP_EXP)
 		{
 			m_SetPartsLevelSkill.SetActive(false);
 			m_GageExp = m_SetPartsLevelChar.transform.Find("setGage/gage").GetComponent<Image>();
@@ -373,9 +373,9 @@ public class PopupItemDetail : UIPopup
 		m_TextNumItemUse1.text = text;
 		m_TextNumItemAfter.text = (m_NumItemHave - m_NumItemUse).ToString();
 		m_TextExpGet.text = (m_ItemMaster.effect_value_1 * m_NumItemUse).ToString();
-		if (m_Type == TYPE_ITEM_POWER_UP.HYRAL)
+		if (m_Type == TYPE_ITEM_POWER_UP.UP_EXP)
 		{
-			MasterData.ExpFrontMaster expFrontMaster = m_Uc.databaseSource as MasterData.ExpFrontMaster;
+			MasterData.ExpFrontMaster expFrontMaster = StaticMonoBehaviour<MasterDataManager>.instance.GetExpFrontByExpForNow(m_Uc.exp + m_ItemMaster.effect_value_1 * m_NumItemUse);
 			MasterData.ExpFrontMaster expFrontMaster2 = StaticMonoBehaviour<MasterDataManager>.instance.GetExpFrontByLevel(expFrontMaster.lv + 1);
 			Debug.Log("*** draw newExpData.lv : " + expFrontMaster.lv);
 			Debug.Log("*** draw newExpData.exp : " + expFrontMaster.exp);
@@ -415,7 +415,7 @@ public class PopupItemDetail : UIPopup
 		}
 		else
 		{
-			MasterData.ExpSkillMaster expSkillMaster = m_Uc.databaseSource as MasterData.ExpSkillMaster;
+			MasterData.ExpSkillMaster expSkillMaster = StaticMonoBehaviour<MasterDataManager>.instance.GetExpSkillByExpForNow(m_Sm.max_level, m_Uc.skill_exp + m_ItemMaster.effect_value_1 * m_NumItemUse);
 			MasterData.ExpSkillMaster expSkillByLevel = StaticMonoBehaviour<MasterDataManager>.instance.GetExpSkillByLevel(expSkillMaster.lv + 1);
 			Debug.Log("*** draw newExpSkill.lv : " + expSkillMaster.lv);
 			Debug.Log("*** draw newExpSkill.exp : " + expSkillMaster.exp);

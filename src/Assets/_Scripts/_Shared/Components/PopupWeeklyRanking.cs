@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using Friend = ApiData.Friend;
 
 /// <summary>
@@ -57,6 +58,29 @@ public class PopupWeeklyRanking : UIPopup
     //全フレンドのセットアッププロセス
     void SetupFriendList()
     {
+        // フレンドをハイスコア順に並べて順位をつける
+        m_RankingFriend = new List<ApiData.RankingFriend>();
+        foreach (ApiData.FriendSearchResult friend in StaticMonoBehaviour<UserDataManager>.instance.Proxy.FollowersList.OrderByDescending(f => f.high_score))
+        {
+            m_RankingFriend.Add(new ApiData.RankingFriend
+            {
+                user_id = friend.user_id,
+                name = friend.name,
+                rank = m_RankingFriend.Count + 1,
+                score = friend.high_score,
+                front_chara_id = friend.front_chara_id,
+                front_evolution = friend.evolution,
+            });
+        }
+
+        m_NumFriend.Value = m_RankingFriend.Count;
+        m_NoFriendNotice.SetActive(m_RankingFriend.Count == 0);
+        for (int i = 0; i < m_RankingFriend.Count; i++)
+        {
+            GameObject item = ResourceManager.LoadPrefab(FRIEND_LIST_PREFAB);
+            item.transform.SetParent(m_ContentScrollView, false);
+            item.GetComponent<EventRankListItem>().SetData(new EventRankListItemData(m_RankingFriend[i]), i);
+        }
         m_IsSetup = true;
     }
 

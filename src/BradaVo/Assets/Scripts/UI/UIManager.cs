@@ -11,6 +11,9 @@ public sealed class UIManager : MonoBehaviour {
 	private const string HEADER			 = "HeaderMenu";
 	private const string FOOTER_SHORTCUT = "FooterShortcut";
 
+	/// <summary>PopupCommon の "type"：OKボタンのみ（PopupCommon.Type.ALERT）</summary>
+	public const int TYPE_OK = 0;
+
 	[SerializeField] private GameObject	m_Popup;
 	[SerializeField] private GameObject	m_Overlay;
 	[SerializeField] private GameObject	m_Transition;

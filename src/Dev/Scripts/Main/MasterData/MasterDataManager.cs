@@ -368,6 +368,59 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 		return ret;
 	}
 
+	/// <summary>
+	/// キャラクターマスターを CharacterMaster の形で取得
+	/// </summary>
+	public CharacterMaster GetCharacterMasterByID(int id)
+	{
+		MasterCharcter chara = GetCharaById(id);
+		if (chara == null)
+		{
+			return null;
+		}
+
+		var ret = new CharacterMaster();
+		ret.id = chara.id;
+		ret.name = chara.name;
+		ret.description = chara.description;
+		ret.person_id = chara.person_id;
+		ret.rarity = chara.rarity;
+		ret.attribute = chara.attribute;
+		ret.attribution = chara.attribute;
+		ret.skill_id = chara.skill_id;
+		ret.base_max_level = chara.base_max_level;
+		ret.max_level = chara.base_max_level;
+		ret.base_hp = chara.base_hp;
+		ret.base_attack = chara.base_attack;
+		ret.base_recovery = chara.base_recovery;
+		return ret;
+	}
+
+	/// <summary>
+	/// スキルマスター（レベル毎の行）を 1 つの SkillMaster にまとめて取得
+	/// </summary>
+	public SkillMaster GetSkillMasterByID(int id)
+	{
+		List<MasterSkill> skills = GetSkillsById(id);
+		if (skills == null || skills.Count == 0)
+		{
+			return null;
+		}
+
+		var ret = new SkillMaster();
+		ret.name = skills[0].name;
+		ret.description = skills[0].description;
+		ret.max_level = skills.Max(x => x.lv);
+		// 効果量を # に置き換えた説明文
+		ret.power_text = skills[0].description.Replace(skills[0].effect_value.ToString(), "#");
+		foreach (MasterSkill skill in skills)
+		{
+			typeof(SkillMaster).GetProperty("lv" + skill.lv + "_charge").SetValue(ret, skill.turn, null);
+			typeof(SkillMaster).GetProperty("lv" + skill.lv + "_power").SetValue(ret, skill.effect_value, null);
+		}
+		return ret;
+	}
+
 	public MasterEnemy GetEnemyById(int id)
 	{
 		object itr = null;

@@ -66,6 +66,34 @@ public class EventRankListItem : EndlessListItem
 
     public void UpdateUI(int rank, int eventCoin, string _name, int frontCharaID, bool isFrontEvolution, int useID)
     {
+        txtName.text = _name;
+        score.forceSetValue(eventCoin);
+
+        // 1～3位は王冠、それ以降は順位の数字
+        rankNum.text = string.Empty;
+        if (rank == 1)
+        {
+            iconCrown.sprite = iconCrown1;
+        }
+        else if (rank == 2)
+        {
+            iconCrown.sprite = iconCrown2;
+        }
+        else if (rank == 3)
+        {
+            iconCrown.sprite = iconCrown3;
+        }
+        else
+        {
+            if (rank > 0)
+            {
+                rankNum.text = rank.ToString();
+            }
+            iconCrown.sprite = iconCrownOthers;
+        }
+
+        StaticMonoBehaviour<ResourceManager>.instance.SetupFrontThumbnailById(frontCharaID, isFrontEvolution, icon);
+        you.SetActive(useID == StaticMonoBehaviour<UserDataManager>.instance.Proxy.UserInfoData.user_id);
     }
 
     /// <summary>

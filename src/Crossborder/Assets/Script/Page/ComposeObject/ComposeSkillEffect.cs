@@ -55,7 +55,7 @@ public class ComposeSkillEffect : MonoBehaviour
 		{
 			if (expAdd == getExp)
 			{
-				UIManager.DrawShareMenu();
+				UIManager.DrawShareMenu(true);
 				CbEnd?.Invoke();
 			}
 			else

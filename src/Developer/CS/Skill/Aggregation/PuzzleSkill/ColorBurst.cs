@@ -23,5 +23,6 @@ public class ColorBurst : AttributeBridge
 		PrepareAttributeColor ();
 
 		List<Vector2> targetIndexs = PuzzleManager.instance.Processor.GetBombAffectedPieces (new Vector2 (-1, -1), PIECE_CATEGORY.NORMAL, PIECE_TYPE.COLOR, m_AttributeColor, false, true);
+		PieceUtils.DestroyPieceInList (targetIndexs, puzzleManager.SkillProcess.CoverUnaffctedPiece (true) + 1, true);
 	}
 }

@@ -22,6 +22,7 @@ public class FourBurst : SkillBridge
 	void FourAreaBurst()
 	{
 		var indexs = GetIndexs ();
+		PieceUtils.DestroyPieceInList ( indexs, Piece.DEFAULT_DRAW_ORDER, true );
 	}
 	
 	//-------------------------

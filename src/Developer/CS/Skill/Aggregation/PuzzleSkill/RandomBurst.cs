@@ -39,6 +39,7 @@ public class AreaLBurst : SkillBridge
 			var skillAffectPieces = PieceUtils.GetAreaSkillPieces (index, m_AreaType);
 			randIndexs = randIndexs.Union ( skillAffectPieces ).Distinct ().ToList ();
 		}
+		PieceUtils.DestroyPieceInList ( randIndexs, Piece.DEFAULT_DRAW_ORDER, true );
 	}
 	
 	//-------------------------

@@ -97,7 +97,7 @@ public class CharaWindow : UIPopup
         if (0 < m_MasterId)
         {
             // キャラクターマスタ
-            m_Cm = null;
+            m_Cm = MasterDataManager.instance.GetCharacterMasterByID(m_MasterId);
 
             // チュートリアル時にはマスターごとにダミーのキャラクターデータを作成する
             if (UserDataManager.instance.TutorialSystem.IsTutorialDone)
@@ -119,7 +119,7 @@ public class CharaWindow : UIPopup
                 m_Uc.evolve = 0;
             }
             // 表示スキル切り替え
-            m_Sm = new SkillMaster();
+            m_Sm = MasterDataManager.instance.GetSkillMasterByID(m_Cm.skill_id);
 
             // 表示ビュー切り替え
             m_Mode = m_Cm.type;
@@ -300,7 +300,7 @@ public class CharaWindow : UIPopup
     /// </summary>
     public void OnClickInfoSkill()
     {
-        m_Sm = new SkillMaster();
+        m_Sm = MasterDataManager.instance.GetSkillMasterByID(m_Cm.skill_id);
 
         Dictionary<string, object> _Data = new Dictionary<string, object>();
 

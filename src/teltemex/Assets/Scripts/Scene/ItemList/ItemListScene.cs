@@ -31,7 +31,7 @@ public class ItemListScene : SceneBase
 
         foreach (MasterData.ItemMaster Item in itemMaster)
         {
-            if(Item.enabled == 1) continue;
+            if(Item.enabled != 1) continue;
 
             var item = GameObject.Instantiate(_itemNodePrefab);
             var node = item.GetComponent<ItemNode>();

@@ -16,6 +16,7 @@ public class SkillBridge : SkillBase
 		
 	public override void Perform(NoParameterDel onSkillOver)
 	{
+		m_SkillAction();
 	}
 		
 	protected void HideCover(){

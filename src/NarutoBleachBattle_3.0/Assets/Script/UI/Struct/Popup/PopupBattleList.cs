@@ -73,7 +73,7 @@ public class PopupBattleList : UIPopup
         _Param["onClick"] = _OnSelect;
         _Param["sprite"] = _Banner;
 
-        _BattleWidget.GetComponent<BattleWidget>().Init(_Param);
+        _BattleWidget.GetComponent<BattleWidget>().Init(_Param, null);
     }
     /// <summary>
     /// 배너 다운로드

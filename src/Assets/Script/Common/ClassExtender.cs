@@ -1,0 +1,6 @@
+/// <summary>
+/// クラスの拡張
+/// </summary>
+namespace ClassExtender
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// ユーザーデータの定数
+/// </summary>
+namespace ConstantsUserData
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// 拡張メソッド
+/// </summary>
+namespace Extension
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// マスターデータ
+/// </summary>
+namespace Master
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// チュートリアル
+/// </summary>
+namespace Tutorial
+{
+}

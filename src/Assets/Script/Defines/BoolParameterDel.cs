@@ -1,0 +1,4 @@
+/// <summary>
+/// BoolParameterDel用デリゲート
+/// </summary>
+public delegate void BoolParameterDel (bool b);

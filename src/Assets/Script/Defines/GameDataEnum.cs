@@ -1,0 +1,6 @@
+/// <summary>
+/// ゲームデータの定義
+/// </summary>
+namespace GameDataEnum
+{
+}

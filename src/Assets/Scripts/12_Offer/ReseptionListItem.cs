@@ -1,0 +1,6 @@
+/// <summary>
+/// プレハブ ReseptionListItem（来たオファーの行）
+/// </summary>
+public class ReseptionListItem : ReceivedListItemHandler
+{
+}

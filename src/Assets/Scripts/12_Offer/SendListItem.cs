@@ -1,0 +1,6 @@
+/// <summary>
+/// プレハブ SendListItem（オファーを出せる友達の行）
+/// </summary>
+public class SendListItem : SendListItemHandler
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// プレハブ SendedListItem（出したオファーの行）
+/// </summary>
+public class SendedListItem : SendedListItemHandler
+{
+}

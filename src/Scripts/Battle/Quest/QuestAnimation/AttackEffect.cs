@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/**
+* 攻撃エフェクト
+* 属性ごとのエフェクトを子供に持ち、開始したら表示して時間で消える
+*/
+public class AttackEffect : QuestAnimeBase
+{
+    // 表示し続ける時間
+    public float effectTime = 0.5f;
+
+    // 属性ごとのエフェクト
+    private GameObject effect;
+
+    public void Update()
+    {
+        AnimeEndCheck();
+    }
+
+    /**
+    * 表示するエフェクトの設定
+    */
+    public void SetPrehab(GameObject prefab, AttackEffectFactory.AttackEffectID id)
+    {
+        effect = Instantiate(prefab, transform);
+        effect.name = id.ToString();
+        effect.SetActive(false);
+    }
+
+    /**
+    * 開始のオーバーライド
+    */
+    public override void AnimeStart()
+    {
+        isCountDown = true;
+        animeEndTime = effectTime;
+        effect.SetActive(true);
+        AnimationDestory(effectTime);
+    }
+}
