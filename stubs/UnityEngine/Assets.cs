@@ -191,6 +191,7 @@ namespace UnityEngine
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static Object[] LoadAll(string path, Type type)
         {
+            if (type == typeof(Sprite)) return Enumerable.Range(0, Engine.PlaceholderListLength).Select(i => (Object)Sprite.Placeholder(path + "/" + i)).ToArray();
             if (!typeof(TextAsset).IsAssignableFrom(type)) return new Object[0];
             var dir = Path.Combine(Folder, path);
             if (!Directory.Exists(dir)) return new Object[0];

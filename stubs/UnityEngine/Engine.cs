@@ -11,7 +11,7 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FrameStep = 1f / 30f;
-        internal const int MaxFillDepth = 3;
+        internal const int MaxFillDepth = 4;
         /// <summary>How many blank entries an array or list of objects that a scene or prefab would fill gets.</summary>
         public const int PlaceholderListLength = 10;
         static readonly List<GameObject> s_Roots = new List<GameObject>();

@@ -1,9 +1,10 @@
 // Stand-in for the Unity engine: UnityWebRequest and WWW over real HTTP (System.Net.Http), UnityEngine.Assertions,
-// and the Android bridge (no Android here: a class or method of the Java side is never found).
+// and the Android bridge (a Java class is found only where a stand-in of the same full name is loaded).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -240,22 +241,68 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
-    /// <summary>The Java side of Android is not here: every class and method is missing, as on a machine without the plug-in.</summary>
+    /// <summary>The Java side of Android: a Java class is found only when a loaded assembly holds a stand-in class of the same
+    /// full name (e.g. com.unity3d.player.UnityPlayer); Call, Get and their static forms reach that class's public members of
+    /// the same name. Any other class, method or field is missing, as on a machine without the plug-in.</summary>
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className); }
+        readonly Type m_Class;
+        readonly object m_Object;
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            m_Class = FindClass(className);
+            m_Object = Activator.CreateInstance(m_Class, args);
+        }
         protected AndroidJavaObject() { }
-        public void Call(string methodName, params object[] args) { throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName); }
-        public T Call<T>(string methodName, params object[] args) { throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName); }
-        public void CallStatic(string methodName, params object[] args) { throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName); }
-        public T CallStatic<T>(string methodName, params object[] args) { throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName); }
-        public T Get<T>(string fieldName) { throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName); }
-        public T GetStatic<T>(string fieldName) { throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName); }
+        internal AndroidJavaObject(Type javaClass, object javaObject) { m_Class = javaClass; m_Object = javaObject; }
+
+        internal static Type FindClass(string className)
+        {
+            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                var t = asm.GetType(className, false);
+                if (t != null) return t;
+            }
+            throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
+        }
+
+        object Invoke(string methodName, object[] args, bool isStatic)
+        {
+            var flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+            var m = m_Class?.GetMethods(flags).FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == args.Length);
+            if (m == null) throw new AndroidJavaException("java.lang.NoSuchMethodError: " + methodName);
+            try { return m.Invoke(isStatic ? null : m_Object, args); }
+            catch (TargetInvocationException e) { throw new AndroidJavaException(e.InnerException.ToString()); }
+        }
+
+        object Field(string fieldName, bool isStatic)
+        {
+            var flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
+            var f = m_Class?.GetField(fieldName, flags);
+            if (f != null) return f.GetValue(isStatic ? null : m_Object);
+            var p = m_Class?.GetProperty(fieldName, flags);
+            if (p != null) return p.GetValue(isStatic ? null : m_Object);
+            throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName);
+        }
+
+        static T Wrap<T>(object value)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject) && value != null && !(value is AndroidJavaObject))
+                return (T)(object)new AndroidJavaObject(value.GetType(), value);
+            return (T)value;
+        }
+
+        public void Call(string methodName, params object[] args) { Invoke(methodName, args, false); }
+        public T Call<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(methodName, args, false)); }
+        public void CallStatic(string methodName, params object[] args) { Invoke(methodName, args, true); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Wrap<T>(Invoke(methodName, args, true)); }
+        public T Get<T>(string fieldName) { return Wrap<T>(Field(fieldName, false)); }
+        public T GetStatic<T>(string fieldName) { return Wrap<T>(Field(fieldName, true)); }
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) { throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className); }
+        public AndroidJavaClass(string className) : base(FindClass(className), null) { }
     }
     public class AndroidJavaProxy
     {

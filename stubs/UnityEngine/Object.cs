@@ -491,7 +491,8 @@ namespace UnityEngine
         }
 
         /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists,
-        /// new serializable objects, and, for engine and game components, a fresh object carrying that component.</summary>
+        /// new serializable objects, blank assets, and, for engine and game components, a fresh object carrying that component
+        /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner).</summary>
         static object Placeholder(Type t, string name, GameObject owner)
         {
             if (t == typeof(Sprite)) return Sprite.Placeholder(name);
@@ -505,8 +506,9 @@ namespace UnityEngine
             if (owner.m_FillDepth >= Engine.MaxFillDepth || !(t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))) return null;
             var ct = t == typeof(GameObject) || typeof(Transform).IsAssignableFrom(t) ? t : Engine.Concrete(t);
             if (ct == null) return null;
-            var child = GameObject.MakePlaceholder(name, owner.transform);
-            child.m_FillDepth = owner.m_FillDepth + 1;
+            var holder = GameObject.MakePlaceholder(name, owner.transform);
+            var child = GameObject.MakePlaceholder(name, holder.transform);
+            holder.m_FillDepth = child.m_FillDepth = owner.m_FillDepth + 1;
             if (t == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(t)) return child.transform;
             return child.AddComponent(ct);
@@ -526,6 +528,8 @@ namespace UnityEngine
                     var items = new List<object>();
                     if (owner != null && typeof(Object).IsAssignableFrom(e))
                         for (int i = 0; i < Engine.PlaceholderListLength; i++) items.Add(Placeholder(e, f.Name + i, owner));
+                    else if (owner != null && IsSerializableClass(e))
+                        for (int i = 0; i < Engine.PlaceholderListLength; i++) { var item = Activator.CreateInstance(e); FillDefaults(item, owner); items.Add(item); }
                     items.RemoveAll(i => i == null);
                     if (t.IsArray) { var a = Array.CreateInstance(e, items.Count); for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i); v = a; }
                     else { var l = (IList)Activator.CreateInstance(t); foreach (var i in items) l.Add(i); v = l; }

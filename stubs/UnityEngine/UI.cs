@@ -355,7 +355,13 @@ namespace UnityEngine.UI
         public enum MovementType { Unrestricted, Elastic, Clamped }
         public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
-        public RectTransform content { get; set; }
+        RectTransform m_Content;
+        /// <summary>A scroll view made blank gets its content object on first use, as the scene's would be.</summary>
+        public RectTransform content
+        {
+            get { if (m_Content == null && gameObject.m_Placeholder) m_Content = (RectTransform)transform.Find("Content"); return m_Content; }
+            set { m_Content = value; }
+        }
         public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;

@@ -89,6 +89,18 @@ public sealed class GameRun : IDisposable
 
     public string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
+    /// <summary>A child by path, whose first step may name a serialized field of the owner (the object the scene wired there).</summary>
+    public static Transform Child(Component owner, string path)
+    {
+        var parts = path.Split(new[] { '/' }, 2);
+        System.Reflection.FieldInfo field = null;
+        for (var t = owner.GetType(); t != null && field == null; t = t.BaseType)
+            field = t.GetField(parts[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+        var value = field == null ? null : field.GetValue(owner);
+        var first = value is Component c ? c.transform : value is GameObject g ? g.transform : owner.transform.Find(parts[0]);
+        return parts.Length == 1 ? first : first.Find(parts[1]);
+    }
+
     public void Dispose()
     {
         Engine.Reset();

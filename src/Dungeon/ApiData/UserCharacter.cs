@@ -38,8 +38,6 @@ namespace ApiData
         public string insert_date { get; set; }
         /// <summary> 更新日時 </summary>
         public string update_date { get; set; }
-        /// <summary> 表示に使う元データ（経験値マスター） </summary>
-        public object databaseSource { get; set; }
 
         public UserCharacter()
         {

@@ -1,6 +1,4 @@
-/// <summary>
-/// 拡張メソッド
-/// </summary>
+// 拡張メソッド
 namespace Extension
 {
 }

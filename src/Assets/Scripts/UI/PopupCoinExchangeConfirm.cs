@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
-public class PopupCoinExchangeConfirm : UIPopup {
+public class PopupCoinExchange_Confirmation : UIPopup {
 
 	[SerializeField]
 	NumberManager m_Price;

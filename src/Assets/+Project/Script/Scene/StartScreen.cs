@@ -33,6 +33,8 @@ public class StartScreen : SceneBase
 			while (userData.IsBusy) yield return null;
 			userData.FetchTutorial(-1);
 			while (userData.IsBusy) yield return null;
+			StaticMonoBehaviour<ApiDataManager>.instance.FetchPuzzleLoad();
+			while (StaticMonoBehaviour<ApiDataManager>.instance.IsBusy) yield return null;
 			if (userData.TutorialSystem.IsTutorialDone)
 			{
 				SceneDirector.instance.NextScene(Scenes.MAIN);

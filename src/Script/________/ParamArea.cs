@@ -1,0 +1,6 @@
+/// <summary>
+/// エリアのパラメーター
+/// </summary>
+public class ParamArea
+{
+}

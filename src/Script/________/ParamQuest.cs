@@ -1,0 +1,6 @@
+/// <summary>
+/// クエストのパラメーター
+/// </summary>
+public class ParamQuest
+{
+}
