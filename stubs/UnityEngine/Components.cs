@@ -349,7 +349,13 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
+        Camera m_WorldCamera;
+        /// <summary>A canvas made blank draws with the main camera, as the scene's would.</summary>
+        public Camera worldCamera
+        {
+            get { if (m_WorldCamera == null && gameObject.m_Placeholder) m_WorldCamera = Camera.main; return m_WorldCamera; }
+            set { m_WorldCamera = value; }
+        }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }

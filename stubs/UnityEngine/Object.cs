@@ -452,10 +452,18 @@ namespace UnityEngine
             }
             return go;
         }
+        /// <summary>Copies the state of engine components (text, sprite, colour, references into the copy ...) as Unity copies what it serializes.</summary>
         static void CopyEngineState(Dictionary<object, object> map)
         {
-            foreach (var p in map)
-                if (p.Key is Behaviour b) ((Behaviour)p.Value).enabled = b.enabled;
+            foreach (var p in map.ToList())
+            {
+                if (!(p.Key is Component c) || c is Transform) continue;
+                if (c is Behaviour b) ((Behaviour)p.Value).enabled = b.enabled;
+                for (var t = c.GetType(); t != null && t.Assembly == typeof(Object).Assembly && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly && (f.FieldType.IsValueType || f.FieldType == typeof(string) || typeof(Object).IsAssignableFrom(f.FieldType) || IsSerializable(f.FieldType)))
+                            f.SetValue(p.Value, CopyValue(f.GetValue(c), map));
+            }
         }
 
         internal static void CopySerialized(object src, object dst, Dictionary<object, object> map)

@@ -38,6 +38,7 @@ public sealed class GameRun : IDisposable
         Copy(Path.Combine(Repo, "src", "Assets", "StreamingAssets"), Path.Combine(Assets, "StreamingAssets"));
         Copy(Path.Combine(AppContext.BaseDirectory, "data"), ServerData);
         GameServer.DataFolder = ServerData;
+        AudioManager.Loaded = false;
         Application.dataPath = Assets;
         Application.persistentDataPath = Path.Combine(Root, "Persistent");
         Engine.LogHandler = (type, text) => Log.Add(type + ": " + text);

@@ -18,24 +18,7 @@ public class SettingsTests
         CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
         game.Start(Scenes);
         Assert.True(Engine.RunUntil(() => Find<Main>() != null, 60f));
-        OnBadge(Find<Main>(), "_textPresentCount");
-        OnBadge(Find<Main>(), "_textMissionCount");
-        Assert.True(Engine.RunUntil(() => UIManager.GetHeaderMenuWithoutCreate() != null, 10f));
-        var header = UIManager.GetHeaderMenuWithoutCreate();
-        OnBadge(header, "playerGetExpEffect");
         game.Wait(5f);
-        // the header's Start may have hidden it with its effect before the badge was there
-        header.gameObject.SetActive(true);
-    }
-
-    /// <summary>In the prefabs a count or an effect sits on its own badge, which the code shows and hides; the blank
-    /// stand-in hangs it straight on its owner, so the test gives it its badge first.</summary>
-    static void OnBadge(object owner, string field)
-    {
-        var shown = (Component)Field(owner, field);
-        var badge = new GameObject(field + "Badge");
-        badge.transform.SetParent(shown.transform.parent, false);
-        shown.transform.SetParent(badge.transform, false);
     }
 
     static object Field(object owner, string name)
@@ -365,8 +348,6 @@ public class SettingsTests
             game.Start(Scenes);
             LayOutHomeTutorial("ようこそ", "クエストに行こう");
             Assert.True(Shown<Main>(60f));
-            OnBadge(Find<Main>(), "_textPresentCount");
-            OnBadge(Find<Main>(), "_textMissionCount");
             Assert.False(UserDataManager.instance.TutorialSystem.IsTutorialDone);
             // the stand-in's copy of the prefab does not carry its canvas's camera over
             Assert.True(Shown<TutorialSequence>(30f));

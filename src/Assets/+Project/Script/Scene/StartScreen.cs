@@ -24,7 +24,7 @@ public class StartScreen : SceneBase
 		StaticMonoBehaviour<MasterDataManager>.instance.MasterLoad();
 		m_State = SCENE_STATE.READY;
 
-		while (!StaticMonoBehaviour<MasterDataManager>.instance.IsReady) yield return null;
+		while (!StaticMonoBehaviour<MasterDataManager>.instance.IsReady || !AudioManager.Loaded) yield return null;
 
 		UserDataManager userData = StaticMonoBehaviour<UserDataManager>.instance;
 		if (CryptographicProtection.IsUserCreated())
