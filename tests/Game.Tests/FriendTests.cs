@@ -201,14 +201,14 @@ public class FriendTests
 
             Row(friend, "_followerEndlessList", "フレンド").OnClickItem();
             game.Wait(1f);
-            Assert.Null(Find<PopupFriendSearchedConfirm>());
+            Assert.Null(Find<PopupFriendSearch_Confirmation>());
 
             Row(friend, "_followerEndlessList", "フォロワー").OnClickItem();
-            Assert.True(Shown<PopupFriendSearchedConfirm>());
-            Assert.Equal("フォロワー", Text(Find<PopupFriendSearchedConfirm>(), "m_NameFriend"));
+            Assert.True(Shown<PopupFriendSearch_Confirmation>());
+            Assert.Equal("フォロワー", Text(Find<PopupFriendSearch_Confirmation>(), "m_NameFriend"));
             ServeFollowing(game, User(2, "E5F6G7H8", "フレンド", false, true, true), User(3, "I9J0K1L2", "フォロワー", false, true, true));
             ServeFollowers(game, 2, User(2, "E5F6G7H8", "フレンド", false, true, true), User(3, "I9J0K1L2", "フォロワー", false, true, true));
-            Click("PopupFriendSearchedConfirm.OnYES");
+            Click("PopupFriendSearch_Confirmation.OnYES");
             Assert.True(Shown<PopupCommon>());
             Assert.Equal("フレンド登録が完了しました", Message());
             Answer("OnOK");
@@ -266,27 +266,27 @@ public class FriendTests
             Click("PopupFriendSearch.OnSearch");
             game.Wait(1f);
             Assert.NotNull(Find<PopupFriendSearch>());
-            Assert.Null(Find<PopupFriendSearchResult>());
+            Assert.Null(Find<PopupFriendList>());
 
             Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField サーチ"));
             Click("PopupFriendSearch.OnSearch");
-            Assert.True(Shown<PopupFriendSearchResult>());
+            Assert.True(Shown<PopupFriendList>());
             game.Wait(2f);
-            var result = Find<PopupFriendSearchResult>();
+            var result = Find<PopupFriendList>();
             Assert.Equal("フレンド検索結果", Text(result, "m_TextTitle"));
             var row = ((GameObject)Field(result, "m_ListContentResultSearch")).transform.Find("5");
             Assert.Equal("サーチ", row.Find("name").GetComponent<Text>().text);
             Assert.Null(Find<PopupFriendSearch>());
 
             game.Serve("friend_search", "{\"api_return\":{\"count\":0,\"friends\":[]}}");
-            Click("PopupFriendSearchResult.OnClickReturn");
+            Click("PopupFriendList.OnClickReturn");
             Assert.True(Shown<PopupFriendSearch>());
-            Assert.True(Engine.RunUntil(() => Find<PopupFriendSearchResult>() == null, 10f));
+            Assert.True(Engine.RunUntil(() => Find<PopupFriendList>() == null, 10f));
             Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField だれか"));
             Click("PopupFriendSearch.OnSearch");
-            Assert.True(Shown<PopupFriendSearchResult>());
+            Assert.True(Shown<PopupFriendList>());
             game.Wait(2f);
-            Assert.Equal("検索内容に該当するユーザーが\n存在しません", Text(Find<PopupFriendSearchResult>(), "m_TextBody"));
+            Assert.Equal("検索内容に該当するユーザーが\n存在しません", Text(Find<PopupFriendList>(), "m_TextBody"));
         }
     }
 
@@ -304,12 +304,12 @@ public class FriendTests
             Assert.True(Shown<PopupFriendSearch>());
             Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField サーチ"));
             Click("PopupFriendSearch.OnSearch");
-            Assert.True(Shown<PopupFriendSearchResult>());
+            Assert.True(Shown<PopupFriendList>());
             game.Wait(2f);
-            Click("PopupFriendSearchResult.OnClickList 0");
+            Click("PopupFriendList.OnClickList 0");
             Assert.True(Shown<PopupCommon>());
             Assert.Equal("フレンドがいっぱいです", Message());
-            Assert.Null(Find<PopupFriendSearchedConfirm>());
+            Assert.Null(Find<PopupFriendSearch_Confirmation>());
         }
     }
 
@@ -353,7 +353,7 @@ public class FriendTests
         using (var game = new GameRun())
         {
             var popup = OpenOffers(game);
-            var send = OfferRow<SendListItemHandler>(popup, "m_FriendListContent");
+            var send = OfferRow<SendListItem>(popup, "m_FriendListContent");
             Assert.Equal("フレンド", Text(send, "txtName"));
             Assert.False(NoData(popup, 0).activeSelf);
             game.Serve("training_request_list", "{\"api_return\":[]}");
@@ -364,20 +364,20 @@ public class FriendTests
             game.Serve("training_request_list", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "training_request_list.json")));
             popup.SwitchList(1);
             game.Wait(2f);
-            var sended = OfferRow<SendedListItemHandler>(popup, "m_SendedListContent");
+            var sended = OfferRow<SendedListItem>(popup, "m_SendedListContent");
             Assert.Equal("師匠オファーを取り下げる", Text(sended, "txtOfferCansel"));
             Offer(sended, "ButtonCancel", "師匠オファーを取り下げます。\nよろしいですか？");
             Assert.False(NoData(popup, 1).activeSelf);
 
             popup.SwitchList(2);
             game.Wait(2f);
-            var received = OfferRow<ReceivedListItemHandler>(popup, "m_ReceivedListContent");
+            var received = OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent");
             Assert.Equal("弟子になる", Text(received, "txtOfferAccept"));
             Offer(received, "ButtonCancel", "弟子オファーをお断りします。\nよろしいですか？");
 
             popup.SwitchList(2);
             game.Wait(2f);
-            received = OfferRow<ReceivedListItemHandler>(popup, "m_ReceivedListContent");
+            received = OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent");
             game.Serve("training_relation_list", "{\"api_return\":[{\"friend_id\":2,\"name\":\"フレンド\",\"is_master\":true}]}");
             Offer(received, "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
             Assert.Equal("フレンド", StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList.Single().name);
@@ -394,7 +394,7 @@ public class FriendTests
             game.Wait(2f);
             game.Serve("training_relation_list", "{\"api_return\":[{\"friend_id\":2,\"name\":\"フレンド\",\"is_master\":true}]}");
             game.Serve("training_request_list", "{\"api_return\":[]}");
-            Offer(OfferRow<ReceivedListItemHandler>(popup, "m_ReceivedListContent"), "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
+            Offer(OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent"), "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
 
             popup.SwitchList(0);
             game.Wait(2f);

@@ -20,8 +20,4 @@ namespace ApiData
         /// <summary> 相手をフォローしている </summary>
         public bool following { get; set; }
     }
-
-    public class Friend
-    {
-    }
 }

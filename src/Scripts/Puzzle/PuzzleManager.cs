@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
-using GameDataConstants;
 
 /// <summary>
 /// パズルシーンの管理用スクリプト

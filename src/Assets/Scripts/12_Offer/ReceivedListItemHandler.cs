@@ -1,7 +1,7 @@
 using UnityEngine;
 using ApiData;
 
-public class ReceivedListItemHandler : OfferListItemHandler
+public class ReseptionListItem : OfferListItemHandler
 {
 	//===============================================================================
 	//

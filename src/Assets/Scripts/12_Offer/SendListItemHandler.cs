@@ -1,7 +1,7 @@
 using UnityEngine;
 using ApiData;
 
-public class SendListItemHandler : OfferListItemHandler
+public class SendListItem : OfferListItemHandler
 {
 	//===============================================================================
 	//

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ApiData;
 
-public class SendedListItemHandler : OfferListItemHandler
+public class SendedListItem : OfferListItemHandler
 {
 	//===============================================================================
 	//

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PopupFriendSearchResult : UIPopup
+public class PopupFriendList : UIPopup
 {
 	[SerializeField]
 	private GameObject m_ListContentResultSearch;

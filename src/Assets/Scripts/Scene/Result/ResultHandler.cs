@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using ApiData;
 using MasterData;
-using Tutorial;
 
 public class ResultHandler : SceneBase
 {

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Friend = ApiData.Friend;
 
 /// <summary>
 /// フレンド一覧を表示するポップアップ

@@ -1,5 +1,4 @@
 using PuzzleConstants;
-using ConstantsUserData;
 
 public class QuestSkillMenuWait : QuestComputeBase
 {

@@ -1,6 +1,0 @@
-/// <summary>
-/// クラスの拡張
-/// </summary>
-namespace ClassExtender
-{
-}

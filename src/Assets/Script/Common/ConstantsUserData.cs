@@ -1,6 +1,0 @@
-/// <summary>
-/// ユーザーデータの定数
-/// </summary>
-namespace ConstantsUserData
-{
-}

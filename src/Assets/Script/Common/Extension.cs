@@ -1,4 +1,0 @@
-// 拡張メソッド
-namespace Extension
-{
-}

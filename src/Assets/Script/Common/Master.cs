@@ -1,6 +1,0 @@
-/// <summary>
-/// マスターデータ
-/// </summary>
-namespace Master
-{
-}

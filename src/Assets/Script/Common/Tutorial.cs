@@ -1,6 +1,0 @@
-/// <summary>
-/// チュートリアル
-/// </summary>
-namespace Tutorial
-{
-}

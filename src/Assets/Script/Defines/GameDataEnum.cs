@@ -1,6 +1,0 @@
-/// <summary>
-/// ゲームデータの定義
-/// </summary>
-namespace GameDataEnum
-{
-}

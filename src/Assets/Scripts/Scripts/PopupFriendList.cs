@@ -1,6 +1,0 @@
-/// <summary>
-/// ポップアップ PopupFriendList（フレンド検索結果・フォロワーリスト）
-/// </summary>
-public class PopupFriendList : PopupFriendSearchResult
-{
-}
