@@ -116,8 +116,8 @@ public class CardTests
             Child(detail, "buttonSKillDetail").GetComponent<Button>().onClick.Invoke();
             game.Wait(1f);
             var rows = Made<SkillDetail>(Find<PopupSkillDetailList>(), "content");
-            Assert.Equal(new[] { "1", "2", "3" }, rows.Select(r => Label(r, "textLv")));
-            Assert.Equal(new[] { "4ターン", "3ターン", "2ターン" }, rows.Select(r => Label(r, "textSkillTurn")));
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, rows.Select(r => Label(r, "textLv")));
+            Assert.Equal(new[] { "4ターン", "3ターン", "2ターン", "2ターン", "2ターン", "2ターン" }, rows.Select(r => Label(r, "textSkillTurn")));
             Assert.Equal("敵に200のダメージ", Label(rows[1], "textSkillEffect"));
         }
     }
