@@ -11,9 +11,11 @@ namespace UnityEngine
     public static class Engine
     {
         public const float FrameStep = 1f / 30f;
-        internal const int MaxFillDepth = 4;
+        internal const int MaxFillDepth = 6;
         /// <summary>How many blank entries an array or list of objects that a scene or prefab would fill gets.</summary>
         public const int PlaceholderListLength = 10;
+        /// <summary>How many entries an array or list of serializable settings gets, unless it runs beside an array of objects.</summary>
+        public const int PlaceholderSettingsLength = 2;
         static readonly List<GameObject> s_Roots = new List<GameObject>();
         static readonly List<Component> s_ToStart = new List<Component>();
         static readonly List<Coroutine> s_Running = new List<Coroutine>();

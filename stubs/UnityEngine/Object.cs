@@ -498,9 +498,16 @@ namespace UnityEngine
             return v;
         }
 
-        /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists,
-        /// new serializable objects, blank assets, and, for engine and game components, a fresh object carrying that component
+        /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists
+        /// (an array of components that each carry a kind, a public enum, gets one per kind), new serializable objects, blank assets,
+        /// and, for engine and game components, a fresh object carrying that component
         /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner).</summary>
+        /// <summary>Whether the object has an array of scene objects, to which an array of settings beside it runs parallel.</summary>
+        static bool HasObjectArray(object target)
+        {
+            return Fields(target.GetType()).Any(f => f.FieldType.IsArray && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())));
+        }
+
         static object Placeholder(Type t, string name, GameObject owner)
         {
             if (t == typeof(Sprite)) return Sprite.Placeholder(name);
@@ -534,10 +541,18 @@ namespace UnityEngine
                 {
                     var e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                     var items = new List<object>();
-                    if (owner != null && typeof(Object).IsAssignableFrom(e))
+                    var kind = typeof(Component).IsAssignableFrom(e) ? Fields(e).FirstOrDefault(k => k.FieldType.IsEnum && k.IsPublic) : null;
+                    if (owner != null && kind != null)
+                        foreach (var value in Enum.GetValues(kind.FieldType))
+                        {
+                            var item = Placeholder(e, f.Name + value, owner);
+                            if (item != null) kind.SetValue(item, value);
+                            items.Add(item);
+                        }
+                    else if (owner != null && typeof(Object).IsAssignableFrom(e))
                         for (int i = 0; i < Engine.PlaceholderListLength; i++) items.Add(Placeholder(e, f.Name + i, owner));
                     else if (owner != null && IsSerializableClass(e))
-                        for (int i = 0; i < Engine.PlaceholderListLength; i++) { var item = Activator.CreateInstance(e); FillDefaults(item, owner); items.Add(item); }
+                        for (int i = 0, n = HasObjectArray(target) ? Engine.PlaceholderListLength : Engine.PlaceholderSettingsLength; i < n; i++) { var item = Activator.CreateInstance(e); FillDefaults(item, owner); items.Add(item); }
                     items.RemoveAll(i => i == null);
                     if (t.IsArray) { var a = Array.CreateInstance(e, items.Count); for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i); v = a; }
                     else { var l = (IList)Activator.CreateInstance(t); foreach (var i in items) l.Add(i); v = l; }

@@ -26,7 +26,12 @@ namespace UnityEngine
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public Transform root { get { var t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount { get { return m_Children.Count; } }
-        public Transform GetChild(int index) { return m_Children[index]; }
+        /// <summary>The child at an index; a blank object made for a scene or prefab makes the children asked for on first use.</summary>
+        public Transform GetChild(int index)
+        {
+            while (gameObject.m_Placeholder && index >= m_Children.Count && index >= 0) GameObject.MakePlaceholder("Child" + m_Children.Count, this);
+            return m_Children[index];
+        }
         public IEnumerator GetEnumerator() { return m_Children.ToList().GetEnumerator(); }
         internal IEnumerable<Transform> Children() { return m_Children.ToList(); }
         internal IEnumerable<Transform> Walk()
