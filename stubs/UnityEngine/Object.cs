@@ -117,7 +117,7 @@ namespace UnityEngine
         internal bool m_DontDestroy;
         internal bool m_InScene;
         internal bool m_Placeholder;
-        /// <summary>Made by GameObject.Find: it stands for the scene object of that name, so it answers GetComponent of a game type with the scene's only one.</summary>
+        /// <summary>A blank object found or made by GameObject.Find: it stands for the scene object of that name, so it answers GetComponent of a game type with the scene's only one.</summary>
         internal bool m_FoundByName;
         internal int m_FillDepth;
         Transform m_Transform;
@@ -242,16 +242,17 @@ namespace UnityEngine
             {
                 if (root.name == first)
                 {
-                    if (path == first) return root;
-                    return root.transform.Find(path.Substring(first.Length + 1)).gameObject;
+                    if (path == first) return Found(root);
+                    return Found(root.transform.Find(path.Substring(first.Length + 1)).gameObject);
                 }
                 foreach (var t in root.transform.Walk())
-                    if (t.gameObject.activeInHierarchy && t.name == first && path == first) return t.gameObject;
+                    if (t.gameObject.activeInHierarchy && t.name == first && path == first) return Found(t.gameObject);
             }
             var made = MakePlaceholder(first, null);
             made.m_FoundByName = true;
             return path == first ? made : made.transform.Find(path.Substring(first.Length + 1)).gameObject;
         }
+        static GameObject Found(GameObject go) { if (go.m_Placeholder) go.m_FoundByName = true; return go; }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
