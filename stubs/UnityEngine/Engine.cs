@@ -255,6 +255,24 @@ namespace UnityEngine
             }
             return s_TypeByName[name] = found;
         }
+        /// <summary>The subclass of a game component type that a blank template held by other components stands for: the one
+        /// whose name shares the longest start with a holder's (a FriendEndlessList's rows are FriendListItems).</summary>
+        internal static Type Specific(Type t, Type[] heldBy)
+        {
+            if (t == null || heldBy == null || IsEngineType(t)) return t;
+            Type best = t; int bestLength = 3;
+            foreach (var c in t.Assembly.GetTypes())
+            {
+                if (c.IsAbstract || !t.IsAssignableFrom(c) || c == t) continue;
+                foreach (var h in heldBy)
+                {
+                    int n = 0;
+                    while (n < c.Name.Length && n < h.Name.Length && c.Name[n] == h.Name[n]) n++;
+                    if (n > bestLength) { best = c; bestLength = n; }
+                }
+            }
+            return best;
+        }
         internal static bool IsEngineType(Type t) { return t.Assembly == typeof(Engine).Assembly; }
         internal static Type Concrete(Type t)
         {

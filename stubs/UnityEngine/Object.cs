@@ -120,6 +120,8 @@ namespace UnityEngine
         /// <summary>A blank object found or made by GameObject.Find: it stands for the scene object of that name, so it answers GetComponent of a game type with the scene's only one.</summary>
         internal bool m_FoundByName;
         internal int m_FillDepth;
+        /// <summary>For a blank object made for a field: the component types holding the field, nearest first (a list's row template names its rows).</summary>
+        internal Type[] m_HeldBy;
         Transform m_Transform;
 
         public GameObject() : this("New Game Object") { }
@@ -187,7 +189,7 @@ namespace UnityEngine
                 if (existing.Length == 1) return (Component)existing[0];
             }
             if (c == null && m_Placeholder && typeof(Component).IsAssignableFrom(type) && Engine.Concrete(type) != null)
-                c = AddComponent(Engine.Concrete(type));
+                c = AddComponent(Engine.Specific(Engine.Concrete(type), m_HeldBy));
             return c;
         }
         public Component GetComponent(string type) { return All().FirstOrDefault(x => x.GetType().Name == type); }
@@ -435,6 +437,7 @@ namespace UnityEngine
             go.m_ActiveSelf = src.m_ActiveSelf;
             go.m_Placeholder = src.m_Placeholder;
             go.m_FillDepth = src.m_FillDepth;
+            go.m_HeldBy = src.m_HeldBy;
             go.tag = src.tag; go.layer = src.layer;
             map[src] = go; map[src.transform] = go.transform;
             go.transform.CopyFrom(src.transform);
@@ -499,17 +502,13 @@ namespace UnityEngine
             return v;
         }
 
-        /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists
-        /// (an array of components that each carry a kind, a public enum, gets one per kind), new serializable objects, blank assets,
-        /// and, for engine and game components, a fresh object carrying that component
-        /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner).</summary>
         /// <summary>Whether the object has an array of scene objects, to which an array of settings beside it runs parallel.</summary>
         static bool HasObjectArray(object target)
         {
             return Fields(target.GetType()).Any(f => f.FieldType.IsArray && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())));
         }
 
-        static object Placeholder(Type t, string name, GameObject owner)
+        static object Placeholder(Type t, string name, GameObject owner, Type[] heldBy = null)
         {
             if (t == typeof(Sprite)) return Sprite.Placeholder(name);
             if (typeof(ScriptableObject).IsAssignableFrom(t)) return t.IsAbstract ? null : ScriptableObject.CreateInstance(t);
@@ -525,13 +524,19 @@ namespace UnityEngine
             var holder = GameObject.MakePlaceholder(name, owner.transform);
             var child = GameObject.MakePlaceholder(name, holder.transform);
             holder.m_FillDepth = child.m_FillDepth = owner.m_FillDepth + 1;
+            child.m_HeldBy = heldBy;
             if (t == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(t)) return child.transform;
             return child.AddComponent(ct);
         }
 
+        /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists
+        /// (an array of components that each carry a kind, a public enum, gets one per kind), new serializable objects, blank assets,
+        /// and, for engine and game components, a fresh object carrying that component
+        /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner).</summary>
         internal static void FillDefaults(object target, GameObject owner = null)
         {
+            var heldBy = target is Component && owner != null ? new[] { target.GetType() }.Concat(owner.m_HeldBy ?? new Type[0]).ToArray() : null;
             foreach (var f in Fields(target.GetType()))
             {
                 if (f.GetValue(target) != null && !(f.GetValue(target) is Object uo && !uo)) continue;
@@ -546,12 +551,12 @@ namespace UnityEngine
                     if (owner != null && kind != null)
                         foreach (var value in Enum.GetValues(kind.FieldType))
                         {
-                            var item = Placeholder(e, f.Name + value, owner);
+                            var item = Placeholder(e, f.Name + value, owner, heldBy);
                             if (item != null) kind.SetValue(item, value);
                             items.Add(item);
                         }
                     else if (owner != null && typeof(Object).IsAssignableFrom(e))
-                        for (int i = 0; i < Engine.PlaceholderListLength; i++) items.Add(Placeholder(e, f.Name + i, owner));
+                        for (int i = 0; i < Engine.PlaceholderListLength; i++) items.Add(Placeholder(e, f.Name + i, owner, heldBy));
                     else if (owner != null && IsSerializableClass(e))
                         for (int i = 0, n = HasObjectArray(target) ? Engine.PlaceholderListLength : Engine.PlaceholderSettingsLength; i < n; i++) { var item = Activator.CreateInstance(e); FillDefaults(item, owner); items.Add(item); }
                     items.RemoveAll(i => i == null);
@@ -559,7 +564,7 @@ namespace UnityEngine
                     else { var l = (IList)Activator.CreateInstance(t); foreach (var i in items) l.Add(i); v = l; }
                 }
                 else if (IsSerializableClass(t)) { v = Activator.CreateInstance(t); FillDefaults(v, owner); }
-                else if (owner != null && typeof(Object).IsAssignableFrom(t)) v = Placeholder(t, f.Name, owner);
+                else if (owner != null && typeof(Object).IsAssignableFrom(t)) v = Placeholder(t, f.Name, owner, heldBy);
                 if (v != null) f.SetValue(target, v);
             }
         }
