@@ -1,44 +1,359 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+/// <summary>The quest (jobs 10, 12, 13) and the tutorial quest (job 14): list to battle, the battle rules, finish and result.</summary>
 public class QuestTests
 {
-    readonly ITestOutputHelper output;
-    public QuestTests(ITestOutputHelper output) { this.output = output; }
+    static readonly string[] Scenes = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
 
-    static readonly string[] Scenes = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "scenes.txt"));
+    // The party of the default data: attack / recovery of the user's characters 1 (SPEED), 2 (TECHNIQUE), 3 (WISE).
+    const int HP = 650 + 730 + 600;
+    const int RECOVERY = 58 + 62 + 60;
 
+    /// <summary>A known user (tutorial done) at home.</summary>
     static void Home(GameRun game)
     {
         PlayerPrefs.SetString("user_id", "1");
         game.Start(Scenes);
-        Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<Main>() != null, 60f));
+        Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Main>() != null, 60f));
         game.Wait(3f);
     }
 
+    /// <summary>Calls a handler as its button would.</summary>
+    static void Click(string target)
+    {
+        Assert.StartsWith("ok", Player.Command("click " + target));
+    }
+
+    static DungeonProcess Dungeon { get { return PuzzleManager.instance.DungeonProcess; } }
+
+    static bool InState(string name)
+    {
+        return PuzzleManager.instance != null && Dungeon.StateMachine != null && Dungeon.StateMachine.Name == name;
+    }
+
+    /// <summary>From home through the quest list: the normal quest, its area, a stage (newest first) and the party popup.</summary>
+    static void StageList(GameRun game)
+    {
+        Home(game);
+        Click("Main.OnQuest");
+        game.Wait(4f);
+        Click("QuestListScene.OnClickQuest ItemQuest");
+        game.Wait(2f);
+        Click("EndlessListItem.OnClickItem");
+        game.Wait(3f);
+    }
+
+    /// <summary>Starts the first stage listed (stage 2 of the default data) and waits for the player's first move.</summary>
+    static DungeonProcess Battle(GameRun game)
+    {
+        StageList(game);
+        Click("ItemStage.OnButtonClick");
+        game.Wait(3f);
+        Click("PopupPuzzleStart.OnOK");
+        Assert.True(Engine.RunUntil(() => InState("inputWait"), 60f));
+        return Dungeon;
+    }
+
+    /// <summary>The board reports a turn's matches; the turn runs until input is awaited again (or the quest stops).</summary>
+    static void Turn(GameRun game, int combo, params (PIECE_TYPE type, int count)[] pieces)
+    {
+        var pm = PuzzleManager.instance;
+        foreach (var p in pieces) pm.MatchProcessor.DestroyedPiecesType[p.type] = p.count;
+        for (int i = 0; i < combo; i++) pm.ComboProcessor.AddComboCount();
+        pm.Processor.CallMatchFuntion();
+        Assert.True(Engine.RunUntil(() => !InState("inputWait"), 5f));
+        Assert.True(Engine.RunUntil(() => InState("inputWait") || Dungeon.isQuestEnd, 30f));
+    }
+
+    /// <summary>What the Text held in a component's field shows.</summary>
+    static string TextOf(Component owner, string field)
+    {
+        var f = owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+        return ((UnityEngine.UI.Text)f.GetValue(owner)).text;
+    }
+
+    static List<int> EnemyHp(DungeonProcess dungeon)
+    {
+        return dungeon.GetEnemyHolder().icons.Select(e => e.hp).ToList();
+    }
+
     [Fact]
-    public void Explore()
+    public void TheQuestListLeadsThroughTheStagesAndThePartyToTheBattle()
     {
         using (var game = new GameRun())
         {
-            try
+            StageList(game);
+            var stages = UnityEngine.Object.FindObjectsOfType<ItemStage>().Select(s => s.data.stage.name).ToList();
+            Assert.Equal(new[] { "はじまりの森 2", "はじまりの森 1" }, stages);
+
+            Click("ItemStage.OnButtonClick");
+            game.Wait(3f);
+            var popup = UnityEngine.Object.FindObjectOfType<PopupPuzzleStart>();
+            Assert.Equal("合計HP:" + HP, TextOf(popup, "_textTotalHp"));
+            Assert.Equal("合計回復力:" + RECOVERY, TextOf(popup, "_textTotalRec"));
+
+            Click("PopupPuzzleStart.OnOK");
+            Assert.True(Engine.RunUntil(() => InState("inputWait"), 60f));
+            Assert.Equal(2, PuzzleDataManager.startQuestParam.stage_id);
+            Assert.Equal(new List<int> { 300, 300 }, EnemyHp(Dungeon));
+            Assert.Equal(HP, Dungeon.GetHolder().hp);
+        }
+    }
+
+    [Fact]
+    public void ASkipTicketOnAStageWithEveryMissionClearedGoesStraightToTheResult()
+    {
+        using (var game = new GameRun())
+        {
+            game.Serve("stage_mission", @"{""api_return"": {""drop_piece"": {""character_id"": 1, ""name"": ""アカネのかけら""}, ""clear_missoin_id"": [1, 2, 3],
+ ""complete_reward"": {""obj_kind"": 1, ""obj_id"": 0, ""obj_value"": 10}, ""first_reward"": {""obj_kind"": 2, ""obj_id"": 0, ""obj_value"": 500}}}");
+            StageList(game);
+            Click("ItemStage.OnButtonClick");
+            game.Wait(3f);
+            Click("PopupPuzzleStart.OnUseTicket");
+            game.Wait(1f);
+            Assert.Equal("3", TextOf(UnityEngine.Object.FindObjectOfType<PopupSkipTicket>(), "_textCount"));
+            Click("PopupSkipTicket.OnButtonClickYes");
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
+            var result = UnityEngine.Object.FindObjectOfType<ResultHandler>();
+            Assert.True(Engine.RunUntil(() => TextOf(result, "_textAddCoin") == "120", 15f));
+            Assert.Equal("はじまりの森 2", TextOf(result, "_textStage"));
+            Assert.Null(PuzzleManager.instance);
+        }
+    }
+
+    [Fact]
+    public void EachHeroHitsWithItsColourTheComboAndTheAttributeMatchUp()
+    {
+        using (var game = new GameRun())
+        {
+            var dungeon = Battle(game);
+            ParameterManager.instance.paramPuzzle.magPieceDestory = 20;
+            ParameterManager.instance.paramPuzzle.magCombo = 0.1f;
+
+            // BLUE x3 for the SPEED hero (130, resisted x0.5), GREEN x4 for the TECHNIQUE hero (146, +20% for the
+            // fourth piece), no YELLOW for the WISE one; two combos (+20%). Each hero picks the weakest living enemy.
+            Turn(game, 2, (PIECE_TYPE.BLUE, 3), (PIECE_TYPE.GREEN, 4));
+            Assert.Equal(new List<int> { 300 - 78 - 210, 300 }, EnemyHp(dungeon));
+
+            // Nobody attacked yet (first attack on turn 2), the skill turns counted down.
+            Assert.Equal(HP, dungeon.GetHolder().hp);
+            Assert.Equal(new[] { 3, 3, 3 }, dungeon.GetHolder().icons.Select(i => i.skillActiveTurn));
+            Assert.Equal(2, dungeon.TurnCount);
+            var saved = dungeon.saveData.charaSaveDataList.enemy_list_data;
+            Assert.Equal(EnemyHp(dungeon), dungeon.GetEnemyHolder().icons.Select(e => saved.First(s => s.wave_index == 0 && s.position_index == e.positionIndex).hp));
+        }
+    }
+
+    /// <summary>Enemy 1 (POWER) hits the whole party for 700 every turn; enemy 2 is the boss of wave 2.</summary>
+    static void Ogre(GameRun game)
+    {
+        game.Write("StreamingAssets/AssetBundles/master_data/mst_enemy.json", @"[
+ {""id"": 1, ""name"": ""オーガ"", ""hp"": 5000, ""coin"": 10, ""chara_id"": 101, ""attribute"": 0, ""evolution"": 0, ""attack"": 700, ""start_turn"": 1, ""attack_cycle"": 1, ""drop_id"": 0, ""drop_probability"": 0},
+ {""id"": 2, ""name"": ""ボス"", ""hp"": 600, ""coin"": 20, ""chara_id"": 102, ""attribute"": 3, ""evolution"": 0, ""attack"": 60, ""start_turn"": 3, ""attack_cycle"": 3, ""drop_id"": 0, ""drop_probability"": 0}
+]");
+        game.Serve("puzzle_start", @"{""api_return"": {""chara"": [{""id"": 1}, {""id"": 2}, {""id"": 3}],
+ ""enemy"": {""1"": [{""id"": 1, ""is_boss"": false, ""drop"": false}], ""2"": [{""id"": 2, ""is_boss"": true, ""drop"": false}]}}}");
+    }
+
+    [Fact]
+    public void PinkHealsThePartyEnemiesStrikeOnTheirTurnAndADefeatOffersAContinue()
+    {
+        using (var game = new GameRun())
+        {
+            Ogre(game);
+            var dungeon = Battle(game);
+            var party = dungeon.GetHolder();
+            ParameterManager.instance.paramPuzzle.magHeel = 50;
+
+            Turn(game, 0);
+            Assert.Equal(HP - 700, party.hp);
+
+            // PINK x5: the party's total recovery +50% per piece over three, before the enemy strikes again
+            Turn(game, 0, (PIECE_TYPE.PINK, 5));
+            Assert.Equal(HP - 700 + RECOVERY * 2 - 700, party.hp);
+
+            Turn(game, 0);
+            Turn(game, 0);
+            Assert.Equal(0, party.hp);
+            Assert.True(dungeon.isPlayerDead);
+            game.Wait(1f);
+
+            // continue: 20 diamonds (the user has 150), full HP, the same wave goes on
+            Click("PopupContinue.OnYes");
+            Assert.True(Engine.RunUntil(() => InState("inputWait"), 10f));
+            Assert.Equal(HP, party.hp);
+            Assert.Equal(80, UserDataManager.instance.Proxy.UserInfoData.diamond);
+            Assert.Equal(0, dungeon.WaveIndex);
+
+            // no continue this time: the quest is lost and home comes back
+            for (int i = 0; i < 3; i++) Turn(game, 0);
+            game.Wait(1f);
+            Click("PopupContinue.OnNo");
+            game.Wait(0.5f);
+            Click("PopupConfirmNoContinue.OnYes");
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Main>() != null, 30f));
+            Assert.False(UserDataManager.instance.Proxy.IsRestorationData);
+        }
+    }
+
+    [Fact]
+    public void ClearingTheWavesFinishesTheQuestAndTheResultCountsItUp()
+    {
+        using (var game = new GameRun())
+        {
+            var dungeon = Battle(game);
+            ParameterManager.instance.paramPuzzle.magPieceDestory = 100;
+
+            // wave 1 of 2: both enemies fall and the boss wave comes
+            Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.GREEN, 13));
+            Assert.Equal(1, dungeon.WaveIndex);
+            Assert.Equal(new List<int> { 600 }, EnemyHp(dungeon));
+            Assert.True(dungeon.GetEnemyHolder().icons[0].IsBoss);
+
+            // the boss wave is the last: the quest is cleared and sent, and the result follows
+            Turn(game, 0, (PIECE_TYPE.BLUE, 13));
+            Assert.True(dungeon.isQuestEnd);
+            Assert.False(dungeon.isPlayerDead);
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
+            var result = UnityEngine.Object.FindObjectOfType<ResultHandler>();
+            Assert.True(Engine.RunUntil(() => TextOf(result, "_textAddCoin") == "120", 15f));
+            Assert.Equal("はじまりの森", TextOf(result, "_textArea"));
+            Assert.Equal("はじまりの森 2", TextOf(result, "_textStage"));
+
+            // OK: the first-clear reward, then back to the same quest's stage list
+            Click("ResultHandler.OnOk");
+            game.Wait(1f);
+            Click("PopupGetItem.OnClick_Back");
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<QuestListScene>() != null, 30f));
+            game.Wait(5f);
+            Assert.Contains("はじまりの森 2", UnityEngine.Object.FindObjectsOfType<ItemStage>().Select(i => i.data.stage.name));
+        }
+    }
+
+    [Fact]
+    public void GivingUpFromThePauseMenuDropsTheSaveAndReturnsToTheStageList()
+    {
+        using (var game = new GameRun())
+        {
+            Battle(game);
+            Click("QuestPuzzleHeader.OnClickMenu");
+            game.Wait(1f);
+            Assert.Equal("1/2", TextOf(UnityEngine.Object.FindObjectOfType<PopupPause>(), "m_Wave"));
+            Click("PopupPause.OnYES");
+            game.Wait(1f);
+            Click("PopupConfirmGiveUp.OnClick_Yes");
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<QuestListScene>() != null, 30f));
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ItemStage>().Length == 2, 15f));
+            Assert.Equal(0, UserDataManager.instance.Proxy.PuzzleLoad.status);
+        }
+    }
+
+    [Fact]
+    public void AnInterruptedQuestResumesFromItsSaveInTheBossWave()
+    {
+        using (var game = new GameRun())
+        {
+            // the save of a quest left in wave 2 of 2 after turn 3: the party at 500 HP, the boss at 250
+            var save = new PuzzleSaveData
             {
-                Home(game);
-                var stage = new ApiData.Stage { event_id = 1, quest_id = 1, stage_id = 1, difficulty = 0, stamina = 5, name = "x", wave = new List<ApiData.Wave>() };
-                PuzzleDataManager.StartPuzzle(GameType.DEFAULT, new StageListItemData { stage = stage });
-                game.Wait(2f);
-                output.WriteLine(Player.Command("click PopupPuzzleStart.OnOK"));
-                game.Wait(15f);
-                output.WriteLine(Player.Dump());
-            }
-            finally
+                turn_count = 3, wave_index = 1, player_hp = 500,
+                piece_type_list = Enumerable.Range(0, 49).Select(i => (i % 7 + i / 7 * 2) % 4).ToList(),
+                piece_category_list = Enumerable.Repeat(0, 49).ToList(),
+                event_id = 1, difficulty = 0, quest_id = 1, stage_id = 1,
+                skill_log = new Dictionary<int, int> { { 1, 1 }, { 2, 0 }, { 3, 0 } },
+                charaSaveDataList = new CharaSaveDataList
+                {
+                    chara_list_data = new List<CharaSaveData>
+                    {
+                        new CharaSaveData { master_id = 1, position_index = 0, skill_active_turn = 0 },
+                        new CharaSaveData { master_id = 2, position_index = 1, skill_active_turn = 2 },
+                        new CharaSaveData { master_id = 3, position_index = 2, skill_active_turn = 2 },
+                    },
+                    enemy_list_data = new List<EnemySaveData>
+                    {
+                        new EnemySaveData { wave_index = 0, position_index = 0, master_id = 1, hp = 0, active_turn = 1, is_drop = true },
+                        new EnemySaveData { wave_index = 0, position_index = 1, master_id = 1, hp = 0, active_turn = 1 },
+                        new EnemySaveData { wave_index = 1, position_index = 0, master_id = 2, hp = 250, active_turn = 1, is_boss = true },
+                    },
+                },
+            };
+            save.UpdatePuzzleLog(new PuzzleLog());
+            var data = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "puzzle_save_data", save.Pack() } });
+            game.Serve("puzzle_load", MiniJSON.Json.Serialize(new Dictionary<string, object> {
+                { "api_return", new Dictionary<string, object> { { "status", 1 }, { "data", data } } } }));
+            game.Serve("login_bonus", @"{""api_return"": []}");
+
+            // home offers to resume it
+            Home(game);
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupConfirmRestartPuzzle>() != null, 30f));
+            Click("PopupConfirmRestartPuzzle.OnYES");
+            Assert.True(Engine.RunUntil(() => InState("inputWait"), 60f));
+
+            var dungeon = Dungeon;
+            Assert.Equal(1, dungeon.WaveIndex);
+            Assert.Equal(500, dungeon.GetHolder().hp);
+            Assert.Equal(new List<int> { 250 }, EnemyHp(dungeon));
+            Assert.True(dungeon.GetHolder().icons[0].IsSkillOK());
+            Assert.Equal(1, PuzzleDataManager.startQuestParam.stage_id);
+
+            // the boss falls to the next hit and the quest is cleared as if never left
+            ParameterManager.instance.paramPuzzle.magPieceDestory = 100;
+            Turn(game, 0, (PIECE_TYPE.BLUE, 13));
+            Assert.True(dungeon.isQuestEnd);
+            Assert.Equal(1, dungeon.QuestLog.SkillLog[1]);
+            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
+        }
+    }
+
+    [Fact]
+    public void TheTutorialQuestGuidesThroughItsThreeWavesToTheResult()
+    {
+        using (var game = new GameRun())
+        {
+            // a user who has made an account and stands before the tutorial quest
+            game.Serve("user_tutorial", @"{""api_return"": {""step"": 4, ""sub_step"": 0}}");
+            // the last member's skill (character 3) strikes every enemy for 1000; the others burst one line of the board
+            game.Write("StreamingAssets/AssetBundles/master_data/mst_skill.json", "[" + string.Join(",", Enumerable.Range(1, 5).SelectMany(id => Enumerable.Range(1, 6).Select(lv =>
+                "{\"id\":" + id + ",\"lv\":" + lv + ",\"type\":" + (id == 3 ? 5 : 1) + ",\"category\":" + (id == 3 ? 2 : 1) + ",\"name\":\"スキル" + id
+                + "\",\"description\":\"\",\"turn\":4,\"effect_value\":" + (id == 3 ? 1000 : 1) + ",\"icon\":" + id + "}"))) + "]");
+            PlayerPrefs.SetString("user_id", "1");
+            game.Start(Scenes);
+            Assert.True(Engine.RunUntil(() => InState("waveFirstStart") || InState("inputWait"), 60f));
+            Assert.True(Dungeon.IsTutorial());
+            Assert.Equal(4, Dungeon.GetHolder().icons.Count);
+
+            // tap through each guide; when a guide asks for a match, the board makes one
+            var proxy = UserDataManager.instance.Proxy;
+            int lastSubStep = 0, lastWave = 0;
+            Assert.True(Engine.RunUntil(() =>
             {
-                foreach (var l in game.Log) output.WriteLine(l);
-            }
+                lastSubStep = Math.Max(lastSubStep, proxy.TutorialSubStep);
+                // the server keeps the step it was last sent
+                game.Serve("user_tutorial", "{\"api_return\": {\"step\": 4, \"sub_step\": " + proxy.TutorialSubStep + "}}");
+                if (PuzzleManager.instance != null) lastWave = Dungeon.WaveIndex;
+                var guide = UnityEngine.Object.FindObjectsOfType<PopupTutorial>().FirstOrDefault(p => p.isActiveAndEnabled);
+                if (InState("skillMenuWait")) { if (!Dungeon.GetHolder().skillMenu.IsOK) Dungeon.GetHolder().skillMenu.OnOk(); }
+                else if (guide != null) guide.OnClick_OK();
+                else if (PuzzleManager.instance != null && PuzzleManager.instance.Processor.CallMatchFuntion != null && (InState("inputWait") || InState("acceptPuzzle")))
+                {
+                    foreach (var type in new[] { PIECE_TYPE.RED, PIECE_TYPE.BLUE, PIECE_TYPE.GREEN, PIECE_TYPE.YELLOW })
+                        PuzzleManager.instance.MatchProcessor.DestroyedPiecesType[type] = 3;
+                    PuzzleManager.instance.Processor.CallMatchFuntion();
+                }
+                return UnityEngine.Object.FindObjectOfType<ResultHandler>() != null;
+            }, 120f));
+            Assert.Equal(7, lastSubStep);
+            Assert.Equal(2, lastWave);
+            var result = UnityEngine.Object.FindObjectOfType<ResultHandler>();
+            Assert.True(Engine.RunUntil(() => TextOf(result, "_textArea") == "チュートリアル", 15f));
+            Assert.Equal("チュートリアル", TextOf(result, "_textStage"));
+            Assert.Equal(120, proxy.PuzzleFinish.coin);
         }
     }
 }

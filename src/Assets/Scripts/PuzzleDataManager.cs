@@ -271,6 +271,7 @@ public class PuzzleDataManager {
         }
         else
         {
+            startQuestParam = new TargetQueset{event_id = stage.event_id, difficulty = stage.difficulty , quest_id = stage.quest_id, stage_id = stage.stage_id  };
             StaticMonoBehaviour<UserDataManager>.instance.FetchPuzzleSkip(stage.event_id, stage.quest_id, stage.stage_id, stage.difficulty);
         }
         //if we are in a special assist dungeon,

@@ -23,7 +23,6 @@ public class AttackEffect : QuestAnimeBase
     public void SetPrehab(GameObject prefab, AttackEffectFactory.AttackEffectID id)
     {
         effect = Instantiate(prefab, transform);
-        effect.name = id.ToString();
         effect.SetActive(false);
     }
 

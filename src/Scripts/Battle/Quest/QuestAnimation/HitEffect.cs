@@ -23,7 +23,6 @@ public class HitEffect : QuestAnimeBase
     public void SetPrehab(GameObject prefab, HitEffectFactory.HitEffectID id)
     {
         effect = Instantiate(prefab, transform);
-        effect.name = id.ToString();
         effect.SetActive(false);
     }
 
