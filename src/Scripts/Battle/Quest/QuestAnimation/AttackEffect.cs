@@ -1,39 +1,6 @@
-using UnityEngine;
-
 /**
-* 攻撃エフェクト
-* 属性ごとのエフェクトを子供に持ち、開始したら表示して時間で消える
+* 攻撃エフェクト（属性ごと）
 */
-public class AttackEffect : QuestAnimeBase
+public class AttackEffect : QuestEffect<AttackEffectFactory.AttackEffectID>
 {
-    // 表示し続ける時間
-    public float effectTime = 0.5f;
-
-    // 属性ごとのエフェクト
-    private GameObject effect;
-
-    public void Update()
-    {
-        AnimeEndCheck();
-    }
-
-    /**
-    * 表示するエフェクトの設定
-    */
-    public void SetPrehab(GameObject prefab, AttackEffectFactory.AttackEffectID id)
-    {
-        effect = Instantiate(prefab, transform);
-        effect.SetActive(false);
-    }
-
-    /**
-    * 開始のオーバーライド
-    */
-    public override void AnimeStart()
-    {
-        isCountDown = true;
-        animeEndTime = effectTime;
-        effect.SetActive(true);
-        AnimationDestory(effectTime);
-    }
 }

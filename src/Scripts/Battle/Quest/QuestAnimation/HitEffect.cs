@@ -1,39 +1,6 @@
-using UnityEngine;
-
 /**
-* ヒットエフェクト
-* 属性相性ごとのエフェクトを子供に持ち、開始したら表示して時間で消える
+* ヒットエフェクト（属性相性ごと）
 */
-public class HitEffect : QuestAnimeBase
+public class HitEffect : QuestEffect<HitEffectFactory.HitEffectID>
 {
-    // 表示し続ける時間
-    public float effectTime = 0.5f;
-
-    // 相性ごとのエフェクト
-    private GameObject effect;
-
-    public void Update()
-    {
-        AnimeEndCheck();
-    }
-
-    /**
-    * 表示するエフェクトの設定
-    */
-    public void SetPrehab(GameObject prefab, HitEffectFactory.HitEffectID id)
-    {
-        effect = Instantiate(prefab, transform);
-        effect.SetActive(false);
-    }
-
-    /**
-    * 開始のオーバーライド
-    */
-    public override void AnimeStart()
-    {
-        isCountDown = true;
-        animeEndTime = effectTime;
-        effect.SetActive(true);
-        AnimationDestory(effectTime);
-    }
 }
