@@ -473,7 +473,6 @@ namespace UnityEngine
         internal static void CopySerialized(object src, object dst, Dictionary<object, object> map)
         {
             var t = src.GetType();
-            if (t.Assembly == typeof(Object).Assembly && src is IEngineCopy ec) { ec.CopyTo(dst, map); return; }
             foreach (var f in Fields(t)) f.SetValue(dst, CopyValue(f.GetValue(src), map));
         }
         static object CopyValue(object v, Dictionary<object, object> map)
@@ -570,5 +569,4 @@ namespace UnityEngine
         }
     }
 
-    internal interface IEngineCopy { void CopyTo(object dst, Dictionary<object, object> map); }
 }
