@@ -5,6 +5,8 @@
 // The reply's envelope is error_code 10000, retry 0, is_enable_version true, is_review_version false, bundle_version "1",
 // server_date_time (now) and season_decoration 0; any other top-level key of a data file (e.g. "error_code": 99999,
 // "retry": 1, "is_enable_version": false) overrides that field of the envelope when its API is requested.
+// A request field named like a plain (number, string, true/false) field of the api_return object is kept, as a server keeps
+// what it is sent: the data file is rewritten with the sent value, which later replies carry (e.g. user_tutorial's step).
 // Data files may hold // comments.
 using System;
 using System.Collections.Generic;
@@ -99,7 +101,10 @@ public static class GameServer
             string path = Path.Combine(dataFolder, api.Key + ".json");
             if (File.Exists(path))
             {
-                var file = JsonNode.Parse(File.ReadAllText(path), null, s_FileOptions).AsObject();
+                string text = File.ReadAllText(path);
+                var file = JsonNode.Parse(text, null, s_FileOptions).AsObject();
+                if (Keep(file["api_return"] as JsonObject, api.Value as JsonObject))
+                    File.WriteAllText(path, Comments(text) + file.ToJsonString(new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
                 foreach (var field in file)
                 {
                     if (field.Key == "api_return")
@@ -114,6 +119,33 @@ public static class GameServer
 
         Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + string.Join(",", Keys(request)) + " -> " + reply["error_code"]);
         Write(context.Response, 200, reply.ToJsonString());
+    }
+
+    /// <summary>Writes the sent values of the request's fields that name plain fields of the stored reply; true if one changed.</summary>
+    static bool Keep(JsonObject stored, JsonObject sent)
+    {
+        bool changed = false;
+        if (stored == null || sent == null) return false;
+        foreach (var field in sent)
+        {
+            if (field.Value is JsonValue && stored[field.Key] is JsonValue && stored[field.Key].ToJsonString() != field.Value.ToJsonString())
+            {
+                stored[field.Key] = field.Value.DeepClone();
+                changed = true;
+            }
+        }
+        return changed;
+    }
+
+    static string Comments(string text)
+    {
+        var comments = new StringBuilder();
+        foreach (var line in text.Split('\n'))
+        {
+            if (!line.TrimStart().StartsWith("//")) break;
+            comments.Append(line.TrimEnd('\r')).Append('\n');
+        }
+        return comments.ToString();
     }
 
     static IEnumerable<string> Keys(JsonObject request)

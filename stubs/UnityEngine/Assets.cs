@@ -191,9 +191,11 @@ namespace UnityEngine
         public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
         public static Object[] LoadAll(string path, Type type)
         {
+            var dir = Path.Combine(Folder, path);
+            // a sprite sheet's placeholder is a folder of empty files named after its sprites
+            if (type == typeof(Sprite) && Directory.Exists(dir)) return Directory.GetFiles(dir).OrderBy(f => f).Select(f => (Object)Sprite.Placeholder(Path.GetFileNameWithoutExtension(f))).ToArray();
             if (type == typeof(Sprite)) return Enumerable.Range(0, Engine.PlaceholderListLength).Select(i => (Object)Sprite.Placeholder(path + "/" + i)).ToArray();
             if (!typeof(TextAsset).IsAssignableFrom(type)) return new Object[0];
-            var dir = Path.Combine(Folder, path);
             if (!Directory.Exists(dir)) return new Object[0];
             return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).OrderBy(f => f)
                 .Select(f => (Object)new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) }).ToArray();

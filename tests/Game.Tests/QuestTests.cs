@@ -334,8 +334,6 @@ public class QuestTests
             Assert.True(Engine.RunUntil(() =>
             {
                 lastSubStep = Math.Max(lastSubStep, proxy.TutorialSubStep);
-                // the server keeps the step it was last sent
-                game.Serve("user_tutorial", "{\"api_return\": {\"step\": 4, \"sub_step\": " + proxy.TutorialSubStep + "}}");
                 if (PuzzleManager.instance != null) lastWave = Dungeon.WaveIndex;
                 var guide = UnityEngine.Object.FindObjectsOfType<PopupTutorial>().FirstOrDefault(p => p.isActiveAndEnabled);
                 if (InState("skillMenuWait")) { if (!Dungeon.GetHolder().skillMenu.IsOK) Dungeon.GetHolder().skillMenu.OnOk(); }

@@ -31,7 +31,7 @@ public class StartScreen : SceneBase
 		{
 			userData.LoginUser();
 			while (userData.IsBusy) yield return null;
-			userData.FetchTutorial(-1);
+			userData.FetchTutorial();
 			while (userData.IsBusy) yield return null;
 			StaticMonoBehaviour<ApiDataManager>.instance.FetchPuzzleLoad();
 			while (StaticMonoBehaviour<ApiDataManager>.instance.IsBusy) yield return null;
