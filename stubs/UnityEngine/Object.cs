@@ -199,7 +199,12 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return GetComponentsInChildren(type, includeInactive).FirstOrDefault() ?? (m_Placeholder ? GetComponent(type) : null); }
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            // a blank object holds a game component asked for in its children on a child named after it
+            return GetComponentsInChildren(type, includeInactive).FirstOrDefault()
+                ?? (m_Placeholder ? (!Engine.IsEngineType(type) ? MakePlaceholder(type.Name, transform) : this).GetComponent(type) : null);
+        }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
