@@ -318,10 +318,6 @@ public class QuestTests
         {
             // a user who has made an account and stands before the tutorial quest
             game.Serve("user_tutorial", @"{""api_return"": {""step"": 4, ""sub_step"": 0}}");
-            // the last member's skill (character 3) strikes every enemy for 1000; the others burst one line of the board
-            game.Write("StreamingAssets/AssetBundles/master_data/mst_skill.json", "[" + string.Join(",", Enumerable.Range(1, 5).SelectMany(id => Enumerable.Range(1, 6).Select(lv =>
-                "{\"id\":" + id + ",\"lv\":" + lv + ",\"type\":" + (id == 3 ? 5 : 1) + ",\"category\":" + (id == 3 ? 2 : 1) + ",\"name\":\"スキル" + id
-                + "\",\"description\":\"\",\"turn\":4,\"effect_value\":" + (id == 3 ? 1000 : 1) + ",\"icon\":" + id + "}"))) + "]");
             PlayerPrefs.SetString("user_id", "1");
             game.Start(Scenes);
             Assert.True(Engine.RunUntil(() => InState("waveFirstStart") || InState("inputWait"), 60f));
