@@ -193,8 +193,9 @@ namespace UnityEngine
         {
             var dir = Path.Combine(Folder, path);
             // a sprite sheet's placeholder is a folder of empty files named after its sprites
-            if (type == typeof(Sprite) && Directory.Exists(dir)) return Directory.GetFiles(dir).OrderBy(f => f).Select(f => (Object)Sprite.Placeholder(Path.GetFileNameWithoutExtension(f))).ToArray();
-            if (type == typeof(Sprite)) return Enumerable.Range(0, Engine.PlaceholderListLength).Select(i => (Object)Sprite.Placeholder(path + "/" + i)).ToArray();
+            if (type == typeof(Sprite))
+                return (Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f).Select(Path.GetFileNameWithoutExtension)
+                    : Enumerable.Range(0, Engine.PlaceholderListLength).Select(i => path + "/" + i)).Select(n => (Object)Sprite.Placeholder(n)).ToArray();
             if (!typeof(TextAsset).IsAssignableFrom(type)) return new Object[0];
             if (!Directory.Exists(dir)) return new Object[0];
             return Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).OrderBy(f => f)
