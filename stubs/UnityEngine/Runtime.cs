@@ -148,7 +148,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 750;
         public static int height { get; private set; } = 1334;
-        public static float dpi { get { return 326f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool fullScreen { get; set; } = true;
