@@ -125,8 +125,11 @@ public class SettingsTests
 
             Do("click PopupSetting.OnSound");
             Assert.True(Shown<SoundSettingWidget>());
+            Do("input SoundSettingWidget.m_BGM 0.3");
             Do("click SoundSettingWidget.OnBGMChange 0.3");
+            Do("input SoundSettingWidget.m_SFX 0.2");
             Do("click SoundSettingWidget.OnSFXChange 0.2");
+            Do("input SoundSettingWidget.m_VFX 0.5");
             Do("click SoundSettingWidget.OnVFXChange 0.5");
             Assert.Equal(0.3f, AudioManager.globalStreamVolume);
 

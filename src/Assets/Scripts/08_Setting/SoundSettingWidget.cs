@@ -21,19 +21,16 @@ public class SoundSettingWidget : UIWidget
 
     public void OnBGMChange(float val)
     {
-        m_BGM.value = val;
         AudioManager.globalStreamVolume = m_BGM.value;
     }
 
     public void OnSFXChange(float val)
     {
-        m_SFX.value = val;
         AudioManager.globalEffectVolume = m_SFX.value;
     }
 
     public void OnVFXChange(float val)
     {
-        m_VFX.value = val;
         AudioManager.globalVoiceVolume = m_VFX.value;
     }
 
