@@ -21,4 +21,6 @@ public enum Scenes{
 	ITEMSHOP = 16,
 	PLOT = 17,
 	AREACLEAR = 18,
+	RANKING = 19,
+	EVENT = 20,
 }

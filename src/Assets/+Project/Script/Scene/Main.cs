@@ -478,6 +478,16 @@ public class Main : SceneBase
 		SceneDirector.instance.NextScene(Scenes.QUESTLIST, null, UIManager.TransitionType.Default);
 	}
 
+	private void OnRanking_scene()
+	{
+		SceneDirector.instance.NextScene(Scenes.RANKING, null, UIManager.TransitionType.Default);
+	}
+
+	private void OnEvent()
+	{
+		SceneDirector.instance.NextScene(Scenes.EVENT, null, UIManager.TransitionType.Default);
+	}
+
 	/// <summary>
 	/// 「ミッション」ボタンイベント
 	/// </summary>
