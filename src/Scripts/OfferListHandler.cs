@@ -184,13 +184,11 @@ public class OfferListHandler : MonoBehaviour
     /// </summary>
     public void DoneMaxMasterAndRookie()
     {
-        // 師匠・弟子の登録が最大の５件である場合（一覧を未取得なら登録なし）
-        var masterAndRookieList = StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList;
-        int relationCount = masterAndRookieList != null ? masterAndRookieList.Count : 0;
+        // 師匠・弟子の登録が最大の５件である場合
         if ((StaticMonoBehaviour<UserDataManager>.instance.Proxy.UserInfoData.is_rookie 
-            && relationCount >= 1)
+            && StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList.Count >= 1)
             || !StaticMonoBehaviour<UserDataManager>.instance.Proxy.UserInfoData.is_rookie
-            && relationCount >= 6)
+            && StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList.Count >= 6)
         {
             for (int i = 0; i < m_NoDataDisplay.Length; i++)
             {

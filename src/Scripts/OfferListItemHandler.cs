@@ -112,6 +112,15 @@ public abstract class OfferListItemHandler : MonoBehaviour {
 		}
     }
     /// <summary>
+    /// 目標達成要求表示
+    /// </summary>
+    public void OnShowAchivement()
+    {
+        var param = new Dictionary<string, object>();
+        param["friendData"] = m_Data;
+        UIManager.ShowPopup("PopupTrainingAchivement", param, null);
+    }
+    /// <summary>
     /// 共通ポップアップ表示
     /// </summary>
     /// <param name="title">ポップアップのタイトル</param>

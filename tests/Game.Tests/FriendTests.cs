@@ -389,28 +389,23 @@ public class FriendTests
     {
         using (var game = new GameRun())
         {
-            var popup = OpenOffers(game);
-            popup.SwitchList(2);
-            game.Wait(2f);
             game.Serve("training_relation_list", "{\"api_return\":[{\"friend_id\":2,\"name\":\"フレンド\",\"is_master\":true}]}");
             game.Serve("training_request_list", "{\"api_return\":[]}");
-            Offer(OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent"), "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
-
-            popup.SwitchList(0);
-            game.Wait(2f);
+            var popup = OpenOffers(game);
             Assert.True(NoData(popup, 0).activeSelf);
             Assert.Equal("これ以上師匠・弟子を登録することができません", NoData(popup, 0).GetComponent<Text>().text);
         }
     }
 
     [Fact]
-    public void TheTrainingGoalsListEachGoalOfTheFriend()
+    public void AnOfferRowShowsTheTrainingGoalsOfItsFriend()
     {
         using (var game = new GameRun())
         {
-            Home(game);
-            var friendData = new ApiData.TrainingRelationList { friend_id = 2, name = "フレンド", level = 8, high_score = 12000, front_chara_id = 2, front_chara_level = 10 };
-            var popup = UIManager.ShowPopup("PopupTrainingAchivement", new Dictionary<string, object> { { "friendData", friendData } });
+            OpenOffers(game);
+            Click("SendListItem.OnShowAchivement");
+            Assert.True(Shown<PopupTrainingAchivement>());
+            var popup = Find<PopupTrainingAchivement>();
             game.Wait(2f);
 
             Assert.Equal("フレンド", Text(popup, "txtName"));

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -21,6 +22,16 @@ public class PopupTrainingOfferList : UIPopup
         base.Init(_Data, _CallBackOnDone);
 
 		m_Handler.ParentPopup = this;
+        StartCoroutine(FetchMasterAndRookie());
+    }
+
+    private IEnumerator FetchMasterAndRookie()
+    {
+        StaticMonoBehaviour<UserDataManager>.instance.RequestMasterAndRookie();
+        while (StaticMonoBehaviour<UserDataManager>.instance.IsBusy)
+        {
+            yield return new WaitForSeconds(0.5f);
+        }
         SwitchList(0);
     }
     
