@@ -7,7 +7,7 @@
 // "retry": 1, "is_enable_version": false) overrides that field of the envelope when its API is requested.
 // A request field named like a plain (number, string, true/false) field of the api_return object is kept, as a server keeps
 // what it is sent: the data file is rewritten with the sent value, which later replies carry (e.g. user_tutorial's step).
-// Data files may hold // comments.
+// Data files may hold // comments. A GET of a file name answers with that file of the data folder (a banner image), or 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,6 +64,14 @@ public static class GameServer
 
     static void Answer(HttpListenerContext context, string dataFolder)
     {
+        if (context.Request.HttpMethod == "GET")
+        {
+            string file = Path.Combine(dataFolder, Path.GetFileName(context.Request.Url.AbsolutePath));
+            Console.WriteLine("GET " + context.Request.Url.AbsolutePath + (File.Exists(file) ? "" : " (no such file)"));
+            if (File.Exists(file)) Write(context.Response, 200, null, File.ReadAllBytes(file));
+            else Write(context.Response, 404, "no such file in the data folder");
+            return;
+        }
         string body;
         using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
             body = reader.ReadToEnd();
@@ -154,11 +162,11 @@ public static class GameServer
             yield return api.Key;
     }
 
-    static void Write(HttpListenerResponse response, int status, string text)
+    static void Write(HttpListenerResponse response, int status, string text, byte[] file = null)
     {
-        byte[] bytes = Encoding.UTF8.GetBytes(text);
+        byte[] bytes = file ?? Encoding.UTF8.GetBytes(text);
         response.StatusCode = status;
-        response.ContentType = status == 200 ? "application/json; charset=utf-8" : "text/plain; charset=utf-8";
+        response.ContentType = file != null ? "application/octet-stream" : status == 200 ? "application/json; charset=utf-8" : "text/plain; charset=utf-8";
         response.ContentLength64 = bytes.Length;
         response.OutputStream.Write(bytes, 0, bytes.Length);
         response.OutputStream.Close();

@@ -98,6 +98,16 @@ public class GachaTests
     }
 
     [Fact]
+    public void EachGachaShowsItsBannerFromTheServer()
+    {
+        using (var game = new GameRun())
+        {
+            OpenGacha(game);
+            Assert.Equal(GlobalSettings.SERVER_URL + "button_gacha_4_2.png", Part<Image>(Group(4), "_imageBanner").sprite.name);
+        }
+    }
+
+    [Fact]
     public void TooFewDiamondsOfferTheDiamondShop()
     {
         using (var game = new GameRun())

@@ -4,12 +4,13 @@ using System.Collections;
 using System.IO;
 
 /// <summary>
-/// 画像のダウンロード（persistentDataPath/dir にキャッシュする）
+/// 画像のダウンロード（ファイル名だけならゲームサーバーから。persistentDataPath/dir にキャッシュする）
 /// </summary>
 public static class ImageDownLoader
 {
 	public static DownLoadImageData download(string url, string dir)
 	{
+		url = new System.Uri(new System.Uri(GlobalSettings.SERVER_URL), url).AbsoluteUri;
 		var data = new DownLoadImageData();
 		CoroutineProcessor.Start(data.Load(url, Path.Combine(Application.persistentDataPath, dir)));
 		return data;
