@@ -49,23 +49,26 @@ public class StartTests
     }
 
     [Fact]
-    public void AnOutdatedVersionIsToldAndSentBackToTheTitle()
+    public void AnOutdatedVersionIsToldAndSentBackToTheTitleWhichLogsInAgain()
     {
         using (var game = new GameRun())
         {
             CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
+            var userInfo = File.ReadAllText(Path.Combine(game.ServerData, "user_info.json"));
             game.Serve("user_info", "{\"api_return\":{},\"is_enable_version\":false}");
             game.Start(Scenes);
             Assert.True(Engine.RunUntil(() => Find<PopupCommon>() != null, 30f));
             Assert.Equal("アップデート", Text(Find<PopupCommon>(), "m_TitleLable"));
+            game.Serve("user_info", userInfo);
             Find<PopupCommon>().OnOK();
-            game.Wait(3f);
-            Assert.Equal("Start", SceneManager.GetActiveScene().name);
+            Assert.True(InScene("Main", 30f));
         }
     }
 
-    [Fact]
-    public void ARetryableErrorAsksAndAYesSendsTheRequestAgain()
+    [Theory]
+    [InlineData("OnYES")]
+    [InlineData("OnNO")]
+    public void ARetryableErrorAsksAndAYesSendsTheRequestAgainAsANoLogsInAgain(string answer)
     {
         using (var game = new GameRun())
         {
@@ -77,7 +80,7 @@ public class StartTests
             Assert.Equal("通信に失敗しました\n再試行しますか？", Text(Find<PopupCommon>(), "m_MessageLabel"));
 
             game.Serve("user_info", userInfo);
-            Find<PopupCommon>().OnYES();
+            Assert.Equal("ok", Player.Command("click PopupCommon." + answer));
             Assert.True(InScene("Main", 30f));
             Assert.Equal("プレイヤー", UserDataManager.instance.Proxy.UserInfoData.name);
         }

@@ -301,9 +301,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             userInfoResp.Unpack(response);
 
             StaticMonoBehaviour<StatusHandler>.instance.UpdateStatus(StatusHandler.STATUS.ALL);
-
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     private void OnUserCharacterFetch(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)

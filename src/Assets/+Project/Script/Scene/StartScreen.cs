@@ -30,7 +30,8 @@ public class StartScreen : SceneBase
 		if (CryptographicProtection.IsUserCreated())
 		{
 			userData.LoginUser();
-			while (userData.IsBusy) yield return null;
+			// 再試行で「いいえ」のときは LoginUser がログインし直すので、ユーザー情報が届くまで待つ
+			while (userData.IsBusy || userData.Proxy.UserInfoData == null) yield return null;
 			userData.FetchTutorial();
 			while (userData.IsBusy) yield return null;
 			StaticMonoBehaviour<ApiDataManager>.instance.FetchPuzzleLoad();
