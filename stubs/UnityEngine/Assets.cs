@@ -176,13 +176,13 @@ namespace UnityEngine
             try { return a.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); }
         }
 
-        /// <summary>A prefab asset: outside the scene, carrying the component named after it.</summary>
+        /// <summary>A prefab asset: outside the scene, carrying the component named after it (or the one the prefab list names).</summary>
         internal static GameObject Prefab(string name)
         {
             var go = GameObject.MakePlaceholder(name, null);
             Engine.RemoveRoot(go);
             go.m_InScene = false;
-            var type = Engine.ComponentNamed(name);
+            var type = Engine.ComponentNamed(Engine.PrefabFact(name) ?? name);
             if (type != null) go.AddComponent(type);
             return go;
         }

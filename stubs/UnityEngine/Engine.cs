@@ -255,19 +255,32 @@ namespace UnityEngine
             }
             return s_TypeByName[name] = found;
         }
+        static readonly Dictionary<string, string> s_PrefabFacts = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        /// <summary>Set by the player: what prefabs hold that the generic rules cannot guess, each a prefab's name or a Type.field, then its fact.</summary>
+        public static void SetPrefabList(IEnumerable<(string key, string fact)> list)
+        {
+            s_PrefabFacts.Clear();
+            foreach (var (key, fact) in list) s_PrefabFacts[key] = fact;
+        }
+        internal static string PrefabFact(string key) { return key != null && s_PrefabFacts.TryGetValue(key, out var fact) ? fact : null; }
+
         /// <summary>The subclass of a game component type that a blank template held by other components stands for: the one
-        /// whose name shares the longest start with a holder's (a FriendEndlessList's rows are FriendListItems).</summary>
-        internal static Type Specific(Type t, Type[] heldBy)
+        /// the prefab list names for a field holding it, else the one whose name shares the longest start with a holder's
+        /// (a FriendEndlessList's rows are FriendListItems).</summary>
+        internal static Type Specific(Type t, string[] heldBy)
         {
             if (t == null || heldBy == null || IsEngineType(t)) return t;
+            foreach (var field in heldBy)
+                if (PrefabFact(field) is string fact && ComponentNamed(fact) is Type named && t.IsAssignableFrom(named)) return named;
             Type best = t; int bestLength = 3;
             foreach (var c in t.Assembly.GetTypes())
             {
                 if (c.IsAbstract || !t.IsAssignableFrom(c) || c == t) continue;
-                foreach (var h in heldBy)
+                foreach (var field in heldBy)
                 {
+                    var h = field.Substring(0, field.IndexOf('.'));
                     int n = 0;
-                    while (n < c.Name.Length && n < h.Name.Length && c.Name[n] == h.Name[n]) n++;
+                    while (n < c.Name.Length && n < h.Length && c.Name[n] == h[n]) n++;
                     if (n > bestLength) { best = c; bestLength = n; }
                 }
             }

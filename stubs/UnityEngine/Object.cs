@@ -120,8 +120,8 @@ namespace UnityEngine
         /// <summary>A blank object found or made by GameObject.Find: it stands for the scene object of that name, so it answers GetComponent of a game type with the scene's only one.</summary>
         internal bool m_FoundByName;
         internal int m_FillDepth;
-        /// <summary>For a blank object made for a field: the component types holding the field, nearest first (a list's row template names its rows).</summary>
-        internal Type[] m_HeldBy;
+        /// <summary>For a blank object made for a field: the fields holding it, as Type.field, nearest first (a list's row template names its rows).</summary>
+        internal string[] m_HeldBy;
         Transform m_Transform;
 
         public GameObject() : this("New Game Object") { }
@@ -261,7 +261,13 @@ namespace UnityEngine
         }
         static GameObject Found(GameObject go) { if (go.m_Placeholder) go.m_FoundByName = true; return go; }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+        /// <summary>A tagged object is made on first use, as GameObject.Find's objects are.</summary>
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            var found = FindGameObjectsWithTag(tag).FirstOrDefault();
+            if (found == null) { found = Find(tag); found.tag = tag; }
+            return found;
+        }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.Roots().SelectMany(r => r.transform.Walk()).Select(t => t.gameObject).Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
@@ -512,7 +518,7 @@ namespace UnityEngine
             return Fields(target.GetType()).Any(f => f.FieldType.IsArray && (f.FieldType.GetElementType() == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType.GetElementType())));
         }
 
-        static object Placeholder(Type t, string name, GameObject owner, Type[] heldBy = null)
+        static object Placeholder(Type t, string name, GameObject owner, string[] heldBy = null)
         {
             if (t == typeof(Sprite)) return Sprite.Placeholder(name);
             if (typeof(ScriptableObject).IsAssignableFrom(t)) return t.IsAbstract ? null : ScriptableObject.CreateInstance(t);
@@ -529,21 +535,38 @@ namespace UnityEngine
             var child = GameObject.MakePlaceholder(name, holder.transform);
             holder.m_FillDepth = child.m_FillDepth = owner.m_FillDepth + 1;
             child.m_HeldBy = heldBy;
+            // the prefab list: an object that starts inactive, one whose holder carries a tag, a Text's starting contents
+            var fact = Engine.PrefabFact(heldBy?[0]) ?? "";
+            if (fact == "inactive") child.m_ActiveSelf = false;
+            if (fact.StartsWith("tag ")) holder.tag = fact.Substring(4);
             if (t == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(t)) return child.transform;
-            return child.AddComponent(ct);
+            var c = child.AddComponent(ct);
+            if (c is UI.Text text && fact.StartsWith("text ")) text.text = fact.Substring(5);
+            return c;
         }
 
+        /// <summary>The object the prefab list says is wired in another field of the target, as the given type.</summary>
+        static object Wired(object target, string field, Type t)
+        {
+            var o = Fields(target.GetType()).First(x => x.Name == field).GetValue(target);
+            var go = o as GameObject ?? ((Component)o).gameObject;
+            return t == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(t) ? go.transform : (object)go.GetComponent(t);
+        }
+
+        static object Setting(Type t, GameObject owner) { var item = Activator.CreateInstance(t); FillDefaults(item, owner); return item; }
+
         /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists
-        /// (an array of components that each carry a kind, a public enum, gets one per kind), new serializable objects, blank assets,
+        /// (an array of components or settings that each carry a kind, a public enum not declared in them, gets one per kind), new serializable objects, blank assets,
         /// and, for engine and game components, a fresh object carrying that component
         /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner).</summary>
         internal static void FillDefaults(object target, GameObject owner = null)
         {
-            var heldBy = target is Component && owner != null ? new[] { target.GetType() }.Concat(owner.m_HeldBy ?? new Type[0]).ToArray() : null;
+            var holders = target is Component && owner != null ? owner.m_HeldBy ?? new string[0] : null;
             foreach (var f in Fields(target.GetType()))
             {
                 if (f.GetValue(target) != null && !(f.GetValue(target) is Object uo && !uo)) continue;
+                var heldBy = holders == null ? null : new[] { target.GetType().Name + "." + f.Name }.Concat(holders).ToArray();
                 var t = f.FieldType;
                 object v = null;
                 if (t == typeof(string)) v = "";
@@ -551,24 +574,24 @@ namespace UnityEngine
                 {
                     var e = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
                     var items = new List<object>();
-                    var kind = typeof(Component).IsAssignableFrom(e) ? Fields(e).FirstOrDefault(k => k.FieldType.IsEnum && k.IsPublic) : null;
+                    var kind = typeof(Component).IsAssignableFrom(e) || IsSerializableClass(e) ? Fields(e).FirstOrDefault(k => k.FieldType.IsEnum && k.IsPublic && k.FieldType.DeclaringType != e) : null;
                     if (owner != null && kind != null)
                         foreach (var value in Enum.GetValues(kind.FieldType))
                         {
-                            var item = Placeholder(e, f.Name + value, owner, heldBy);
+                            var item = IsSerializableClass(e) ? Setting(e, owner) : Placeholder(e, f.Name + value, owner, heldBy);
                             if (item != null) kind.SetValue(item, value);
                             items.Add(item);
                         }
                     else if (owner != null && typeof(Object).IsAssignableFrom(e))
                         for (int i = 0; i < Engine.PlaceholderListLength; i++) items.Add(Placeholder(e, f.Name + i, owner, heldBy));
                     else if (owner != null && IsSerializableClass(e))
-                        for (int i = 0, n = HasObjectArray(target) ? Engine.PlaceholderListLength : Engine.PlaceholderSettingsLength; i < n; i++) { var item = Activator.CreateInstance(e); FillDefaults(item, owner); items.Add(item); }
+                        for (int i = 0, n = HasObjectArray(target) ? Engine.PlaceholderListLength : Engine.PlaceholderSettingsLength; i < n; i++) items.Add(Setting(e, owner));
                     items.RemoveAll(i => i == null);
                     if (t.IsArray) { var a = Array.CreateInstance(e, items.Count); for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i); v = a; }
                     else { var l = (IList)Activator.CreateInstance(t); foreach (var i in items) l.Add(i); v = l; }
                 }
-                else if (IsSerializableClass(t)) { v = Activator.CreateInstance(t); FillDefaults(v, owner); }
-                else if (owner != null && typeof(Object).IsAssignableFrom(t)) v = Placeholder(t, f.Name, owner, heldBy);
+                else if (IsSerializableClass(t)) v = Setting(t, owner);
+                else if (owner != null && typeof(Object).IsAssignableFrom(t)) v = Engine.PrefabFact(heldBy?[0]) is string fact && fact.StartsWith("= ") ? Wired(target, fact.Substring(2), t) : Placeholder(t, f.Name, owner, heldBy);
                 if (v != null) f.SetValue(target, v);
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -27,9 +26,6 @@ public class CardTests
         Assert.True(Engine.RunUntil(() => Find<SelectScene>() != null, 10f));
         Find<SelectScene>().OnCharacterList();
         Assert.True(Engine.RunUntil(() => Find<NoMemberFrame>() != null, 10f));
-        // in the scene the frames are made inside the list's content, which is emptied when the list is made again
-        var list = Find<PopUpCharctorList>();
-        typeof(PopUpCharctorList).GetField("content", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(list, Child(list, "spownTrans"));
         game.Wait(2f);
         return game;
     }
@@ -230,6 +226,8 @@ public class CardTests
             game.Wait(8f);
 
             Assert.Equal(200, UserDataManager.instance.Proxy.DataResultUseExpItem.exp);
+            Assert.Equal(new[] { 1, 2, 3 }, All<BasicMemberFrame>().Select(f => f.paramChar.master_id));
+            Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));
             item = Made<ComposeItemFrame>(page, "spownTrans").Single(f => f.ItemMaster.id == 1);
             Assert.Equal("0/3", Label(item, "textUseNum"));
             Assert.Equal("4/30", Label(page, "textLv"));

@@ -49,9 +49,6 @@ public class FriendTests
         SceneDirector.instance.NextScene(Scenes.FRIEND);
         Assert.True(Engine.RunUntil(() => Find<Friend>() != null, 30f));
         var friend = Find<Friend>();
-        // each list's row prefab is the FriendListItem prefab, as in the scene
-        foreach (var list in new[] { "_followingEndlessList", "_followerEndlessList" })
-            SetField(Field(Field(friend, list), "endlessList"), "itemPrefab", UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/FriendListItem")));
         Assert.True(Engine.RunUntil(() => SceneBase.SCENE_STATE.READY.Equals(Field(friend, "m_State")), 30f));
         game.Wait(1f);
         return friend;
@@ -60,11 +57,6 @@ public class FriendTests
     static object Field(object owner, string name)
     {
         return FieldInfo(owner, name).GetValue(owner);
-    }
-
-    static void SetField(object owner, string name, object value)
-    {
-        FieldInfo(owner, name).SetValue(owner, value);
     }
 
     static FieldInfo FieldInfo(object owner, string name)
@@ -201,14 +193,14 @@ public class FriendTests
 
             Row(friend, "_followerEndlessList", "フレンド").OnClickItem();
             game.Wait(1f);
-            Assert.Null(Find<PopupFriendSearch_Confirmation>());
+            Assert.Null(Find<PopupFriendSearchedConfirm>());
 
             Row(friend, "_followerEndlessList", "フォロワー").OnClickItem();
-            Assert.True(Shown<PopupFriendSearch_Confirmation>());
-            Assert.Equal("フォロワー", Text(Find<PopupFriendSearch_Confirmation>(), "m_NameFriend"));
+            Assert.True(Shown<PopupFriendSearchedConfirm>());
+            Assert.Equal("フォロワー", Text(Find<PopupFriendSearchedConfirm>(), "m_NameFriend"));
             ServeFollowing(game, User(2, "E5F6G7H8", "フレンド", false, true, true), User(3, "I9J0K1L2", "フォロワー", false, true, true));
             ServeFollowers(game, 2, User(2, "E5F6G7H8", "フレンド", false, true, true), User(3, "I9J0K1L2", "フォロワー", false, true, true));
-            Click("PopupFriendSearch_Confirmation.OnYES");
+            Click("PopupFriendSearchedConfirm.OnYES");
             Assert.True(Shown<PopupCommon>());
             Assert.Equal("フレンド登録が完了しました", Message());
             Answer("OnOK");
@@ -266,27 +258,27 @@ public class FriendTests
             Click("PopupFriendSearch.OnSearch");
             game.Wait(1f);
             Assert.NotNull(Find<PopupFriendSearch>());
-            Assert.Null(Find<PopupFriendList>());
+            Assert.Null(Find<PopupFriendSearchResult>());
 
             Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField サーチ"));
             Click("PopupFriendSearch.OnSearch");
-            Assert.True(Shown<PopupFriendList>());
+            Assert.True(Shown<PopupFriendSearchResult>());
             game.Wait(2f);
-            var result = Find<PopupFriendList>();
+            var result = Find<PopupFriendSearchResult>();
             Assert.Equal("フレンド検索結果", Text(result, "m_TextTitle"));
             var row = ((GameObject)Field(result, "m_ListContentResultSearch")).transform.Find("5");
             Assert.Equal("サーチ", row.Find("name").GetComponent<Text>().text);
             Assert.Null(Find<PopupFriendSearch>());
 
             game.Serve("friend_search", "{\"api_return\":{\"count\":0,\"friends\":[]}}");
-            Click("PopupFriendList.OnClickReturn");
+            Click("PopupFriendSearchResult.OnClickReturn");
             Assert.True(Shown<PopupFriendSearch>());
-            Assert.True(Engine.RunUntil(() => Find<PopupFriendList>() == null, 10f));
+            Assert.True(Engine.RunUntil(() => Find<PopupFriendSearchResult>() == null, 10f));
             Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField だれか"));
             Click("PopupFriendSearch.OnSearch");
-            Assert.True(Shown<PopupFriendList>());
+            Assert.True(Shown<PopupFriendSearchResult>());
             game.Wait(2f);
-            Assert.Equal("検索内容に該当するユーザーが\n存在しません", Text(Find<PopupFriendList>(), "m_TextBody"));
+            Assert.Equal("検索内容に該当するユーザーが\n存在しません", Text(Find<PopupFriendSearchResult>(), "m_TextBody"));
         }
     }
 
@@ -304,12 +296,12 @@ public class FriendTests
             Assert.True(Shown<PopupFriendSearch>());
             Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField サーチ"));
             Click("PopupFriendSearch.OnSearch");
-            Assert.True(Shown<PopupFriendList>());
+            Assert.True(Shown<PopupFriendSearchResult>());
             game.Wait(2f);
-            Click("PopupFriendList.OnClickList 0");
+            Click("PopupFriendSearchResult.OnClickList 0");
             Assert.True(Shown<PopupCommon>());
             Assert.Equal("フレンドがいっぱいです", Message());
-            Assert.Null(Find<PopupFriendSearch_Confirmation>());
+            Assert.Null(Find<PopupFriendSearchedConfirm>());
         }
     }
 
@@ -353,7 +345,7 @@ public class FriendTests
         using (var game = new GameRun())
         {
             var popup = OpenOffers(game);
-            var send = OfferRow<SendListItem>(popup, "m_FriendListContent");
+            var send = OfferRow<SendListItemHandler>(popup, "m_FriendListContent");
             Assert.Equal("フレンド", Text(send, "txtName"));
             Assert.False(NoData(popup, 0).activeSelf);
             game.Serve("training_request_list", "{\"api_return\":[]}");
@@ -364,20 +356,20 @@ public class FriendTests
             game.Serve("training_request_list", File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "data", "training_request_list.json")));
             popup.SwitchList(1);
             game.Wait(2f);
-            var sended = OfferRow<SendedListItem>(popup, "m_SendedListContent");
+            var sended = OfferRow<SendedListItemHandler>(popup, "m_SendedListContent");
             Assert.Equal("師匠オファーを取り下げる", Text(sended, "txtOfferCansel"));
             Offer(sended, "ButtonCancel", "師匠オファーを取り下げます。\nよろしいですか？");
             Assert.False(NoData(popup, 1).activeSelf);
 
             popup.SwitchList(2);
             game.Wait(2f);
-            var received = OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent");
+            var received = OfferRow<ReceivedListItemHandler>(popup, "m_ReceivedListContent");
             Assert.Equal("弟子になる", Text(received, "txtOfferAccept"));
             Offer(received, "ButtonCancel", "弟子オファーをお断りします。\nよろしいですか？");
 
             popup.SwitchList(2);
             game.Wait(2f);
-            received = OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent");
+            received = OfferRow<ReceivedListItemHandler>(popup, "m_ReceivedListContent");
             game.Serve("training_relation_list", "{\"api_return\":[{\"friend_id\":2,\"name\":\"フレンド\",\"is_master\":true}]}");
             Offer(received, "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
             Assert.Equal("フレンド", StaticMonoBehaviour<UserDataManager>.instance.Proxy.MasterAndRookieList.Single().name);
@@ -394,7 +386,7 @@ public class FriendTests
             game.Wait(2f);
             game.Serve("training_relation_list", "{\"api_return\":[{\"friend_id\":2,\"name\":\"フレンド\",\"is_master\":true}]}");
             game.Serve("training_request_list", "{\"api_return\":[]}");
-            Offer(OfferRow<ReseptionListItem>(popup, "m_ReceivedListContent"), "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
+            Offer(OfferRow<ReceivedListItemHandler>(popup, "m_ReceivedListContent"), "ButtonApproval", "オファーを受けて、弟子になります。\nよろしいですか？");
 
             popup.SwitchList(0);
             game.Wait(2f);

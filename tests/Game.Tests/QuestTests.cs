@@ -88,6 +88,7 @@ public class QuestTests
         using (var game = new GameRun())
         {
             StageList(game);
+            Assert.Equal(new[] { "はじまりの森" }, UnityEngine.Object.FindObjectOfType<AreaSelect>().GetComponentsInChildren<ItemArea>().Select(a => TextOf(a, "_textTitle")));
             var stages = UnityEngine.Object.FindObjectsOfType<ItemStage>().Select(s => s.data.stage.name).ToList();
             Assert.Equal(new[] { "はじまりの森 2", "はじまりの森 1" }, stages);
 
@@ -102,6 +103,7 @@ public class QuestTests
             Assert.Equal(2, PuzzleDataManager.startQuestParam.stage_id);
             Assert.Equal(new List<int> { 300, 300 }, EnemyHp(Dungeon));
             Assert.Equal(HP, Dungeon.GetHolder().hp);
+            Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));
         }
     }
 

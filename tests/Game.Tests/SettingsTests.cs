@@ -99,6 +99,7 @@ public class SettingsTests
             Home(game);
             Do("click Main.OnClickButton 8");
             Assert.True(Shown<PopupSetting>());
+            Assert.Equal("Ver.1.0.0 (1)", Text(Find<PopupSetting>(), "m_Version"));
 
             Do("click PopupSetting.OnHelp");
             Assert.True(Shown<PopupWebview>());

@@ -169,10 +169,12 @@ public class ShopTests
         {
             UIManager.ShowPopup("PopupCoinExchange", new Dictionary<string, object>());
             game.Wait(2f);
+            // the currency overlay shows the balances
+            Assert.Equal(new[] { 3000, 150 }, UnityEngine.Object.FindObjectsOfType<StatusUpdater>().Select(s => s.GetComponentInChildren<NumberManager>().Value));
             ServeUserInfo(game, ("diamond", 90), ("coin", 4000));
             Find<PopupCoinExchange>().CheckDiamond("0");
             game.Wait(1f);
-            var confirm = Find<PopupCoinExchange_Confirmation>();
+            var confirm = Find<PopupCoinExchangeConfirm>();
             confirm.OnYES();
             game.Wait(3f);
 
@@ -195,7 +197,7 @@ public class ShopTests
             Find<PopupCoinExchange>().CheckDiamond("2");
             game.Wait(1f);
 
-            Assert.Null(Find<PopupCoinExchange_Confirmation>());
+            Assert.Null(Find<PopupCoinExchangeConfirm>());
             Find<PopupShortageDiamond>().OnYES();
             game.Wait(3f);
             Assert.NotNull(Find<PopupDiamondBuy>());
@@ -212,7 +214,7 @@ public class ShopTests
             ServeUserInfo(game, ("diamond", 80), ("heart", 30));
             Find<PopupHeartsExchange>().CheckDiamond("0");
             game.Wait(1f);
-            var confirm = Find<PopupHeartsExchange_Confirmation>();
+            var confirm = Find<PopupHeartExchangeConfirm>();
             confirm.OnYES();
             game.Wait(3f);
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ApiData;
 
-public class ReseptionListItem : OfferListItemHandler
+public class ReceivedListItemHandler : OfferListItemHandler
 {
 	//===============================================================================
 	//

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ApiData;
 
-public class SendListItem : OfferListItemHandler
+public class SendListItemHandler : OfferListItemHandler
 {
 	//===============================================================================
 	//

@@ -1,7 +1,7 @@
 using UnityEngine;
 using ApiData;
 
-public class SendedListItem : OfferListItemHandler
+public class SendedListItemHandler : OfferListItemHandler
 {
 	//===============================================================================
 	//

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PopupFriendList : UIPopup
+public class PopupFriendSearchResult : UIPopup
 {
 	[SerializeField]
 	private GameObject m_ListContentResultSearch;

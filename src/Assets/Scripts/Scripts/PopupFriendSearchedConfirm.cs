@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class PopupFriendSearch_Confirmation : UIPopup
+public class PopupFriendSearchedConfirm : UIPopup
 {
 	[SerializeField]
 	private NumberManager m_ScoreFriend;

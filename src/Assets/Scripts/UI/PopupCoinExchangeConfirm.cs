@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 
-public class PopupCoinExchange_Confirmation : UIPopup {
+public class PopupCoinExchangeConfirm : UIPopup {
 
 	[SerializeField]
 	NumberManager m_Price;

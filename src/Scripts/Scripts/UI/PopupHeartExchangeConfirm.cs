@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-public class PopupHeartsExchange_Confirmation : UIPopup {
+public class PopupHeartExchangeConfirm : UIPopup {
 	[SerializeField] private NumberManager	m_Price;
 	[SerializeField] private NumberManager	m_Heart;
 
