@@ -201,9 +201,9 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            // a blank object holds a game component asked for in its children on a child named after it
+            // a blank object holds a game component asked for in its children on its first blank child (one its code reached by name), else on a child named after it
             return GetComponentsInChildren(type, includeInactive).FirstOrDefault()
-                ?? (m_Placeholder ? (!Engine.IsEngineType(type) ? MakePlaceholder(type.Name, transform) : this).GetComponent(type) : null);
+                ?? (m_Placeholder ? (!Engine.IsEngineType(type) ? transform.Children().Select(c => c.gameObject).FirstOrDefault(c => c.m_Placeholder) ?? MakePlaceholder(type.Name, transform) : this).GetComponent(type) : null);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -541,6 +541,7 @@ namespace UnityEngine
         internal static void FillDefaults(object target, GameObject owner = null)
         {
             var heldBy = target is Component && owner != null ? new[] { target.GetType() }.Concat(owner.m_HeldBy ?? new Type[0]).ToArray() : null;
+            var ownTypes = new HashSet<Type>();
             foreach (var f in Fields(target.GetType()))
             {
                 if (f.GetValue(target) != null && !(f.GetValue(target) is Object uo && !uo)) continue;
@@ -568,6 +569,8 @@ namespace UnityEngine
                     else { var l = (IList)Activator.CreateInstance(t); foreach (var i in items) l.Add(i); v = l; }
                 }
                 else if (IsSerializableClass(t)) { v = Activator.CreateInstance(t); FillDefaults(v, owner); }
+                // the first field of an engine component type the object already carries is that component
+                else if (owner != null && Engine.IsEngineType(t) && !typeof(Transform).IsAssignableFrom(t) && ownTypes.Add(t) && owner.GetComponents(t).Length > 0) v = owner.GetComponents(t)[0];
                 else if (owner != null && typeof(Object).IsAssignableFrom(t)) v = Placeholder(t, f.Name, owner, heldBy);
                 if (v != null) f.SetValue(target, v);
             }

@@ -262,6 +262,11 @@ public class BoardTests
             Assert.True(Engine.RunUntil(() => pm.MatchProcessor.DeletePieceCount(PIECE_TYPE.PINK) >= 3 && pm.Spawner.IsAllIdle(), 10f));
             Assert.All(PieceUtils.GetAllPieces(), v => Assert.NotNull(At((int)v.x, (int)v.y)));
             Assert.Same(above, At(0, 0));
+
+            // each cell shows one sprite: the one of the type the save reads there
+            var saved = pm.Spawner.MakeTypeList();
+            Assert.All(PieceUtils.GetAllPieces(), v => Assert.Equal(new[] { PieceSpawner.GetSpriteName(saved[(int)v.x + (int)v.y * N], 0) },
+                At((int)v.x, (int)v.y).GetComponentsInChildren<SpriteRenderer>().Where(r => r.enabled && r.sprite != null).Select(r => r.sprite.name)));
         }
     }
 

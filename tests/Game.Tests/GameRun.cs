@@ -36,6 +36,7 @@ public sealed class GameRun : IDisposable
     public GameRun()
     {
         Copy(Path.Combine(Repo, "src", "Assets", "StreamingAssets"), Path.Combine(Assets, "StreamingAssets"));
+        Copy(Path.Combine(Repo, "src", "Assets", "Resources"), Path.Combine(Assets, "Resources"));
         Copy(Path.Combine(AppContext.BaseDirectory, "data"), ServerData);
         GameServer.DataFolder = ServerData;
         AudioManager.Loaded = false;
