@@ -253,11 +253,12 @@ namespace UnityEngine
         public float weight { get; set; }
     }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    /// <summary>Legacy animation: a clip plays for its length in game time (placeholder clips are 0 s long).</summary>
+    /// <summary>Legacy animation: a clip plays for its length in game time (placeholder clips are 0 s long), and, as in Unity, plays on until the frame's animation update (here: the next frame).</summary>
     public class Animation : Behaviour, IEnumerable
     {
         readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
         float m_StartedAt = -1f;
+        int m_StartedFrame = -1;
         AnimationState m_Playing;
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; } = true;
@@ -270,11 +271,11 @@ namespace UnityEngine
                 m_States[name] = s = new AnimationState { name = name, clip = clip != null && clip.name == name ? clip : new AnimationClip { name = name } };
             return s;
         }
-        public bool isPlaying { get { return m_Playing != null && Time.time - m_StartedAt < m_Playing.length / Mathf.Max(0.0001f, Mathf.Abs(m_Playing.speed)); } }
+        public bool isPlaying { get { return m_Playing != null && (Time.frameCount == m_StartedFrame || Time.time - m_StartedAt < m_Playing.length / Mathf.Max(0.0001f, Mathf.Abs(m_Playing.speed))); } }
         public bool IsPlaying(string name) { return isPlaying && m_Playing.name == name; }
         public bool Play() { return Play(clip != null ? clip.name : null); }
         public bool Play(PlayMode mode) { return Play(); }
-        public bool Play(string animation) { m_Playing = State(animation); m_StartedAt = Time.time; return m_Playing != null; }
+        public bool Play(string animation) { m_Playing = State(animation); m_StartedAt = Time.time; m_StartedFrame = Time.frameCount; return m_Playing != null; }
         public bool Play(string animation, PlayMode mode) { return Play(animation); }
         public void CrossFade(string animation) { Play(animation); }
         public void CrossFade(string animation, float fadeLength) { Play(animation); }

@@ -207,6 +207,8 @@ public class QuestTests
     {
         using (var game = new GameRun())
         {
+            var finish = Path.Combine(game.ServerData, "puzzle_finish.json");
+            File.WriteAllText(finish, File.ReadAllText(finish).Replace(@"""reward"": null", @"""reward"": {""obj_kind"": 1, ""obj_id"": 0, ""obj_value"": 10}"));
             var dungeon = Battle(game);
             ParameterManager.instance.paramPuzzle.magPieceDestory = 100;
 
@@ -226,9 +228,12 @@ public class QuestTests
             Assert.Equal("はじまりの森", TextOf(result, "_textArea"));
             Assert.Equal("はじまりの森 2", TextOf(result, "_textStage"));
 
-            // OK: the first-clear reward, then back to the same quest's stage list
+            // OK: the first-clear reward, then the quest-mission reward, then back to the same quest's stage list
             Click("ResultHandler.OnOk");
             game.Wait(1f);
+            Click("PopupGetItem.OnClick_Back");
+            game.Wait(1f);
+            Assert.Equal("クエストミッション報酬", TextOf(UnityEngine.Object.FindObjectOfType<PopupGetItem>(), "_textTitle"));
             Click("PopupGetItem.OnClick_Back");
             Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<QuestListScene>() != null, 30f));
             game.Wait(5f);
