@@ -584,7 +584,7 @@ namespace UnityEngine
                             items.Add(item);
                         }
                     else if (owner != null && typeof(Object).IsAssignableFrom(e))
-                        for (int i = 0; i < Engine.PlaceholderListLength; i++) items.Add(Placeholder(e, f.Name + i, owner, heldBy));
+                        for (int i = 0, n = Engine.PrefabFact(heldBy?[0]) is string count && count.StartsWith("count ") ? int.Parse(count.Substring(6)) : Engine.PlaceholderListLength; i < n; i++) items.Add(Placeholder(e, f.Name + i, owner, heldBy));
                     else if (owner != null && IsSerializableClass(e))
                         for (int i = 0, n = HasObjectArray(target) ? Engine.PlaceholderListLength : Engine.PlaceholderSettingsLength; i < n; i++) items.Add(Setting(e, owner));
                     items.RemoveAll(i => i == null);
