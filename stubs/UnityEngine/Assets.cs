@@ -135,7 +135,7 @@ namespace UnityEngine
             return asset;
         }
 
-        /// <summary>Makes the asset a path names: a text asset from its file, a ScriptableObject of its type,
+        /// <summary>Makes the asset a path names: a text asset from its file, a ScriptableObject of its type (a settings asset),
         /// a prefab carrying the component named after it, or a blank sprite, texture, clip or material.</summary>
         public static Object Make(string path, Type type)
         {
@@ -158,13 +158,13 @@ namespace UnityEngine
             if (type == typeof(AnimationClip)) return new AnimationClip { name = path };
             if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
             {
-                var so = ScriptableObject.CreateInstance(type); so.name = name; return so;
+                var so = ScriptableObject.Asset(type); so.name = name; return so;
             }
             if (type == typeof(Object) || type == typeof(ScriptableObject))
             {
                 var soType = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes)
                     .FirstOrDefault(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase) && typeof(ScriptableObject).IsAssignableFrom(t) && !t.IsAbstract);
-                if (soType != null) { var so = ScriptableObject.CreateInstance(soType); so.name = name; return so; }
+                if (soType != null) { var so = ScriptableObject.Asset(soType); so.name = name; return so; }
             }
             var prefab = Prefab(name);
             if (type == typeof(GameObject) || type == typeof(Object)) return prefab;

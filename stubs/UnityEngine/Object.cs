@@ -387,9 +387,18 @@ namespace UnityEngine
     public class ScriptableObject : Object
     {
         public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-        public static ScriptableObject CreateInstance(Type type)
+        public static ScriptableObject CreateInstance(Type type) { return Make(type, null); }
+        /// <summary>A settings asset the engine makes for a serialized field or a Resources path: its values from the data file
+        /// named after its class (StreamingAssets/Settings/class.json), where one is shipped.</summary>
+        internal static ScriptableObject Asset(Type type)
+        {
+            var file = System.IO.Path.Combine(Application.streamingAssetsPath, "Settings", type.Name + ".json");
+            return Make(type, System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file) : null);
+        }
+        static ScriptableObject Make(Type type, string values)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            if (values != null) JsonUtility.FromJsonOverwrite(values, so);
             Cloner.FillDefaults(so);
             Engine.Message(so, "Awake", null);
             Engine.Message(so, "OnEnable", null);
@@ -515,7 +524,7 @@ namespace UnityEngine
         static object Placeholder(Type t, string name, GameObject owner, Type[] heldBy = null)
         {
             if (t == typeof(Sprite)) return Sprite.Placeholder(name);
-            if (typeof(ScriptableObject).IsAssignableFrom(t)) return t.IsAbstract ? null : ScriptableObject.CreateInstance(t);
+            if (typeof(ScriptableObject).IsAssignableFrom(t)) return t.IsAbstract ? null : ScriptableObject.Asset(t);
             if (t == typeof(Texture) || t == typeof(Texture2D)) return new Texture2D(2, 2) { name = name };
             if (t == typeof(AudioClip)) return AudioClip.Placeholder(name);
             if (t == typeof(AnimationClip)) return new AnimationClip { name = name };

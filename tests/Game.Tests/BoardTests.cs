@@ -191,15 +191,14 @@ public class BoardTests
             score.FinalScore();
             Assert.Equal(450, score.Score);
 
-            // TimePlus lengthens each turn by its power
+            // TimePlus lengthens each turn (the shipped five seconds) by its power
             var master = new MasterData.SkillMaster { name = "TimePlus", lv1_power = 3 };
             var timePlus = new TimePlus();
             timePlus.Prepare(master, 1);
             timePlus.Setup();
-            PuzzleDataManager.TotalTurn = 2;
             pm.TimeProcessor.ResetTime();
             pm.TimeProcessor.TimerStart();
-            game.Wait(4f);
+            game.Wait(7f);
             Assert.False(pm.TimeProcessor.IsEnd());
             game.Wait(1.5f);
             Assert.True(pm.TimeProcessor.IsEnd());
@@ -278,12 +277,11 @@ public class BoardTests
             game.Wait(5.5f);
             Assert.All(new[] { (0, 0), (1, 0), (2, 1) }, c => Assert.True(At(c.Item1, c.Item2).transform.Find("PieceHint").gameObject.activeSelf));
 
-            PuzzleDataManager.TotalTurn = 2;
             PuzzleDataManager.BonusTime = 0;
             pm.TimeProcessor.ResetTime();
             pm.TimeProcessor.TimerStart();
             Swipe(2, 1, 0, -1);
-            game.Wait(3.5f);
+            game.Wait(6.5f);
             Assert.False(pm.TimeProcessor.IsEnd());
             game.Wait(2f);
             Assert.True(pm.TimeProcessor.IsEnd());

@@ -133,8 +133,6 @@ public class QuestTests
         using (var game = new GameRun())
         {
             var dungeon = Battle(game);
-            ParameterManager.instance.paramPuzzle.magPieceDestory = 20;
-            ParameterManager.instance.paramPuzzle.magCombo = 0.1f;
 
             // BLUE x3 for the SPEED hero (130, resisted x0.5), GREEN x4 for the TECHNIQUE hero (146, +20% for the
             // fourth piece), no YELLOW for the WISE one; two combos (+20%). Each hero picks the weakest living enemy.
@@ -169,7 +167,6 @@ public class QuestTests
             Ogre(game);
             var dungeon = Battle(game);
             var party = dungeon.GetHolder();
-            ParameterManager.instance.paramPuzzle.magHeel = 50;
 
             Turn(game, 0);
             Assert.Equal(HP - 700, party.hp);
@@ -208,16 +205,15 @@ public class QuestTests
         using (var game = new GameRun())
         {
             var dungeon = Battle(game);
-            ParameterManager.instance.paramPuzzle.magPieceDestory = 100;
 
-            // wave 1 of 2: both enemies fall and the boss wave comes
-            Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.GREEN, 13));
+            // wave 1 of 2: every hero hits (+200% for ten pieces over three), both enemies fall and the boss wave comes
+            Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.GREEN, 13), (PIECE_TYPE.YELLOW, 13));
             Assert.Equal(1, dungeon.WaveIndex);
             Assert.Equal(new List<int> { 600 }, EnemyHp(dungeon));
             Assert.True(dungeon.GetEnemyHolder().icons[0].IsBoss);
 
             // the boss wave is the last: the quest is cleared and sent, and the result follows
-            Turn(game, 0, (PIECE_TYPE.BLUE, 13));
+            Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.YELLOW, 13));
             Assert.True(dungeon.isQuestEnd);
             Assert.False(dungeon.isPlayerDead);
             Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
@@ -303,7 +299,6 @@ public class QuestTests
             Assert.Equal(1, PuzzleDataManager.startQuestParam.stage_id);
 
             // the boss falls to the next hit and the quest is cleared as if never left
-            ParameterManager.instance.paramPuzzle.magPieceDestory = 100;
             Turn(game, 0, (PIECE_TYPE.BLUE, 13));
             Assert.True(dungeon.isQuestEnd);
             Assert.Equal(1, dungeon.QuestLog.SkillLog[1]);
