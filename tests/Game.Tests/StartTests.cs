@@ -84,6 +84,21 @@ public class StartTests
     }
 
     [Fact]
+    public void AnErrorReplyWithNoRetryIsNotTakenAsSuccess()
+    {
+        using (var game = new GameRun())
+        {
+            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
+            game.Serve("present_list", "{\"error_code\":50004,\"api_return\":[]}");
+            game.Start(Scenes);
+            Assert.True(InScene("Main", 30f));
+            game.Wait(5f);
+            // the failed fetch leaves the count unset (taken as success, its empty list would show "0")
+            Assert.Equal("", Text(Find<Main>(), "_textPresentCount"));
+        }
+    }
+
+    [Fact]
     public void MasterTablesLoadAndAnswerTheLookups()
     {
         using (var game = new GameRun())

@@ -109,8 +109,11 @@ public static class HTTP
 		switch (state)
 		{
 		case RESPONSE_STATE.NORMAL:
-		case RESPONSE_STATE.NONE:
 			Finish(packet, HTTP_PACKET_STATUS.SUCCEEDED);
+			break;
+		case RESPONSE_STATE.NONE:
+			// retry 無しのエラーコード: init API（引き継ぎ）は呼び出し側がコードを読む。それ以外は失敗（リトライしない）
+			Finish(packet, (packet.urlOverride ?? packet.url).EndsWith("v1/init/exec") ? HTTP_PACKET_STATUS.SUCCEEDED : HTTP_PACKET_STATUS.FORCE_CANCEL);
 			break;
 		case RESPONSE_STATE.ASSET_BUNDLE_UPDATE:
 			Finish(packet, HTTP_PACKET_STATUS.SUCCEEDED);
