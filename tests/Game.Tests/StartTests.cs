@@ -129,6 +129,20 @@ public class StartTests
     }
 
     [Fact]
+    public void AVoicePlaysOnAVoiceChannel()
+    {
+        using (var game = new GameRun())
+        {
+            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
+            game.Start(Scenes);
+            Assert.True(InScene("Main", 30f));
+            var voice = AudioManager.PlayVoice(AudioConstants.VOICE(VOICE.GACHA_BUTTON));
+            Engine.Frame();
+            Assert.Equal(AUDIOCHANNELSTATE.PLAYING, voice.state);
+        }
+    }
+
+    [Fact]
     public void APopupOpensByNameOnceAndClosingCallsBack()
     {
         using (var game = new GameRun())

@@ -415,7 +415,7 @@ public class AudioManager : MonoBehaviour
 			_voiceChannels
 		};
 		
-		for(var i=0;i<System.Enum.GetNames(typeof(AUDIOCHANNELTYPE)).Length-1;i++){
+		for(var i=0;i<System.Enum.GetNames(typeof(AUDIOCHANNELTYPE)).Length;i++){
 			foreach(var c in channels[i]){
 				switch(c.state){
 				case AUDIOCHANNELSTATE.EMPTY:
