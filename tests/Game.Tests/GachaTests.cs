@@ -98,6 +98,28 @@ public class GachaTests
     }
 
     [Fact]
+    public void TheTutorialGachaGoesOnToTheHomeAndTheTutorialFinishes()
+    {
+        using (var game = new GameRun())
+        {
+            game.Serve("user_tutorial", "{\"api_return\":{\"step\":" + (int)TutorialHandler.TUTORIAL_STEP.GACHA + ",\"sub_step\":0}}");
+            CryptographicProtection.CreateUser("1", "A1B2C3D4", "");
+            game.Start(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt")));
+            WaitForScene<GachaEffect>();
+            Click("GachaEffect.OnButtonClickPlay");
+            Click("PointerEventBridge.OnPointerClick");
+            WaitForScene<GachaResultHandler>();
+            Click("ItemGachaResult.GachaAnimationEvent 0");
+            game.Wait(1f);
+            Click("GachaResultHandler.OnButtonClickOk");
+            Click("PopupTutorial.OnClick_OK");
+            WaitForScene<Main>();
+            // the home's balloons, each closed in turn, finish the tutorial
+            Assert.True(Engine.RunUntil(() => Player.Command("click PopupTutorial.OnClick_OK") != null && UserDataManager.instance.TutorialSystem.IsTutorialDone, 30f));
+        }
+    }
+
+    [Fact]
     public void TooFewDiamondsOfferTheDiamondShop()
     {
         using (var game = new GameRun())

@@ -278,6 +278,7 @@ public  class GachaResultHandler : SceneBase
 	{
 		Debug.Log("OnButtonClickOk");
 		_buttonOk.gameObject.SetActive(false);
+		if (!StaticMonoBehaviour<UserDataManager>.instance.TutorialSystem.IsTutorialDone) return;	// チュートリアルは吹き出しの終わりで次へ
 
 		List<GachaGift> gifts = StaticMonoBehaviour<UserDataManager>.instance.Proxy.ListGachaGift;
 		ShowPopupGift(0);
