@@ -289,7 +289,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void TheBillingSampleInitsQueriesBuysAndConsumesAgainstTheStore()
+    public void TheBillingSampleInitsTwiceQueriesBuysAndConsumesAgainstTheStore()
     {
         using (var game = new GameRun())
         {
@@ -299,6 +299,8 @@ public class ShopTests
             game.Wait(1f);
             Assert.Contains("Log: 課金init処理成功しました", game.Log);
             Assert.Contains("Log: アイテム情報取得処理成功しました", game.Log);
+            sample.billingStart(true, "KEY");
+            game.Wait(1f);
 
             sample.itemPurchase("jp.co.bririrel.billing.test.tier1");
             game.Wait(1f);

@@ -121,6 +121,7 @@ public class Sample : MonoBehaviour {
         {
             //--課金初期処理成功処理
             print("課金init処理成功しました");
+			id.Clear();
 			id.Add("jp.co.bririrel.billing.test.tier1");  
 			id.Add("jp.co.bririrel.billing.test.tier2");
 			id.Add("jp.co.bririrel.billing.test.tier3");
