@@ -1,16 +1,22 @@
-// Stand-in for the store account behind the billing plug-in: the purchases not yet consumed, and payment. No payment is
-// ever made here: a purchase succeeds only when a test's own call (PayNextPurchase) has paid for it, with the receipt
-// and signature that test gives; nothing else makes a receipt.
+// Stand-in for the store account behind the billing plug-in: the purchases not yet consumed (kept, as the store keeps them,
+// in PlayStore.json in the player's persistent folder), and payment. No payment is ever made here: a purchase succeeds
+// only when a test's own call (PayNextPurchase) has paid for it, with the receipt and signature that test gives; nothing
+// else makes a receipt. A payment not used is dropped when the engine resets (the next test).
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Text.Json.Nodes;
+using UnityEngine;
 
 namespace Billing
 {
     public static class PlayStore
     {
         static JsonObject s_Paid;
-        static readonly Dictionary<string, JsonObject> s_Owned = new Dictionary<string, JsonObject>();
+        static string OwnedPath { get { return Path.Combine(Application.persistentDataPath, "PlayStore.json"); } }
+
+        static PlayStore() { Engine.Resetting += () => s_Paid = null; }
+
+        static JsonObject LoadOwned() { return File.Exists(OwnedPath) ? JsonNode.Parse(File.ReadAllText(OwnedPath)).AsObject() : new JsonObject(); }
 
         /// <summary>Pays for the next purchase: it succeeds with this receipt (the purchase's original JSON) and signature.</summary>
         public static void PayNextPurchase(string originalJson, string signature)
@@ -21,7 +27,7 @@ namespace Billing
         /// <summary>The owned, not yet consumed purchase of a product, or null.</summary>
         internal static JsonObject Owned(string sku)
         {
-            return s_Owned.TryGetValue(sku, out var purchase) ? purchase : null;
+            return LoadOwned()[sku]?.AsObject();
         }
 
         /// <summary>The purchase if it was paid for, else null (unpaid).</summary>
@@ -39,16 +45,20 @@ namespace Billing
                 ["mSignature"] = s_Paid["mSignature"].DeepClone(),
             };
             s_Paid = null;
-            s_Owned[sku] = purchase;
+            var owned = LoadOwned();
+            owned[sku] = purchase;
+            File.WriteAllText(OwnedPath, owned.ToJsonString());
             return purchase;
         }
 
         /// <summary>Consumes the owned purchase of a product; null if none is owned.</summary>
         internal static JsonObject Consume(string sku)
         {
-            if (!s_Owned.TryGetValue(sku, out var purchase)) return null;
-            s_Owned.Remove(sku);
-            return purchase;
+            var owned = LoadOwned();
+            if (!owned.TryGetPropertyValue(sku, out var purchase)) return null;
+            owned.Remove(sku);
+            File.WriteAllText(OwnedPath, owned.ToJsonString());
+            return purchase.AsObject();
         }
     }
 }

@@ -25,6 +25,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<AsyncOperation, Action<AsyncOperation>>> s_Watchers = new List<KeyValuePair<AsyncOperation, Action<AsyncOperation>>>();
         internal static void WhenDone(AsyncOperation op, Action<AsyncOperation> call) { s_Watchers.Add(new KeyValuePair<AsyncOperation, Action<AsyncOperation>>(op, call)); }
         internal static Action s_BeforeFrame;
+        public static Action Resetting;
 
         /// <summary>Where Debug.Log goes; the player prints it, tests may read it.</summary>
         public static Action<LogType, string> LogHandler = (type, text) => Console.WriteLine(type == LogType.Log ? text : type + ": " + text);
@@ -72,6 +73,7 @@ namespace UnityEngine
             foreach (var r in Roots()) r.DestroyNow();
             s_Roots.Clear(); s_ToStart.Clear(); s_Running.Clear(); s_Timers.Clear(); s_ToDestroy.Clear();
             Time.Reset();
+            Resetting?.Invoke();
         }
 
         static List<MonoBehaviour> Behaviours()
