@@ -141,7 +141,7 @@ public class GachaTests
             OpenGacha(game);
             Tap(Group(2), Ticket);
             Assert.Equal("チケット不足", TextOf<PopupCommon>("m_TitleLable"));
-            Assert.Equal("チケットが不足しています\n＜所持チケット＞\n1枚", TextOf<PopupCommon>("m_MessageLabel"));
+            Assert.Equal("チケットを2枚消費してガチャを引きますか？\n＜所持チケット＞\n1枚", TextOf<PopupCommon>("m_MessageLabel"));
         }
     }
 

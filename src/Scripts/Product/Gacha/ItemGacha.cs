@@ -371,7 +371,7 @@ public class ItemGacha : MonoBehaviour {
 			case ButtonType.Ticket:
 			case ButtonType.Ticket10:
 				param["title"] = "チケット不足";
-				builder.AppendFormat("チケットが不足しています\n＜所持チケット＞\n{0}枚", useNum);
+				builder.AppendFormat("チケットを{0}枚消費してガチャを引きますか？\n＜所持チケット＞\n{1}枚", gacha.payment_num, useNum);
 				param["message"] = builder.ToString();
 				param["type"] = 0;
 				UIManager.ShowPopup("PopupCommon", param, (data)=>{
