@@ -87,6 +87,21 @@ public class StartTests
     }
 
     [Fact]
+    public void AnErrorReplyWithNoRetryIsNotTakenAsSuccess()
+    {
+        using (var game = new GameRun())
+        {
+            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
+            game.Serve("present_list", "{\"error_code\":50004,\"api_return\":[]}");
+            game.Start(Scenes);
+            Assert.True(InScene("Main", 30f));
+            game.Wait(5f);
+            // the failed fetch leaves the count unset (taken as success, its empty list would show "0")
+            Assert.Equal("", Text(Find<Main>(), "_textPresentCount"));
+        }
+    }
+
+    [Fact]
     public void MasterTablesLoadAndAnswerTheLookups()
     {
         using (var game = new GameRun())
@@ -113,6 +128,20 @@ public class StartTests
             AudioManager.globalStreamVolume = 0.25f;
             game.Start(Scenes);
             Assert.Equal(0.25f, AudioManager.globalStreamVolume);
+        }
+    }
+
+    [Fact]
+    public void AVoicePlaysOnAVoiceChannel()
+    {
+        using (var game = new GameRun())
+        {
+            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
+            game.Start(Scenes);
+            Assert.True(InScene("Main", 30f));
+            var voice = AudioManager.PlayVoice(AudioConstants.VOICE(VOICE.GACHA_BUTTON));
+            Engine.Frame();
+            Assert.Equal(AUDIOCHANNELSTATE.PLAYING, voice.state);
         }
     }
 
