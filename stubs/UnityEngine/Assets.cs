@@ -120,6 +120,7 @@ namespace UnityEngine
     {
         static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
         static readonly string[] s_TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", "" };
+        static Resources() { Engine.Resetting += () => s_Cache.Clear(); }
 
         /// <summary>Folder of the game's Resources: the Resources folder under Application.dataPath.</summary>
         public static string Folder { get { return Path.Combine(Application.dataPath, "Resources"); } }
@@ -281,6 +282,7 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
+        static SceneManager() { Engine.Resetting += () => s_Pending = null; }
 
         /// <summary>Set by the player: the scenes in build order, each with the component its root carries.</summary>
         public static void SetSceneList(IEnumerable<(string scene, string component)> list)
