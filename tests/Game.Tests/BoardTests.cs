@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using Lean.Touch;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The puzzle board (job 11) and the score parts joined to it (job 15), on boards the tests lay out.</summary>
+/// <summary>The puzzle board (job 11), the score parts joined to it (job 15) and the advent condition (job 20), on boards the tests lay out.</summary>
 public class BoardTests
 {
     const int N = 7;
@@ -290,6 +291,37 @@ public class BoardTests
             Assert.False(pm.TimeProcessor.IsEnd());
             game.Wait(2f);
             Assert.True(pm.TimeProcessor.IsEnd());
+        }
+    }
+
+    [Fact]
+    public void TheAdventConditionCountsDownAsItsPiecesAreCleared()
+    {
+        PuzzleDataManager.AdventData = new ApiData.Advent
+        {
+            type = (int)ADVENT_MODE.PIECE,
+            special = new List<int> { 0, 0, 0, 0, 0 },
+            detail = new List<ApiData.AdventDetail> { new ApiData.AdventDetail { condition = "4_0", targetAmount = 5 } },
+        };
+        try
+        {
+            using (var game = new GameRun())
+            {
+                Board(game, With(Pattern(), P, (0, 0), (1, 0), (2, 1)));
+                // the puzzle screen's condition widget, as the board finds it; no code of the game calls its Init
+                var condition = GameObject.Find("AdventCondition").GetComponent<AdventCondition>();
+                condition.Init(null, null);
+                Assert.Equal("5", condition.AdventViewList[0].Label.text);
+
+                Swipe(2, 1, 0, -1);
+                game.Wait(1.5f);
+                Assert.Equal("2", condition.AdventViewList[0].Label.text);
+                Assert.False(condition.AdventViewList[0].Complete);
+            }
+        }
+        finally
+        {
+            PuzzleDataManager.AdventData = null;
         }
     }
 }

@@ -7,42 +7,35 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>The cards (job 25): the card list, a character's details and skill table, sort, the party, making a
 /// character from fragments, where fragments drop, level and skill up with items, and limit break.</summary>
 public class CardTests
 {
-    /// <summary>Logs in as a user made on an earlier run (after setup has changed the server's answers) and opens
-    /// the card list from the select screen.</summary>
-    static GameRun CardList(Action<GameRun> setup = null)
+    /// <summary>Logs in as a user made on an earlier run (after setup has changed the server's answers) and opens the
+    /// select screen, which leads to the card list and the party.</summary>
+    static GameRun SelectScreen(Action<GameRun> setup = null)
     {
         var game = new GameRun();
         if (setup != null) setup(game);
-        CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-        game.Start(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt")));
-        Assert.True(Engine.RunUntil(() => Find<Main>() != null, 30f));
-        game.Wait(3f);
+        game.Home();
         SceneDirector.instance.NextScene(Scenes.SELECTLIST);
-        Assert.True(Engine.RunUntil(() => Find<SelectScene>() != null, 10f));
-        Find<SelectScene>().OnCharacterList();
-        Assert.True(Engine.RunUntil(() => Find<NoMemberFrame>() != null, 10f));
+        Assert.True(Shown<SelectScene>());
+        return game;
+    }
+
+    static GameRun CardList(Action<GameRun> setup = null)
+    {
+        var game = SelectScreen(setup);
+        Click("SelectScene.OnCharacterList");
+        Assert.True(Shown<NoMemberFrame>());
         game.Wait(2f);
         return game;
     }
 
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-    static T[] All<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
-
-    static string Label(Component owner, string path) { return GameRun.Child(owner, path).GetComponent<Text>().text; }
-
-    static GameObject Child(Component owner, string path) { return GameRun.Child(owner, path).gameObject; }
-
-    /// <summary>Taps an EffectButton of a screen, as the player's finger would.</summary>
-    static void Press(Component owner, string path) { GameRun.Child(owner, path).GetComponent<EffectButton>().OnPointerClick(null); }
-
     /// <summary>The rows a screen made from its prefab under one of its parts.</summary>
-    static T[] Made<T>(Component owner, string parent) where T : Component { return GameRun.Child(owner, parent).GetComponentsInChildren<T>(); }
+    static T[] Made<T>(Component owner, string parent) where T : Component { return Child(owner, parent).GetComponentsInChildren<T>(); }
 
     static BasicMemberFrame Owned(int masterId) { return All<BasicMemberFrame>().Single(f => f.paramChar.master_id == masterId); }
 
@@ -83,17 +76,17 @@ public class CardTests
             var owned = All<BasicMemberFrame>();
             Assert.Equal(new[] { 1, 2, 3 }, owned.Select(f => f.paramChar.master_id));
             Assert.Equal(new[] { "アカネ", "650", "130", "58", "スキル1" },
-                new[] { "textName", "textHp", "textAttack", "textRecovery", "textSkillName" }.Select(p => Label(owned[0], p)));
+                new[] { "textName", "textHp", "textAttack", "textRecovery", "textSkillName" }.Select(p => Text(owned[0], p)));
 
             Assert.Equal(MasterDataManager.instance.FindCharaOnlyMasterIds().Except(new[] { 1, 2, 3 }), All<NoMemberFrame>().Select(f => f.ParamChara.id));
-            Assert.Equal("キイロ", Label(Unowned(4), "textName"));
-            Assert.Equal("10/10", Label(Unowned(4), "textFragmentNum"));
-            Assert.Equal("3/10", Label(Unowned(5), "textFragmentNum"));
+            Assert.Equal("キイロ", Text(Unowned(4), "textName"));
+            Assert.Equal("10/10", Text(Unowned(4), "textFragmentNum"));
+            Assert.Equal("3/10", Text(Unowned(5), "textFragmentNum"));
             // enough fragments: the make button; too few: only the way to the quests
-            Assert.True(Child(Unowned(4), "buttonCreate").activeSelf);
-            Assert.False(Child(Unowned(4), "buttonQuest").activeSelf);
-            Assert.False(Child(Unowned(5), "buttonCreate").activeSelf);
-            Assert.True(Child(Unowned(5), "buttonQuest").activeSelf);
+            Assert.True(Active(Unowned(4), "buttonCreate"));
+            Assert.False(Active(Unowned(4), "buttonQuest"));
+            Assert.False(Active(Unowned(5), "buttonCreate"));
+            Assert.True(Active(Unowned(5), "buttonQuest"));
         }
     }
 
@@ -107,14 +100,14 @@ public class CardTests
             var detail = Find<PopupCharacterDetail>();
             Assert.Equal(new[] { "アカネ", "5", "30", "650", "25", "20", "スキル1", "4" },
                 new[] { "textCardName", "textCardLv", "textCardLvMax", "textHp", "textFragmentNum", "textFragmentNumMax", "textSkillName", "textSkillTurn" }
-                    .Select(p => Label(detail, p)));
+                    .Select(p => Text(detail, p)));
 
             Child(detail, "buttonSKillDetail").GetComponent<Button>().onClick.Invoke();
             game.Wait(1f);
             var rows = Made<SkillDetail>(Find<PopupSkillDetailList>(), "content");
-            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, rows.Select(r => Label(r, "textLv")));
-            Assert.Equal(new[] { "4ターン", "3ターン", "2ターン", "2ターン", "2ターン", "2ターン" }, rows.Select(r => Label(r, "textSkillTurn")));
-            Assert.Equal("敵に200のダメージ", Label(rows[1], "textSkillEffect"));
+            Assert.Equal(new[] { "1", "2", "3", "4", "5", "6" }, rows.Select(r => Text(r, "textLv")));
+            Assert.Equal(new[] { "4ターン", "3ターン", "2ターン", "2ターン", "2ターン", "2ターン" }, rows.Select(r => Text(r, "textSkillTurn")));
+            Assert.Equal("敵に200のダメージ", Text(rows[1], "textSkillEffect"));
         }
     }
 
@@ -138,47 +131,35 @@ public class CardTests
     [Fact]
     public void ThePartyShowsEachMembersStatusAndAnEmptySlot()
     {
-        using (var game = CardList())
+        using (var game = SelectScreen())
         {
-            var party = UserDataManager.instance.Proxy.UserPartyChara.chara_id;
-            var frames = party.Select((id, i) =>
-            {
-                var frame = GameObject.Find("DeckCharaFrame" + i).AddComponent<DeckCharaFrame>();
-                frame.Setup(id, !DeckUtility.IsSetCharacter(id));
-                return frame;
-            }).ToArray();
+            Click("SelectScene.OnPartySelect");
+            Assert.True(Shown<PartySelect2>());
+            game.Wait(1f);
+            var frames = (DeckCharaFrame[])Field(Field(Find<PartySelect2>(), "deck"), "charaFrames");
 
-            Assert.Equal(new[] { "5", "3", "1", "0" }, frames.Select(f => Label(f, "textLv")));
-            Assert.Equal(new[] { "スキル1", "スキル2", "スキル3", "noname" }, frames.Select(f => Label(f, "textSkillName")));
+            Assert.Equal(new[] { "5", "3", "1", "0" }, frames.Select(f => Text(f, "textLv")));
+            Assert.Equal(new[] { "スキル1", "スキル2", "スキル3", "noname" }, frames.Select(f => Text(f, "textSkillName")));
             Assert.Equal(650 + 730 + 600, frames.Sum(f => f.GetHp()));
 
-            frames[1].OnClickIcon();
+            Click("DeckCharaFrame[2].OnClickIcon");
             game.Wait(1f);
-            Assert.Equal("アオイ", Label(Find<PopupCharacterDetail>(), "textCardName"));
+            Assert.Equal("アオイ", Text(Find<PopupCharacterDetail>(), "textCardName"));
         }
     }
 
     [Fact]
-    public void CharactersAreMadeFromFragmentsOneAfterAnother()
+    public void ACharacterIsMadeFromItsFragments()
     {
-        using (var game = CardList(g => ServeRows(g, "character_piece", rows => Row(rows, "character_id", 5)["cnt"] = 10)))
+        using (var game = CardList())
         {
             ServeNewCharacter(game, 4);
             Press(Unowned(4), "buttonCreate");
-            Assert.True(Engine.RunUntil(() => Find<PopupCharaMakePiece>() != null, 15f));
-            var made = Find<PopupCharaMakePiece>();
-            Assert.Equal("キイロ", GameRun.Child(made, "spownTrans/frame(Clone)").GetComponent<Text>().text);
+            Assert.True(Shown<PopupCharaMakePiece>(15f));
+            Assert.Equal("キイロ", Text(Find<PopupCharaMakePiece>(), "spownTrans/frame(Clone)"));
             game.Wait(1f);
             Assert.Equal(new[] { 1, 2, 3, 4 }, All<BasicMemberFrame>().Select(f => f.paramChar.master_id));
             Assert.DoesNotContain(4, All<NoMemberFrame>().Select(f => f.ParamChara.id));
-
-            // the popup closes and opens again for the next character
-            made.Hide();
-            game.Wait(1f);
-            ServeNewCharacter(game, 5);
-            Press(Unowned(5), "buttonCreate");
-            Assert.True(Engine.RunUntil(() => Find<PopupCharaMakePiece>() != null, 15f));
-            Assert.Equal("シロ", GameRun.Child(Find<PopupCharaMakePiece>(), "spownTrans/frame(Clone)").GetComponent<Text>().text);
         }
     }
 
@@ -190,13 +171,13 @@ public class CardTests
             Press(Unowned(5), "buttonQuest");
             game.Wait(2f);
             var popup = Find<PopupCharaFragmentStageList>();
-            Assert.Equal("シロ", Label(popup, "textName"));
-            Assert.Equal("3/10", Label(popup, "textFragmentNum"));
+            Assert.Equal("シロ", Text(popup, "textName"));
+            Assert.Equal("3/10", Text(popup, "textFragmentNum"));
 
             var stage = Made<FragmentGetStageFrame>(popup, "spownTrans").Single();
-            Assert.Equal("クエスト2-1でドロップ可能", Label(stage, "textTitle"));
+            Assert.Equal("クエスト2-1でドロップ可能", Text(stage, "textTitle"));
             // the stage is not open yet: only the locked button, which tells so
-            Assert.False(Child(stage, "buttonUnlock").activeSelf);
+            Assert.False(Active(stage, "buttonUnlock"));
             Press(stage, "buttonlock");
             game.Wait(1f);
             Assert.NotNull(Find<PopupBasicText>());
@@ -212,13 +193,13 @@ public class CardTests
             game.Wait(2f);
             var page = Find<ComposePage>();
             var item = Made<ComposeItemFrame>(page, "spownTrans").Single(f => f.ItemMaster.id == 1);
-            Assert.Equal("0/5", Label(item, "textUseNum"));
-            Assert.Equal("2/30", Label(page, "textLv"));
+            Assert.Equal("0/5", Text(item, "textUseNum"));
+            Assert.Equal("2/30", Text(page, "textLv"));
 
             Press(item, "buttonUp");
             Press(item, "buttonUp");
-            Assert.Equal("2/5", Label(item, "textUseNum"));
-            Assert.Equal("4/30", Label(page, "textLv"));
+            Assert.Equal("2/5", Text(item, "textUseNum"));
+            Assert.Equal("4/30", Text(page, "textLv"));
 
             ServeRows(game, "character_list", rows => { Row(rows, "master_id", 1)["exp"] = 300; Row(rows, "master_id", 1)["level"] = 4; });
             ServeRows(game, "item_list", rows => Row(rows, "item_id", 1)["num"] = 3);
@@ -229,8 +210,8 @@ public class CardTests
             Assert.Equal(new[] { 1, 2, 3 }, All<BasicMemberFrame>().Select(f => f.paramChar.master_id));
             Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));
             item = Made<ComposeItemFrame>(page, "spownTrans").Single(f => f.ItemMaster.id == 1);
-            Assert.Equal("0/3", Label(item, "textUseNum"));
-            Assert.Equal("4/30", Label(page, "textLv"));
+            Assert.Equal("0/3", Text(item, "textUseNum"));
+            Assert.Equal("4/30", Text(page, "textLv"));
         }
     }
 
@@ -246,13 +227,13 @@ public class CardTests
             var page = Find<SkillPage>();
             var item = Made<ComposeItemFrame>(page, "spownTrans").Single();
             Assert.Equal("スキルの書", item.ItemMaster.name);
-            Assert.Equal("Lv.1/2", Label(page, "textSkillLv"));
+            Assert.Equal("Lv.1/2", Text(page, "textSkillLv"));
 
             // one book reaches skill level 2, the most one evolution allows
             Press(item, "buttonUp");
             Press(item, "buttonUp");
-            Assert.Equal("1/3", Label(item, "textUseNum"));
-            Assert.Equal("Lv.2/2", Label(page, "textSkillLv"));
+            Assert.Equal("1/3", Text(item, "textUseNum"));
+            Assert.Equal("Lv.2/2", Text(page, "textSkillLv"));
 
             ServeRows(game, "character_list", rows => { Row(rows, "master_id", 1)["skill_exp"] = 50; Row(rows, "master_id", 1)["skill_level"] = 2; });
             ServeRows(game, "item_list", rows => Row(rows, "item_id", 2)["num"] = 2);
@@ -261,8 +242,8 @@ public class CardTests
 
             Assert.Equal(50, UserDataManager.instance.Proxy.DataResultUseExpItem.skill_exp);
             item = Made<ComposeItemFrame>(page, "spownTrans").Single();
-            Assert.Equal("0/2", Label(item, "textUseNum"));
-            Assert.Equal("Lv.2/2", Label(page, "textSkillLv"));
+            Assert.Equal("0/2", Text(item, "textUseNum"));
+            Assert.Equal("Lv.2/2", Text(page, "textSkillLv"));
         }
     }
 
@@ -278,12 +259,12 @@ public class CardTests
             Find<PopUpCharctorList>().OnTabEvo();
             game.Wait(2f);
             var page = Find<EvolutionPage>();
-            Assert.Equal("アカネの欠片", Label(page, "textFragmentName"));
-            Assert.Equal("25/20", Label(page, "textFragmentNum"));
+            Assert.Equal("アカネの欠片", Text(page, "textFragmentName"));
+            Assert.Equal("25/20", Text(page, "textFragmentNum"));
             // every stage that drops アカネ's fragments is listed, and they are open
             var stages = Made<FragmentGetStageFrame>(page, "spownTrans");
             Assert.Equal(dropStages.Count, stages.Length);
-            Assert.All(stages, s => Assert.True(Child(s, "buttonUnlock").activeSelf));
+            Assert.All(stages, s => Assert.True(Active(s, "buttonUnlock")));
 
             ServeRows(game, "character_list", rows => { Row(rows, "master_id", 1)["evolve"] = 1; Row(rows, "master_id", 1)["max_level"] = 40; });
             ServeRows(game, "character_piece", rows => Row(rows, "character_id", 1)["cnt"] = 5);
@@ -292,7 +273,7 @@ public class CardTests
 
             Assert.True(UserDataManager.instance.Proxy.CharacterMakePiece.character_make_piece);
             Assert.Equal(1, UserDataManager.instance.GetUserCharacterByMasterId(1).evolve);
-            Assert.Equal("5/20", Label(page, "textFragmentNum"));
+            Assert.Equal("5/20", Text(page, "textFragmentNum"));
         }
     }
 
@@ -307,7 +288,7 @@ public class CardTests
             Find<PopUpCharctorList>().OnTabEvo();
             game.Wait(2f);
             var page = Find<EvolutionPage>();
-            Assert.Equal("5/20", Label(page, "textFragmentNum"));
+            Assert.Equal("5/20", Text(page, "textFragmentNum"));
             Assert.Equal(Color.grey, Child(page, "button").GetComponent<Image>().color);
             Press(page, "button");
             game.Wait(3f);

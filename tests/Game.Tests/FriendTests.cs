@@ -1,18 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>Friends (job 21), training offers (job 22) and the friend search of the home screen (job 3), on the server
 /// stand-in's default data unless a test serves its own (the user, level 5, is a rookie and may have 30 friends).</summary>
 public class FriendTests
 {
-    const string NoLoginBonus = "{\"api_return\":[]}";
-
     static string User(int id, string crypted, string name, bool heart, bool follower, bool following)
     {
         return "{\"user_id\":" + id + ",\"crypted_user_id\":\"" + crypted + "\",\"name\":\"" + name + "\",\"level\":" + (id + 5)
@@ -32,52 +29,17 @@ public class FriendTests
         game.Serve("friend_list", "{\"api_return\":{\"follower_count\":" + count + ",\"friends\":[" + string.Join(",", users) + "]}}");
     }
 
-    /// <summary>Starts the game as a user made on an earlier run and waits for the home screen.</summary>
-    static void Home(GameRun game)
-    {
-        game.Serve("login_bonus", NoLoginBonus);
-        CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-        game.Start(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt")));
-        Assert.True(Engine.RunUntil(() => Find<Main>() != null, 60f));
-        game.Wait(5f);
-    }
-
     /// <summary>Goes from the home screen to the friend scene and waits until both lists are fetched.</summary>
     static Friend OpenFriends(GameRun game)
     {
-        Home(game);
+        game.Home();
         SceneDirector.instance.NextScene(Scenes.FRIEND);
-        Assert.True(Engine.RunUntil(() => Find<Friend>() != null, 30f));
+        Assert.True(Shown<Friend>(30f));
         var friend = Find<Friend>();
         Assert.True(Engine.RunUntil(() => SceneBase.SCENE_STATE.READY.Equals(Field(friend, "m_State")), 30f));
         game.Wait(1f);
         return friend;
     }
-
-    static object Field(object owner, string name)
-    {
-        return FieldInfo(owner, name).GetValue(owner);
-    }
-
-    static FieldInfo FieldInfo(object owner, string name)
-    {
-        for (var t = owner.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f;
-        }
-        throw new ArgumentException(name);
-    }
-
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-    static string Text(object owner, string field) { return ((Text)Field(owner, field)).text; }
-
-    static bool Active(object owner, string field) { return ((Component)Field(owner, field)).gameObject.activeSelf; }
-
-    static void Click(string handler) { Assert.Equal("ok", Player.Command("click " + handler)); }
-
-    static bool Shown<T>(float seconds = 10f) where T : Component { return Engine.RunUntil(() => Find<T>() != null, seconds); }
 
     static string Message() { return Text(Find<PopupCommon>(), "m_MessageLabel"); }
 
@@ -85,7 +47,7 @@ public class FriendTests
     static void Answer(string handler)
     {
         Click("PopupCommon." + handler);
-        Assert.True(Engine.RunUntil(() => Find<PopupCommon>() == null, 10f));
+        Assert.True(Gone<PopupCommon>(10f));
     }
 
     static FriendEndlessList List(Friend friend, string list) { return (FriendEndlessList)Field(friend, list); }
@@ -100,8 +62,6 @@ public class FriendTests
         return Rows(friend, list).Single(r => Text(r, "txtName") == name);
     }
 
-    static bool Flag(FriendListItem row, string flag) { return ((GameObject)Field(row, flag)).activeSelf; }
-
     [Fact]
     public void TheFriendScreenListsFollowedFriendsAndFollowersOnTwoTabs()
     {
@@ -112,13 +72,13 @@ public class FriendTests
 
             Assert.Equal("2/20", Text(friend, "_textCountFollowing"));
             Assert.Equal(new[] { "プレイヤー", "フレンド" }, Rows(friend, "_followingEndlessList").Select(r => Text(r, "txtName")));
-            Assert.True(Flag(Row(friend, "_followingEndlessList", "プレイヤー"), "you"));
+            Assert.True(Active(Row(friend, "_followingEndlessList", "プレイヤー"), "you"));
             Assert.Equal("3/80", Text(friend, "_textCountFollower"));
             Assert.EndsWith("日前", Text(Row(friend, "_followingEndlessList", "フレンド"), "txtTime"));
             var follower = Row(friend, "_followerEndlessList", "フォロワー");
-            Assert.True(Flag(follower, "follower"));
-            Assert.False(Flag(follower, "followed"));
-            Assert.True(Flag(Row(friend, "_followerEndlessList", "フレンド"), "followed"));
+            Assert.True(Active(follower, "follower"));
+            Assert.False(Active(follower, "followed"));
+            Assert.True(Active(Row(friend, "_followerEndlessList", "フレンド"), "followed"));
             Assert.True(Active(friend, "_panelFollower"));
             Assert.False(Active(friend, "_panelFollowing"));
 
@@ -171,12 +131,12 @@ public class FriendTests
             ServeFollowing(game, Me, User(2, "E5F6G7H8", "フレンド", false, true, true), User(3, "I9J0K1L2", "ミサキ", true, true, true));
             Answer("OnOK");
             game.Wait(2f);
-            Assert.False(Flag(Row(friend, "_followingEndlessList", "フレンド"), "heart"));
-            Assert.True(Flag(Row(friend, "_followingEndlessList", "ミサキ"), "heart"));
+            Assert.False(Active(Row(friend, "_followingEndlessList", "フレンド"), "heart"));
+            Assert.True(Active(Row(friend, "_followingEndlessList", "ミサキ"), "heart"));
             Assert.True((bool)Field(sendAll, "m_IsActive"));
 
             Click("Friend.OnSendHeartToAllFriends");
-            Assert.False(Flag(Row(friend, "_followingEndlessList", "ミサキ"), "heart"));
+            Assert.False(Active(Row(friend, "_followingEndlessList", "ミサキ"), "heart"));
             Assert.True(Shown<PopupCommon>());
             Assert.Equal("フレンド全員に\nスタミナを送りました", Message());
             Answer("OnOK");
@@ -208,7 +168,7 @@ public class FriendTests
 
             Assert.Equal("2/20", Text(friend, "_textCountFollowing"));
             Assert.Equal("2/80", Text(friend, "_textCountFollower"));
-            Assert.True(Flag(Row(friend, "_followerEndlessList", "フォロワー"), "followed"));
+            Assert.True(Active(Row(friend, "_followerEndlessList", "フォロワー"), "followed"));
         }
     }
 
@@ -236,7 +196,7 @@ public class FriendTests
             Assert.Equal("フレンドを削除してもよろしいですか？", Message());
             ServeFollowing(game, Me);
             Answer("OnYES");
-            Assert.True(Engine.RunUntil(() => Find<PopupCommon>() != null, 10f));
+            Assert.True(Shown<PopupCommon>(10f));
             Assert.Null(Find<PopupFriendDetail>());
             Assert.Equal("フレンドの解除が完了しました", Message());
             game.Wait(2f);
@@ -250,7 +210,7 @@ public class FriendTests
     {
         using (var game = new GameRun())
         {
-            Home(game);
+            game.Home();
             Click("Main.OnClickButton 9");
             Assert.True(Shown<PopupFriendSearch>());
             Assert.Equal(30, ((NumberManager)Field(Find<PopupFriendSearch>(), "m_MaxFriend")).Value);
@@ -260,7 +220,7 @@ public class FriendTests
             Assert.NotNull(Find<PopupFriendSearch>());
             Assert.Null(Find<PopupFriendSearchResult>());
 
-            Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField サーチ"));
+            Input("PopupFriendSearch.m_IdField サーチ");
             Click("PopupFriendSearch.OnSearch");
             Assert.True(Shown<PopupFriendSearchResult>());
             game.Wait(2f);
@@ -273,8 +233,8 @@ public class FriendTests
             game.Serve("friend_search", "{\"api_return\":{\"count\":0,\"friends\":[]}}");
             Click("PopupFriendSearchResult.OnClickReturn");
             Assert.True(Shown<PopupFriendSearch>());
-            Assert.True(Engine.RunUntil(() => Find<PopupFriendSearchResult>() == null, 10f));
-            Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField だれか"));
+            Assert.True(Gone<PopupFriendSearchResult>(10f));
+            Input("PopupFriendSearch.m_IdField だれか");
             Click("PopupFriendSearch.OnSearch");
             Assert.True(Shown<PopupFriendSearchResult>());
             game.Wait(2f);
@@ -294,7 +254,7 @@ public class FriendTests
 
             Click("Friend.OnFriendSearch");
             Assert.True(Shown<PopupFriendSearch>());
-            Assert.Equal("ok", Player.Command("input PopupFriendSearch.m_IdField サーチ"));
+            Input("PopupFriendSearch.m_IdField サーチ");
             Click("PopupFriendSearch.OnSearch");
             Assert.True(Shown<PopupFriendSearchResult>());
             game.Wait(2f);
@@ -308,7 +268,7 @@ public class FriendTests
     /// <summary>Opens the training offer popup as its button in the training screen does.</summary>
     static PopupTrainingOfferList OpenOffers(GameRun game)
     {
-        Home(game);
+        game.Home();
         var popup = (PopupTrainingOfferList)UIManager.ShowPopup("PopupTrainingOfferList");
         game.Wait(2f);
         return popup;
@@ -322,12 +282,6 @@ public class FriendTests
     }
 
     static GameObject NoData(PopupTrainingOfferList popup, int list) { return ((GameObject[])Field(Handler(popup), "m_NoDataDisplay"))[list]; }
-
-    static void Press(Component row, string button)
-    {
-        var effect = button == null ? row.GetComponent<EffectButton>() : Helper.FindChild<EffectButton>(row.transform, button);
-        effect.OnPointerClick(null);
-    }
 
     /// <summary>Presses an offer button, checks the confirmation and says yes; the row goes once the server has it.</summary>
     static void Offer(OfferListItemHandler row, string button, string confirmation)

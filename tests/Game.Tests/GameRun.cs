@@ -89,19 +89,59 @@ public sealed class GameRun : IDisposable
 
     public void Wait(float seconds) { Engine.Run(seconds); }
 
-    public string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
+    public static readonly string[] SceneList = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
+
+    /// <summary>Starts the game from the player's scene list as a user made on an earlier run and waits for the home screen.</summary>
+    public Main Home()
+    {
+        CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
+        Start(SceneList);
+        Assert.True(Shown<Main>(60f));
+        Wait(5f);
+        return Find<Main>();
+    }
+
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    public static T[] All<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
+
+    public static bool Shown<T>(float seconds = 10f) where T : Component { return Engine.RunUntil(() => Find<T>() != null, seconds); }
+
+    public static bool Gone<T>(float seconds = 10f) where T : Component { return Engine.RunUntil(() => Find<T>() == null, seconds); }
+
+    /// <summary>Calls a handler as a button wired in a scene or prefab would (the player's click command).</summary>
+    public static void Click(string handler) { Assert.StartsWith("ok", Player.Command("click " + handler)); }
+
+    /// <summary>Types into the field a component holds (the player's input command: "Type.field text").</summary>
+    public static void Input(string fieldAndText) { Assert.Equal("ok", Player.Command("input " + fieldAndText)); }
+
+    /// <summary>The value of a component's field (declared in its class or a base class).</summary>
+    public static object Field(object owner, string name)
+    {
+        for (var t = owner.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null) return f.GetValue(owner);
+        }
+        return null;
+    }
 
     /// <summary>A child by path, whose first step may name a serialized field of the owner (the object the scene wired there).</summary>
-    public static Transform Child(Component owner, string path)
+    public static Transform Child(object owner, string path)
     {
         var parts = path.Split(new[] { '/' }, 2);
-        System.Reflection.FieldInfo field = null;
-        for (var t = owner.GetType(); t != null && field == null; t = t.BaseType)
-            field = t.GetField(parts[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-        var value = field == null ? null : field.GetValue(owner);
-        var first = value is Component c ? c.transform : value is GameObject g ? g.transform : owner.transform.Find(parts[0]);
+        var value = Field(owner, parts[0]);
+        var first = value is Component c ? c.transform : value is GameObject g ? g.transform : ((Component)owner).transform.Find(parts[0]);
         return parts.Length == 1 ? first : first.Find(parts[1]);
     }
+
+    /// <summary>What the Text at a child path (see Child) shows.</summary>
+    public static string Text(object owner, string path) { return Child(owner, path).GetComponent<Text>().text; }
+
+    /// <summary>Taps the EffectButton at a child path (or the owner's own), as the player's finger would.</summary>
+    public static void Press(Component owner, string path = null) { (path == null ? owner.transform : Child(owner, path)).GetComponent<EffectButton>().OnPointerClick(null); }
+
+    public static bool Active(object owner, string path) { return Child(owner, path).gameObject.activeSelf; }
 
     public void Dispose()
     {

@@ -4,30 +4,14 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 /// <summary>The quest (jobs 10, 12, 13) and the tutorial quest (job 14): list to battle, the battle rules, finish and result.</summary>
 public class QuestTests
 {
-    static readonly string[] Scenes = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
-
     // The party of the default data: attack / recovery of the user's characters 1 (SPEED), 2 (TECHNIQUE), 3 (WISE).
     const int HP = 650 + 730 + 600;
     const int RECOVERY = 58 + 62 + 60;
-
-    /// <summary>A known user (tutorial done) at home.</summary>
-    static void Home(GameRun game)
-    {
-        PlayerPrefs.SetString("user_id", "1");
-        game.Start(Scenes);
-        Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Main>() != null, 60f));
-        game.Wait(3f);
-    }
-
-    /// <summary>Calls a handler as its button would.</summary>
-    static void Click(string target)
-    {
-        Assert.StartsWith("ok", Player.Command("click " + target));
-    }
 
     static DungeonProcess Dungeon { get { return PuzzleManager.instance.DungeonProcess; } }
 
@@ -39,7 +23,7 @@ public class QuestTests
     /// <summary>From home through the quest list: the normal quest, its area, a stage (newest first) and the party popup.</summary>
     static void StageList(GameRun game)
     {
-        Home(game);
+        game.Home();
         Click("Main.OnQuest");
         game.Wait(4f);
         Click("QuestListScene.OnClickQuest ItemQuest");
@@ -70,13 +54,6 @@ public class QuestTests
         Assert.True(Engine.RunUntil(() => InState("inputWait") || Dungeon.isQuestEnd, 30f));
     }
 
-    /// <summary>What the Text held in a component's field shows.</summary>
-    static string TextOf(Component owner, string field)
-    {
-        var f = owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-        return ((UnityEngine.UI.Text)f.GetValue(owner)).text;
-    }
-
     static List<int> EnemyHp(DungeonProcess dungeon)
     {
         return dungeon.GetEnemyHolder().icons.Select(e => e.hp).ToList();
@@ -88,15 +65,15 @@ public class QuestTests
         using (var game = new GameRun())
         {
             StageList(game);
-            Assert.Equal(new[] { "はじまりの森" }, UnityEngine.Object.FindObjectOfType<AreaSelect>().GetComponentsInChildren<ItemArea>().Select(a => TextOf(a, "_textTitle")));
-            var stages = UnityEngine.Object.FindObjectsOfType<ItemStage>().Select(s => s.data.stage.name).ToList();
+            Assert.Equal(new[] { "はじまりの森" }, Find<AreaSelect>().GetComponentsInChildren<ItemArea>().Select(a => Text(a, "_textTitle")));
+            var stages = All<ItemStage>().Select(s => s.data.stage.name).ToList();
             Assert.Equal(new[] { "はじまりの森 2", "はじまりの森 1" }, stages);
 
             Click("ItemStage.OnButtonClick");
             game.Wait(3f);
-            var popup = UnityEngine.Object.FindObjectOfType<PopupPuzzleStart>();
-            Assert.Equal("合計HP:" + HP, TextOf(popup, "_textTotalHp"));
-            Assert.Equal("合計回復力:" + RECOVERY, TextOf(popup, "_textTotalRec"));
+            var popup = Find<PopupPuzzleStart>();
+            Assert.Equal("合計HP:" + HP, Text(popup, "_textTotalHp"));
+            Assert.Equal("合計回復力:" + RECOVERY, Text(popup, "_textTotalRec"));
 
             Click("PopupPuzzleStart.OnOK");
             Assert.True(Engine.RunUntil(() => InState("inputWait"), 60f));
@@ -119,12 +96,12 @@ public class QuestTests
             game.Wait(3f);
             Click("PopupPuzzleStart.OnUseTicket");
             game.Wait(1f);
-            Assert.Equal("3", TextOf(UnityEngine.Object.FindObjectOfType<PopupSkipTicket>(), "_textCount"));
+            Assert.Equal("3", Text(Find<PopupSkipTicket>(), "_textCount"));
             Click("PopupSkipTicket.OnButtonClickYes");
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
-            var result = UnityEngine.Object.FindObjectOfType<ResultHandler>();
-            Assert.True(Engine.RunUntil(() => TextOf(result, "_textAddCoin") == "120", 15f));
-            Assert.Equal("はじまりの森 2", TextOf(result, "_textStage"));
+            Assert.True(Shown<ResultHandler>(30f));
+            var result = Find<ResultHandler>();
+            Assert.True(Engine.RunUntil(() => Text(result, "_textAddCoin") == "120", 15f));
+            Assert.Equal("はじまりの森 2", Text(result, "_textStage"));
             Assert.Null(PuzzleManager.instance);
         }
     }
@@ -196,7 +173,7 @@ public class QuestTests
             Click("PopupContinue.OnNo");
             game.Wait(0.5f);
             Click("PopupConfirmNoContinue.OnYes");
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Main>() != null, 30f));
+            Assert.True(Shown<Main>(30f));
             Assert.False(UserDataManager.instance.Proxy.IsRestorationData);
         }
     }
@@ -220,22 +197,22 @@ public class QuestTests
             Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.YELLOW, 13));
             Assert.True(dungeon.isQuestEnd);
             Assert.False(dungeon.isPlayerDead);
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
-            var result = UnityEngine.Object.FindObjectOfType<ResultHandler>();
-            Assert.True(Engine.RunUntil(() => TextOf(result, "_textAddCoin") == "120", 15f));
-            Assert.Equal("はじまりの森", TextOf(result, "_textArea"));
-            Assert.Equal("はじまりの森 2", TextOf(result, "_textStage"));
+            Assert.True(Shown<ResultHandler>(30f));
+            var result = Find<ResultHandler>();
+            Assert.True(Engine.RunUntil(() => Text(result, "_textAddCoin") == "120", 15f));
+            Assert.Equal("はじまりの森", Text(result, "_textArea"));
+            Assert.Equal("はじまりの森 2", Text(result, "_textStage"));
 
             // OK: the first-clear reward, then the quest-mission reward, then back to the same quest's stage list
             Click("ResultHandler.OnOk");
             game.Wait(1f);
             Click("PopupGetItem.OnClick_Back");
             game.Wait(1f);
-            Assert.Equal("クエストミッション報酬", TextOf(UnityEngine.Object.FindObjectOfType<PopupGetItem>(), "_textTitle"));
+            Assert.Equal("クエストミッション報酬", Text(Find<PopupGetItem>(), "_textTitle"));
             Click("PopupGetItem.OnClick_Back");
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<QuestListScene>() != null, 30f));
+            Assert.True(Shown<QuestListScene>(30f));
             game.Wait(5f);
-            Assert.Contains("はじまりの森 2", UnityEngine.Object.FindObjectsOfType<ItemStage>().Select(i => i.data.stage.name));
+            Assert.Contains("はじまりの森 2", All<ItemStage>().Select(i => i.data.stage.name));
         }
     }
 
@@ -247,12 +224,12 @@ public class QuestTests
             Battle(game);
             Click("QuestPuzzleHeader.OnClickMenu");
             game.Wait(1f);
-            Assert.Equal("1/2", TextOf(UnityEngine.Object.FindObjectOfType<PopupPause>(), "m_Wave"));
+            Assert.Equal("1/2", Text(Find<PopupPause>(), "m_Wave"));
             Click("PopupPause.OnYES");
             game.Wait(1f);
             Click("PopupConfirmGiveUp.OnClick_Yes");
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<QuestListScene>() != null, 30f));
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectsOfType<ItemStage>().Length == 2, 15f));
+            Assert.True(Shown<QuestListScene>(30f));
+            Assert.True(Engine.RunUntil(() => All<ItemStage>().Length == 2, 15f));
             Assert.Equal(0, UserDataManager.instance.Proxy.PuzzleLoad.status);
         }
     }
@@ -293,8 +270,8 @@ public class QuestTests
             game.Serve("login_bonus", @"{""api_return"": []}");
 
             // home offers to resume it
-            Home(game);
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupConfirmRestartPuzzle>() != null, 30f));
+            game.Home();
+            Assert.True(Shown<PopupConfirmRestartPuzzle>(30f));
             Click("PopupConfirmRestartPuzzle.OnYES");
             Assert.True(Engine.RunUntil(() => InState("inputWait"), 60f));
 
@@ -309,7 +286,7 @@ public class QuestTests
             Turn(game, 0, (PIECE_TYPE.BLUE, 13));
             Assert.True(dungeon.isQuestEnd);
             Assert.Equal(1, dungeon.QuestLog.SkillLog[1]);
-            Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<ResultHandler>() != null, 30f));
+            Assert.True(Shown<ResultHandler>(30f));
         }
     }
 
@@ -321,7 +298,7 @@ public class QuestTests
             // a user who has made an account and stands before the tutorial quest
             game.Serve("user_tutorial", @"{""api_return"": {""step"": 4, ""sub_step"": 0}}");
             PlayerPrefs.SetString("user_id", "1");
-            game.Start(Scenes);
+            game.Start(SceneList);
             Assert.True(Engine.RunUntil(() => InState("waveFirstStart") || InState("inputWait"), 60f));
             Assert.True(Dungeon.IsTutorial());
             Assert.Equal(4, Dungeon.GetHolder().icons.Count);
@@ -333,7 +310,7 @@ public class QuestTests
             {
                 lastSubStep = Math.Max(lastSubStep, proxy.TutorialSubStep);
                 if (PuzzleManager.instance != null) lastWave = Dungeon.WaveIndex;
-                var guide = UnityEngine.Object.FindObjectsOfType<PopupTutorial>().FirstOrDefault(p => p.isActiveAndEnabled);
+                var guide = All<PopupTutorial>().FirstOrDefault(p => p.isActiveAndEnabled);
                 if (InState("skillMenuWait")) { if (!Dungeon.GetHolder().skillMenu.IsOK) Dungeon.GetHolder().skillMenu.OnOk(); }
                 else if (guide != null) guide.OnClick_OK();
                 else if (PuzzleManager.instance != null && PuzzleManager.instance.Processor.CallMatchFuntion != null && (InState("inputWait") || InState("acceptPuzzle")))
@@ -342,13 +319,13 @@ public class QuestTests
                         PuzzleManager.instance.MatchProcessor.DestroyedPiecesType[type] = 3;
                     PuzzleManager.instance.Processor.CallMatchFuntion();
                 }
-                return UnityEngine.Object.FindObjectOfType<ResultHandler>() != null;
+                return Find<ResultHandler>() != null;
             }, 120f));
             Assert.Equal(7, lastSubStep);
             Assert.Equal(2, lastWave);
-            var result = UnityEngine.Object.FindObjectOfType<ResultHandler>();
-            Assert.True(Engine.RunUntil(() => TextOf(result, "_textArea") == "チュートリアル", 15f));
-            Assert.Equal("チュートリアル", TextOf(result, "_textStage"));
+            var result = Find<ResultHandler>();
+            Assert.True(Engine.RunUntil(() => Text(result, "_textArea") == "チュートリアル", 15f));
+            Assert.Equal("チュートリアル", Text(result, "_textStage"));
             Assert.Equal(120, proxy.PuzzleFinish.coin);
         }
     }

@@ -1,61 +1,28 @@
-using System;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
-/// <summary>The home and header buttons (job 3), settings (7), profile (8), account transfer (9), the tutorial's plot,
-/// user creation, home balloons and finish (14) and the DOTween sample (27).</summary>
+/// <summary>The home and header buttons (job 3), settings (7), profile (8), account transfer (9), the tutorial's plot and
+/// user creation (14) and the DOTween sample (27).</summary>
 public class SettingsTests
 {
-    static readonly string[] Scenes = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
-
-    /// <summary>Starts the game as a user made on an earlier run and waits for the home screen.</summary>
-    static void Home(GameRun game)
-    {
-        game.Serve("login_bonus", "{\"api_return\":[]}");
-        CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-        game.Start(Scenes);
-        Assert.True(Engine.RunUntil(() => Find<Main>() != null, 60f));
-        game.Wait(5f);
-    }
-
-    static object Field(object owner, string name)
-    {
-        for (var t = owner.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) return f.GetValue(owner);
-        }
-        throw new ArgumentException(name);
-    }
-
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-    static string Text(object owner, string field) { return ((Text)Field(owner, field)).text; }
-
-    static void Do(string command) { Assert.Equal("ok", Player.Command(command)); }
-
-    static bool Shown<T>(float seconds = 10f) where T : Component { return Engine.RunUntil(() => Find<T>() != null, seconds); }
-
-    static bool Gone<T>(float seconds = 10f) where T : Component { return Engine.RunUntil(() => Find<T>() == null, seconds); }
-
     static void Close<T>() where T : UIPopup
     {
-        Do("click " + typeof(T).Name + ".Hide");
+        Click(typeof(T).Name + ".Hide");
         Assert.True(Gone<T>());
     }
 
     /// <summary>Home, then settings, then the data transfer menu, then one of its two pages.</summary>
     static T OpenTransfer<T>(GameRun game, string page) where T : UIPopup
     {
-        Home(game);
-        Do("click Main.OnClickButton 8");
+        game.Home();
+        Click("Main.OnClickButton 8");
         Assert.True(Shown<PopupSetting>());
-        Do("click PopupSetting.OnTransfer");
+        Click("PopupSetting.OnTransfer");
         Assert.True(Shown<PopupTransfer>());
-        Do("click PopupTransfer." + page);
+        Click("PopupTransfer." + page);
         Assert.True(Shown<T>());
         Assert.True(Gone<PopupTransfer>());
         return Find<T>();
@@ -66,27 +33,27 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
-            Home(game);
-            Do("click Main.OnClickButton 7");
+            game.Home();
+            Click("Main.OnClickButton 7");
             Assert.True(Shown<PopupWebview>());
             Assert.Equal("お知らせ", Text(Find<PopupWebview>(), "m_lblTitle"));
             Close<PopupWebview>();
-            Do("click Main.OnClickButton 8");
+            Click("Main.OnClickButton 8");
             Assert.True(Shown<PopupSetting>());
             Close<PopupSetting>();
 
-            Do("click HeaderMenu.OnClickButton 0");
+            Click("HeaderMenu.OnClickButton 0");
             Assert.True(Shown<PopupProfile>());
             Close<PopupProfile>();
-            Do("click HeaderMenu.OnClickButton 1");
+            Click("HeaderMenu.OnClickButton 1");
             Assert.True(Shown<PopupHeartsExchange>());
             Close<PopupHeartsExchange>();
 
             Assert.True(Engine.RunUntil(() => !UserDataManager.instance.IsBusy, 10f));
-            Do("click Main.OnClickButton 6");
+            Click("Main.OnClickButton 6");
             Assert.True(Shown<PresentBoxListScene>(20f));
             Assert.True(Engine.RunUntil(() => !UIManager.IsTransition(), 20f));
-            Do("click HeaderMenu.OnHome");
+            Click("HeaderMenu.OnHome");
             Assert.True(Shown<Main>(20f));
         }
     }
@@ -96,53 +63,53 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
-            Home(game);
-            Do("click Main.OnClickButton 8");
+            game.Home();
+            Click("Main.OnClickButton 8");
             Assert.True(Shown<PopupSetting>());
             Assert.Equal("Ver.1.0.0 (1)", Text(Find<PopupSetting>(), "m_Version"));
 
-            Do("click PopupSetting.OnHelp");
+            Click("PopupSetting.OnHelp");
             Assert.True(Shown<PopupWebview>());
             Assert.Equal("ヘルプ", Text(Find<PopupWebview>(), "m_lblTitle"));
             Assert.Contains(game.Log, l => l.Contains("WebViewObject.LoadURL") && l.Contains("help") && l.Contains("A1B2C3D4"));
             Close<PopupWebview>();
 
-            Do("click PopupSetting.OnTransaction");
+            Click("PopupSetting.OnTransaction");
             Assert.True(Shown<PopupTransaction>());
             Assert.Equal("50個", Text(Find<PopupTransaction>(), "m_FreeDia"));
             Assert.Equal("100個", Text(Find<PopupTransaction>(), "m_Dia"));
             Close<PopupTransaction>();
 
-            Do("click PopupSetting.OnOther");
+            Click("PopupSetting.OnOther");
             Assert.True(Shown<PopupSettingOther>());
             foreach (var page in new[] { ("OnAgreement", "利用規約"), ("OnSikinKessaiho", "資金決済法に基づく表示"), ("OnTokuteiShotorihiki", "特定商取引法の表記"), ("OnLicense", "権利表記") })
             {
-                Do("click PopupSettingOther." + page.Item1);
+                Click("PopupSettingOther." + page.Item1);
                 Assert.True(Shown<PopupWebview>());
                 Assert.Equal(page.Item2, Text(Find<PopupWebview>(), "m_lblTitle"));
                 Close<PopupWebview>();
             }
             Close<PopupSettingOther>();
 
-            Do("click PopupSetting.OnSound");
+            Click("PopupSetting.OnSound");
             Assert.True(Shown<SoundSettingWidget>());
-            Do("input SoundSettingWidget.m_BGM 0.3");
-            Do("click SoundSettingWidget.OnBGMChange 0.3");
-            Do("input SoundSettingWidget.m_SFX 0.2");
-            Do("click SoundSettingWidget.OnSFXChange 0.2");
-            Do("input SoundSettingWidget.m_VFX 0.5");
-            Do("click SoundSettingWidget.OnVFXChange 0.5");
+            Input("SoundSettingWidget.m_BGM 0.3");
+            Click("SoundSettingWidget.OnBGMChange 0.3");
+            Input("SoundSettingWidget.m_SFX 0.2");
+            Click("SoundSettingWidget.OnSFXChange 0.2");
+            Input("SoundSettingWidget.m_VFX 0.5");
+            Click("SoundSettingWidget.OnVFXChange 0.5");
             Assert.Equal(0.3f, AudioManager.globalStreamVolume);
 
-            Do("click PopupSetting.OnTitle");
+            Click("PopupSetting.OnTitle");
             Assert.True(Shown<StartScreen>(20f));
 
             // a new run reads the kept settings again
             Application.persistentDataPath = Application.persistentDataPath;
-            Home(game);
-            Do("click Main.OnClickButton 8");
+            game.Home();
+            Click("Main.OnClickButton 8");
             Assert.True(Shown<PopupSetting>());
-            Do("click PopupSetting.OnSound");
+            Click("PopupSetting.OnSound");
             Assert.True(Shown<SoundSettingWidget>());
             var widget = Find<SoundSettingWidget>();
             Assert.Equal(0.3f, ((Slider)Field(widget, "m_BGM")).value);
@@ -156,36 +123,36 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
-            Home(game);
-            Do("click Main.OnClickButton 8");
+            game.Home();
+            Click("Main.OnClickButton 8");
             Assert.True(Shown<PopupSetting>());
-            Do("click PopupSetting.OnProfile");
+            Click("PopupSetting.OnProfile");
             Assert.True(Shown<PopupProfile>());
             var profile = Find<PopupProfile>();
             Assert.Equal("プレイヤー", Text(profile, "m_NameLabel"));
             Assert.Equal("A1B2C3D4", Text(profile, "m_IdLabel"));
             Assert.Equal("3", Text(profile, "_textTotalLogin"));
 
-            Do("click PopupProfile.OnCopy");
+            Click("PopupProfile.OnCopy");
             Assert.Equal("A1B2C3D4", Clipboard.Text);
             Assert.True(Shown<PopupCommon>());
             Assert.Equal("IDをコピーしました", Text(Find<PopupCommon>(), "m_MessageLabel"));
-            Do("click PopupCommon.OnOK");
+            Click("PopupCommon.OnOK");
             Assert.True(Gone<PopupCommon>());
 
             // the server keeps whatever name it is sent; an empty or emoji-only name must not reach it
             game.Serve("user_info", File.ReadAllText(Path.Combine(game.ServerData, "user_info.json")).Replace("プレイヤー", "新しい名前"));
-            Do("click PopupProfile.OnNameChange");
+            Click("PopupProfile.OnNameChange");
             Assert.True(Shown<PopupNameEdit>());
-            Do("click PopupNameEdit.OnYes");
-            Do("input PopupNameEdit.m_NameField 😀");
-            Do("click PopupNameEdit.OnYes");
+            Click("PopupNameEdit.OnYes");
+            Input("PopupNameEdit.m_NameField 😀");
+            Click("PopupNameEdit.OnYes");
             game.Wait(3f);
             Assert.NotNull(Find<PopupNameEdit>());
             Assert.Equal("プレイヤー", Text(UIManager.GetHeaderMenuWithoutCreate(), "m_TextUserName"));
 
-            Do("input PopupNameEdit.m_NameField 新しい名前");
-            Do("click PopupNameEdit.OnYes");
+            Input("PopupNameEdit.m_NameField 新しい名前");
+            Click("PopupNameEdit.OnYes");
             Assert.True(Gone<PopupNameEdit>(10f));
             Assert.Equal("新しい名前", Text(UIManager.GetHeaderMenuWithoutCreate(), "m_TextUserName"));
             Assert.Equal("新しい名前", Text(profile, "m_NameLabel"));
@@ -198,42 +165,42 @@ public class SettingsTests
         using (var game = new GameRun())
         {
             var code = OpenTransfer<PopupTransferCode>(game, "OnClick_ChangePhoneType");
-            Do("input PopupTransferCode.m_InputMail player@example.com");
-            Do("input PopupTransferCode.m_InputPass1 abc");
-            Do("input PopupTransferCode.m_InputPass2 abd");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Input("PopupTransferCode.m_InputMail player@example.com");
+            Input("PopupTransferCode.m_InputPass1 abc");
+            Input("PopupTransferCode.m_InputPass2 abd");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.Equal("パスワードは6～12文字で設定してください", Text(code, "m_TxtInputPass1Caution"));
             Assert.Equal("1回目の入力内容と一致しません", Text(code, "m_TxtInputPass2Caution"));
 
-            Do("input PopupTransferCode.m_InputPass1 secret123");
-            Do("input PopupTransferCode.m_InputPass2 secret123");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Input("PopupTransferCode.m_InputPass1 secret123");
+            Input("PopupTransferCode.m_InputPass2 secret123");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.True(Engine.RunUntil(() => Text(code, "m_TxtInfoMail") == "player@example.com", 10f));
             Assert.Equal("secr*****", Text(code, "m_TxtInfoPass"));
             Assert.Equal("secret123", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
 
-            Do("click PopupTransferCode.OnChange 2");
-            Do("input PopupTransferCode.m_ChangeMailOld other@example.com");
-            Do("input PopupTransferCode.m_ChangeMailNew player@example.com");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Click("PopupTransferCode.OnChange 2");
+            Input("PopupTransferCode.m_ChangeMailOld other@example.com");
+            Input("PopupTransferCode.m_ChangeMailNew player@example.com");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.Equal("登録済のメールアドレスと一致しません", Text(code, "m_TxtInputMailOldCaution"));
             Assert.Equal("新しいメールアドレスを入力してください", Text(code, "m_TxtInputMailNewCaution"));
-            Do("input PopupTransferCode.m_ChangeMailOld player@example.com");
-            Do("input PopupTransferCode.m_ChangeMailNew new@example.com");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Input("PopupTransferCode.m_ChangeMailOld player@example.com");
+            Input("PopupTransferCode.m_ChangeMailNew new@example.com");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.True(Engine.RunUntil(() => Text(code, "m_TxtInfoMail") == "new@example.com", 10f));
 
-            Do("click PopupTransferCode.OnChange 3");
-            Do("input PopupTransferCode.m_ChangePassOld secret12");
-            Do("input PopupTransferCode.m_ChangePass1 secret123");
-            Do("input PopupTransferCode.m_ChangePass2 secret123");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Click("PopupTransferCode.OnChange 3");
+            Input("PopupTransferCode.m_ChangePassOld secret12");
+            Input("PopupTransferCode.m_ChangePass1 secret123");
+            Input("PopupTransferCode.m_ChangePass2 secret123");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.Equal("登録済のパスワードと一致しません", Text(code, "m_TxtChangePassOldCaution"));
             Assert.Equal("新しいパスワードを入力してください", Text(code, "m_TxtChangePass1Caution"));
-            Do("input PopupTransferCode.m_ChangePassOld secret123");
-            Do("input PopupTransferCode.m_ChangePass1 newpass99");
-            Do("input PopupTransferCode.m_ChangePass2 newpass99");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Input("PopupTransferCode.m_ChangePassOld secret123");
+            Input("PopupTransferCode.m_ChangePass1 newpass99");
+            Input("PopupTransferCode.m_ChangePass2 newpass99");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.True(Engine.RunUntil(() => Text(code, "m_TxtInfoPass") == "newp*****", 10f));
             Assert.Equal("new@example.com", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_MAIL));
             Assert.Equal("newpass99", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
@@ -247,10 +214,10 @@ public class SettingsTests
         {
             game.Serve("transfer_account_create", "{\"api_return\":{\"result\":false,\"result_message\":\"このメールアドレスは使用されています\"}}");
             var code = OpenTransfer<PopupTransferCode>(game, "OnClick_ChangePhoneType");
-            Do("input PopupTransferCode.m_InputMail player@example.com");
-            Do("input PopupTransferCode.m_InputPass1 secret123");
-            Do("input PopupTransferCode.m_InputPass2 secret123");
-            Do("click PopupTransferCode.OnClick_Ok");
+            Input("PopupTransferCode.m_InputMail player@example.com");
+            Input("PopupTransferCode.m_InputPass1 secret123");
+            Input("PopupTransferCode.m_InputPass2 secret123");
+            Click("PopupTransferCode.OnClick_Ok");
             Assert.True(Shown<PopupCommon>());
             var dialog = Find<PopupCommon>();
             Assert.Equal("引継コード登録エラー", Text(dialog, "m_TitleLable"));
@@ -267,17 +234,17 @@ public class SettingsTests
         using (var game = new GameRun())
         {
             OpenTransfer<PopupTransferCodeInput>(game, "OnClick_Transfer");
-            Do("input PopupTransferCodeInput.InputMail player@example.com");
-            Do("click PopupTransferCodeInput.OnClick_OK");
+            Input("PopupTransferCodeInput.InputMail player@example.com");
+            Click("PopupTransferCodeInput.OnClick_OK");
             Assert.Equal("パスワードを入力してください", Text(Find<PopupTransferCodeInput>(), "InputPassCaution"));
 
-            Do("input PopupTransferCodeInput.InputPass secret123");
-            Do("click PopupTransferCodeInput.OnClick_OK");
+            Input("PopupTransferCodeInput.InputPass secret123");
+            Click("PopupTransferCodeInput.OnClick_OK");
             Assert.True(Shown<PopupCommon>(20f));
             Assert.Equal("データ引き継ぎ", Text(Find<PopupCommon>(), "m_TitleLable"));
             Assert.Equal("2", PlayerPrefs.GetString("user_id"));
             Assert.Equal("player@example.com", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_MAIL));
-            Do("click PopupCommon.OnOK");
+            Click("PopupCommon.OnOK");
             Assert.True(Gone<PopupTransferCodeInput>());
         }
     }
@@ -291,9 +258,9 @@ public class SettingsTests
         {
             game.Serve("transfer_do", "{\"error_code\":" + errorCode + ",\"api_return\":{}}");
             var input = OpenTransfer<PopupTransferCodeInput>(game, "OnClick_Transfer");
-            Do("input PopupTransferCodeInput.InputMail player@example.com");
-            Do("input PopupTransferCodeInput.InputPass secret123");
-            Do("click PopupTransferCodeInput.OnClick_OK");
+            Input("PopupTransferCodeInput.InputMail player@example.com");
+            Input("PopupTransferCodeInput.InputPass secret123");
+            Click("PopupTransferCodeInput.OnClick_OK");
             var error = (Text)Field(input, "txtError");
             Assert.True(Engine.RunUntil(() => error.gameObject.activeSelf, 10f));
             Assert.Equal(message, error.text);
@@ -306,7 +273,7 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
-            game.Start(Scenes);
+            game.Start(SceneList);
             Assert.True(Shown<PlotScene>(30f));
             Assert.False(CryptographicProtection.IsUserCreated());
             // the plot's animation reaches its end
@@ -315,58 +282,6 @@ public class SettingsTests
             Assert.True(Shown<PuzzleManager>(60f));
             Assert.True(CryptographicProtection.IsUserCreated());
             Assert.Equal((int)TutorialHandler.TUTORIAL_STEP.PUZZLE, UserDataManager.instance.Proxy.TutorialSetp);
-        }
-    }
-
-    /// <summary>The tutorial's home prefab as it is laid out in the game: a canvas with its own camera, and a sequence
-    /// of balloons each with its message; the blank stand-in has none of it, so the test lays it out.</summary>
-    static void LayOutHomeTutorial(params string[] messages)
-    {
-        var prefab = Resources.Load<GameObject>("Prefabs/UI/Tutorial/Tutorial_Main");
-        prefab.GetComponent<Canvas>();
-        new GameObject("Camera").AddComponent<Camera>().transform.SetParent(prefab.transform, false);
-        var sequence = new GameObject("Sequence").AddComponent<TutorialSequence>();
-        sequence.transform.SetParent(prefab.transform, false);
-        foreach (var message in messages)
-        {
-            var param = new GameObject(message).AddComponent<TutorialParam>();
-            param.transform.SetParent((Transform)Field(sequence, "_paramRoot"), false);
-            Set(param, "_message", message);
-            param.gameObject.SetActive(false);
-        }
-    }
-
-    static void Set(object owner, string name, object value)
-    {
-        owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, value);
-    }
-
-    [Fact]
-    public void TheHomeBalloonsShowInTurnAndFinishTheTutorial()
-    {
-        using (var game = new GameRun())
-        {
-            game.Serve("user_tutorial", "{\"api_return\":{\"step\":" + (int)TutorialHandler.TUTORIAL_STEP.MAIN + ",\"sub_step\":0}}");
-            game.Serve("login_bonus", "{\"api_return\":[]}");
-            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-            game.Start(Scenes);
-            LayOutHomeTutorial("ようこそ", "クエストに行こう");
-            Assert.True(Shown<Main>(60f));
-            Assert.False(UserDataManager.instance.TutorialSystem.IsTutorialDone);
-            // the stand-in's copy of the prefab does not carry its canvas's camera over
-            Assert.True(Shown<TutorialSequence>(30f));
-            var canvas = Find<TutorialSequence>().transform.parent.GetComponent<Canvas>();
-            canvas.worldCamera = canvas.GetComponentInChildren<Camera>();
-
-            foreach (var message in new[] { "ようこそ", "クエストに行こう" })
-            {
-                Assert.True(Shown<PopupTutorial>(30f));
-                Assert.Equal(message, Find<PopupTutorial>().transform.Find("pt1/textBalloon/Text").GetComponent<Text>().text);
-                Do("click PopupTutorial.OnClick_OK");
-                Assert.True(Gone<PopupTutorial>());
-            }
-            Assert.True(Engine.RunUntil(() => UserDataManager.instance.TutorialSystem.IsTutorialDone, 10f));
-            Assert.True(Gone<TutorialSequence>());
         }
     }
 

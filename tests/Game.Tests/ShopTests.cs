@@ -5,8 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>The diamond shop and the store stand-in (job 23), coin and stamina exchange, the item shop, owned items and
 /// their use (job 24), and the billing sample (job 26).</summary>
@@ -15,27 +15,11 @@ public class ShopTests
     const string Receipt = "{\"orderId\":\"GPA.0001\",\"productId\":\"jp.co.game.diamond.tier1\",\"purchaseState\":0}";
     const string Signature = "c2lnbmVkIGJ5IHRoZSB0ZXN0";
 
-    /// <summary>Starts the game as a user made on an earlier run (after setup has written the run's data) and waits for the home screen.</summary>
-    static GameRun Home(Action<GameRun> setup = null)
-    {
-        var game = new GameRun();
-        if (setup != null) setup(game);
-        CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-        game.Start(File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt")));
-        Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<Main>() != null, 30f));
-        game.Wait(3f);
-        return game;
-    }
-
     /// <summary>Pays the store stand-in for the next purchase, reached by name as the game reaches the billing plug-in.</summary>
     static void PayNextPurchase(string receipt, string signature)
     {
         Type.GetType("Billing.PlayStore, Billing", true).GetMethod("PayNextPurchase").Invoke(null, new object[] { receipt, signature });
     }
-
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-    static string Label(Component owner, string path) { return GameRun.Child(owner, path).GetComponent<Text>().text; }
 
     /// <summary>The user_info reply with some fields changed, as the server would answer after a purchase or exchange.</summary>
     static void ServeUserInfo(GameRun game, params (string field, int value)[] changes)
@@ -63,24 +47,25 @@ public class ShopTests
     [Fact]
     public void TheDiamondShopAsksTheAgeListsTheServerPricesAndTheStoreRefusesAnUnpaidBuy()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             UIManager.OpenMenuBuyDiamond();
             game.Wait(1f);
-            Assert.Equal("あなたのねんれいは20さいいじょうですか", Label(Find<PopupCommon>(), "m_MessageLabel"));
+            Assert.Equal("あなたのねんれいは20さいいじょうですか", Text(Find<PopupCommon>(), "m_MessageLabel"));
             Find<PopupCommon>().OnYES();
             game.Wait(3f);
 
             var shop = Find<PopupDiamondBuy>();
-            var rows = GameRun.Child(shop, "m_ScrollViewContent").Cast<Transform>().ToList();
+            var rows = Child(shop, "m_ScrollViewContent").Cast<Transform>().ToList();
             Assert.Equal(new[] { 120, 600, 1200 }, rows.Select(r => r.Find("price/value").GetComponent<NumberManager>().Value));
             Assert.Equal(new[] { 10, 50, 100 }, rows.Select(r => r.Find("Diamonds/value").GetComponent<NumberManager>().Value));
 
             shop.OnBuy("0");
             game.Wait(3f);
 
-            Assert.Equal("エラー:6", Label(Find<PopupCommon>(), "m_TitleLable"));
-            Assert.Equal("購入処理に失敗しました", Label(Find<PopupCommon>(), "m_MessageLabel"));
+            Assert.Equal("エラー:6", Text(Find<PopupCommon>(), "m_TitleLable"));
+            Assert.Equal("購入処理に失敗しました", Text(Find<PopupCommon>(), "m_MessageLabel"));
             Assert.Null(Find<PopupDiamondBuy>());
             Assert.Empty(AltaviaBillingManager.GetInstance().receiptCheck());
             Assert.Equal(150, UserDataManager.instance.Proxy.UserInfoData.diamondAll);
@@ -90,8 +75,9 @@ public class ShopTests
     [Fact]
     public void APaidBuySendsTheStoreReceiptAsPaymentGoogleAndShowsTheReloadedBalance()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             CryptographicProtection.CreateFinishConfirmAge();
             var shop = OpenDiamondShop(game);
             game.Wait(2f);
@@ -107,8 +93,8 @@ public class ShopTests
             Assert.Equal(Signature, sent["signature"]);
 
             var result = Find<PopupDiamondResult>();
-            Assert.Equal("150", Label(result, "m_BeforeDiamond"));
-            Assert.Equal("160", Label(result, "m_AfterDiamond"));
+            Assert.Equal("150", Text(result, "m_BeforeDiamond"));
+            Assert.Equal("160", Text(result, "m_AfterDiamond"));
             Assert.Empty(AltaviaBillingManager.GetInstance().receiptCheck());
         }
     }
@@ -116,15 +102,17 @@ public class ShopTests
     [Fact]
     public void ABuyThatWouldPassTheDiamondCapIsRefusedBeforeTheStoreIsAsked()
     {
-        using (var game = Home(g => ServeUserInfo(g, ("diamond", 199940))))
+        using (var game = new GameRun())
         {
+            ServeUserInfo(game, ("diamond", 199940));
+            game.Home();
             CryptographicProtection.CreateFinishConfirmAge();
             var shop = OpenDiamondShop(game);
             game.Wait(2f);
             shop.OnBuy("0");
             game.Wait(2f);
 
-            Assert.Equal("タツノコイン所持上限", Label(Find<PopupCommon>(), "m_TitleLable"));
+            Assert.Equal("タツノコイン所持上限", Text(Find<PopupCommon>(), "m_TitleLable"));
             Assert.Null(PurchaseManager.instance.m_PurchaseResult);
         }
     }
@@ -132,8 +120,9 @@ public class ShopTests
     [Fact]
     public void APaidPurchaseTheServerDidNotTakeIsKeptAndReceivedOnTheNextVisit()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             CryptographicProtection.CreateFinishConfirmAge();
             var shop = OpenDiamondShop(game);
             game.Wait(2f);
@@ -142,7 +131,7 @@ public class ShopTests
             game.Serve("payment_google", "{\"error_code\": 50001, \"retry\": 2, \"api_return\": {}}");
             shop.OnBuy("0");
             game.Wait(3f);
-            Assert.Equal("エラーが発生しました\n(エラーコード:50001)", Label(Find<PopupCommon>(), "m_MessageLabel"));
+            Assert.Equal("エラーが発生しました\n(エラーコード:50001)", Text(Find<PopupCommon>(), "m_MessageLabel"));
             Find<PopupCommon>().OnOK();
             game.Wait(3f);
             Assert.Null(Find<PopupDiamondBuy>());
@@ -152,11 +141,11 @@ public class ShopTests
             ServeUserInfo(game, ("diamond", 110));
             OpenDiamondShop(game);
             game.Wait(2f);
-            Assert.Equal("タツノコイン受け取り", Label(Find<PopupCommon>(), "m_TitleLable"));
+            Assert.Equal("タツノコイン受け取り", Text(Find<PopupCommon>(), "m_TitleLable"));
             Find<PopupCommon>().OnOK();
             game.Wait(5f);
 
-            Assert.Equal("タツノコインの受け取りが完了しました", Label(Find<PopupBuyComplete>(), "m_Message"));
+            Assert.Equal("タツノコインの受け取りが完了しました", Text(Find<PopupBuyComplete>(), "m_Message"));
             Assert.Empty(AltaviaBillingManager.GetInstance().receiptCheck());
             Assert.Equal(160, UserDataManager.instance.Proxy.UserInfoData.diamondAll);
         }
@@ -165,12 +154,13 @@ public class ShopTests
     [Fact]
     public void CoinsAreExchangedForDiamonds()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             UIManager.ShowPopup("PopupCoinExchange", new Dictionary<string, object>());
             game.Wait(2f);
             // the currency overlay shows the balances
-            Assert.Equal(new[] { 3000, 150 }, UnityEngine.Object.FindObjectsOfType<StatusUpdater>().Select(s => s.GetComponentInChildren<NumberManager>().Value));
+            Assert.Equal(new[] { 3000, 150 }, All<StatusUpdater>().Select(s => s.GetComponentInChildren<NumberManager>().Value));
             ServeUserInfo(game, ("diamond", 90), ("coin", 4000));
             Find<PopupCoinExchange>().CheckDiamond("0");
             game.Wait(1f);
@@ -178,10 +168,10 @@ public class ShopTests
             confirm.OnYES();
             game.Wait(3f);
 
-            Assert.Equal("3,000", Label(confirm.m_Result, "m_BeforeCoin"));
-            Assert.Equal("4,000", Label(confirm.m_Result, "m_AfterCoin"));
-            Assert.Equal("150", Label(confirm.m_Result, "m_BeforeDiamond"));
-            Assert.Equal("140", Label(confirm.m_Result, "m_AfterDiamond"));
+            Assert.Equal("3,000", Text(confirm.m_Result, "m_BeforeCoin"));
+            Assert.Equal("4,000", Text(confirm.m_Result, "m_AfterCoin"));
+            Assert.Equal("150", Text(confirm.m_Result, "m_BeforeDiamond"));
+            Assert.Equal("140", Text(confirm.m_Result, "m_AfterDiamond"));
             Assert.True(confirm.m_Result.gameObject.activeSelf);
         }
     }
@@ -189,8 +179,9 @@ public class ShopTests
     [Fact]
     public void AnExchangeCostingMoreDiamondsThanHeldOffersTheDiamondShopInstead()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             CryptographicProtection.CreateFinishConfirmAge();
             UIManager.ShowPopup("PopupCoinExchange", new Dictionary<string, object>());
             game.Wait(2f);
@@ -207,8 +198,9 @@ public class ShopTests
     [Fact]
     public void StaminaIsRecoveredWithDiamonds()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             UIManager.OpenMenuExchangeHeart();
             game.Wait(2f);
             ServeUserInfo(game, ("diamond", 80), ("heart", 30));
@@ -218,22 +210,23 @@ public class ShopTests
             confirm.OnYES();
             game.Wait(3f);
 
-            Assert.Equal("20", Label(confirm.m_Result, "m_BeforeHeart"));
-            Assert.Equal("30", Label(confirm.m_Result, "m_AfterHeart"));
-            Assert.Equal("130", Label(confirm.m_Result, "m_AfterDiamond"));
+            Assert.Equal("20", Text(confirm.m_Result, "m_BeforeHeart"));
+            Assert.Equal("30", Text(confirm.m_Result, "m_AfterHeart"));
+            Assert.Equal("130", Text(confirm.m_Result, "m_AfterDiamond"));
         }
     }
 
     [Fact]
     public void TheItemShopListsItsItemsAndABuyReloadsTheList()
     {
-        using (var game = Home())
+        using (var game = new GameRun())
         {
+            game.Home();
             SceneDirector.instance.NextScene(Scenes.ITEMSHOP);
             game.Wait(5f);
-            var nodes = UnityEngine.Object.FindObjectsOfType<ShopItemNode>();
-            Assert.Equal(new[] { "経験値の書", "スキルの書", "アカネの欠片" }, nodes.Select(n => Label(n, "_nameText")));
-            Assert.Equal(new[] { "5/5", "0/3", "1/1" }, nodes.Select(n => Label(n, "_remainText")));
+            var nodes = All<ShopItemNode>();
+            Assert.Equal(new[] { "経験値の書", "スキルの書", "アカネの欠片" }, nodes.Select(n => Text(n, "_nameText")));
+            Assert.Equal(new[] { "5/5", "0/3", "1/1" }, nodes.Select(n => Text(n, "_remainText")));
 
             game.Serve("shop_list", File.ReadAllText(Path.Combine(game.ServerData, "shop_list.json")).Replace("\"buy\": 0, \"remain\": 5", "\"buy\": 1, \"remain\": 4"));
             nodes[0].OnClickPurchase();
@@ -242,7 +235,7 @@ public class ShopTests
             game.Wait(5f);
 
             Assert.NotNull(Find<PopupPurchaseItemSuccess>());
-            Assert.Equal("4/5", Label(UnityEngine.Object.FindObjectsOfType<ShopItemNode>()[0], "_remainText"));
+            Assert.Equal("4/5", Text(All<ShopItemNode>()[0], "_remainText"));
         }
     }
 
@@ -264,13 +257,15 @@ public class ShopTests
     [Fact]
     public void OwnedItemsAreListedAndAnExpItemIsUsedOnACharacter()
     {
-        using (var game = Home(ItemMasters))
+        using (var game = new GameRun())
         {
+            ItemMasters(game);
+            game.Home();
             SceneDirector.instance.NextScene(Scenes.ITEMLIST);
             game.Wait(5f);
-            var nodes = UnityEngine.Object.FindObjectsOfType<ItemNode>();
-            Assert.Equal(new[] { "経験値の書", "スキルの書" }, nodes.Select(n => Label(n, "_nameText")));
-            Assert.Equal(new[] { "x5", "x3" }, nodes.Select(n => Label(n, "_numText")));
+            var nodes = All<ItemNode>();
+            Assert.Equal(new[] { "経験値の書", "スキルの書" }, nodes.Select(n => Text(n, "_nameText")));
+            Assert.Equal(new[] { "x5", "x3" }, nodes.Select(n => Text(n, "_numText")));
 
             game.Serve("use_exp_item", "{\"api_return\": {\"chara_id\": 1, \"lv\": 3, \"exp\": 200, \"pre_exp\": 100, \"lvup\": 1, \"lvmax\": 0, " +
                 "\"evolution\": 0, \"skill_lv\": 1, \"skill_exp\": 0, \"skill_pre_exp\": 0, \"skill_lvup\": 0, \"skill_lvmax\": 0}}");
@@ -279,12 +274,12 @@ public class ShopTests
             Find<PopupItemList>().OnClickItem(0);
             game.Wait(1f);
             var detail = Find<PopupItemDetail>();
-            Assert.Equal("経験値の書", Label(detail, "m_TextNameItem1"));
-            Assert.Equal("4", Label(detail, "m_TextNumItemAfter"));
+            Assert.Equal("経験値の書", Text(detail, "m_TextNameItem1"));
+            Assert.Equal("4", Text(detail, "m_TextNumItemAfter"));
             detail.OnClickOK();
             game.Wait(5f);
 
-            Assert.Equal("アカネ", Label(Find<GachaResultEffectManager>(), "_textName"));
+            Assert.Equal("アカネ", Text(Find<GachaResultEffectManager>(), "_textName"));
             Assert.Equal(200, UserDataManager.instance.Proxy.DataResultUseExpItem.exp);
             Assert.Null(UserDataManager.instance.Proxy.UserItem);
         }

@@ -1,24 +1,14 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
+using static GameRun;
 
 /// <summary>The start (job 1), the home fetches (2), master data (4), server replies (5), sound (6) and the popup framework,
 /// from the player's scene list with the server stand-in.</summary>
 public class StartTests
 {
-    static readonly string[] Scenes = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "scenes.txt"));
-
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-    static bool InScene(string name, float seconds) { return Engine.RunUntil(() => SceneManager.GetActiveScene().name == name, seconds); }
-
-    static string Text(Component owner, string field) { return GameRun.Child(owner, field).GetComponent<Text>().text; }
-
     [Fact]
     public void AKnownUserLogsInAndTheHomeShowsTheServersCounts()
     {
@@ -27,24 +17,13 @@ public class StartTests
             CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
             game.Serve("present_list", "{\"api_return\":[" + string.Join(",", Enumerable.Range(1, 3).Select(i =>
                 "{\"id\":" + i + ",\"kind\":1,\"title\":\"p\",\"comment\":\"c\",\"status\":0,\"obj\":{\"obj_kind\":100,\"obj_id\":0,\"obj_value\":1},\"from_date\":\"2026-01-01 00:00:00\",\"to_date\":\"2027-12-31 23:59:59\"}")) + "]}");
-            game.Start(Scenes);
+            game.Start(SceneList);
 
-            Assert.True(InScene("Start", 10f));
+            Assert.True(Shown<StartScreen>(10f));
             Assert.NotEqual("", Text(Find<Loading>(), "_itemTips/Title"));
-            Assert.True(InScene("Main", 30f));
+            Assert.True(Shown<Main>(30f));
             game.Wait(5f);
             Assert.Equal("3", Text(Find<Main>(), "_textPresentCount"));
-        }
-    }
-
-    [Fact]
-    public void ANewUserGoesFromTheTitleIntoTheTutorialPlot()
-    {
-        using (var game = new GameRun())
-        {
-            game.Start(Scenes);
-            Assert.True(InScene("Plot", 30f));
-            Assert.False(CryptographicProtection.IsUserCreated());
         }
     }
 
@@ -56,12 +35,12 @@ public class StartTests
             CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
             var userInfo = File.ReadAllText(Path.Combine(game.ServerData, "user_info.json"));
             game.Serve("user_info", "{\"api_return\":{},\"is_enable_version\":false}");
-            game.Start(Scenes);
-            Assert.True(Engine.RunUntil(() => Find<PopupCommon>() != null, 30f));
+            game.Start(SceneList);
+            Assert.True(Shown<PopupCommon>(30f));
             Assert.Equal("アップデート", Text(Find<PopupCommon>(), "m_TitleLable"));
             game.Serve("user_info", userInfo);
             Find<PopupCommon>().OnOK();
-            Assert.True(InScene("Main", 30f));
+            Assert.True(Shown<Main>(30f));
         }
     }
 
@@ -75,13 +54,13 @@ public class StartTests
             CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
             var userInfo = File.ReadAllText(Path.Combine(game.ServerData, "user_info.json"));
             game.Serve("user_info", "{\"api_return\":{},\"error_code\":50001,\"retry\":1}");
-            game.Start(Scenes);
-            Assert.True(Engine.RunUntil(() => Find<PopupCommon>() != null, 30f));
+            game.Start(SceneList);
+            Assert.True(Shown<PopupCommon>(30f));
             Assert.Equal("通信に失敗しました\n再試行しますか？", Text(Find<PopupCommon>(), "m_MessageLabel"));
 
             game.Serve("user_info", userInfo);
-            Assert.Equal("ok", Player.Command("click PopupCommon." + answer));
-            Assert.True(InScene("Main", 30f));
+            Click("PopupCommon." + answer);
+            Assert.True(Shown<Main>(30f));
             Assert.Equal("プレイヤー", UserDataManager.instance.Proxy.UserInfoData.name);
         }
     }
@@ -91,11 +70,8 @@ public class StartTests
     {
         using (var game = new GameRun())
         {
-            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
             game.Serve("present_list", "{\"error_code\":50004,\"api_return\":[]}");
-            game.Start(Scenes);
-            Assert.True(InScene("Main", 30f));
-            game.Wait(5f);
+            game.Home();
             // the failed fetch leaves the count unset (taken as success, its empty list would show "0")
             Assert.Equal("", Text(Find<Main>(), "_textPresentCount"));
         }
@@ -106,7 +82,7 @@ public class StartTests
     {
         using (var game = new GameRun())
         {
-            game.Start(Scenes);
+            game.Start(SceneList);
             Assert.True(Engine.RunUntil(() => MasterDataManager.isInstantiated && MasterDataManager.instance.IsReady, 30f));
             Assert.Equal("アオイ", MasterDataManager.instance.GetCharaById(2).name);
             Assert.Equal(200, MasterDataManager.instance.GetSkillById(2, 2).effect_value);
@@ -115,30 +91,14 @@ public class StartTests
     }
 
     [Fact]
-    public void MusicPlaysOnItsChannelAndTheVolumesAreKept()
+    public void MusicAndVoicesPlayOnTheirChannels()
     {
         using (var game = new GameRun())
         {
-            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-            game.Start(Scenes);
-            Assert.True(InScene("Main", 30f));
+            game.Home();
             Assert.True(Engine.RunUntil(() => AudioManager.GetStreamChannel(0).clip != null, 10f));
             Assert.Equal("BGM_01", AudioManager.GetStreamChannel(0).clip.name);
 
-            AudioManager.globalStreamVolume = 0.25f;
-            game.Start(Scenes);
-            Assert.Equal(0.25f, AudioManager.globalStreamVolume);
-        }
-    }
-
-    [Fact]
-    public void AVoicePlaysOnAVoiceChannel()
-    {
-        using (var game = new GameRun())
-        {
-            CryptographicProtection.CreateUser("1", "A1B2C3D4", "M1");
-            game.Start(Scenes);
-            Assert.True(InScene("Main", 30f));
             var voice = AudioManager.PlayVoice(AudioConstants.VOICE(VOICE.GACHA_BUTTON));
             Engine.Frame();
             Assert.Equal(AUDIOCHANNELSTATE.PLAYING, voice.state);
@@ -150,7 +110,7 @@ public class StartTests
     {
         using (var game = new GameRun())
         {
-            game.Start(Scenes);
+            game.Start(SceneList);
             game.Wait(8f);
             object closed = null;
             var param = new Dictionary<string, object> { { "title", "t" }, { "message", "m" } };

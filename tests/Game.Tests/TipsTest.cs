@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Xunit;
+using static GameRun;
 
 public class TipsTest
 {
@@ -12,10 +13,10 @@ public class TipsTest
                 "[{\"id\":1,\"title\":\"Bombs\",\"description\":\"Line up four\"},{\"id\":2,\"title\":\"Stamina\",\"description\":\"It comes back\"}]");
             game.Start("Title Loading");
             game.Wait(0.1f);
-            var first = game.Text("Title/_itemTips/_itemTips/Title");
-            var firstDescription = game.Text("Title/_itemTips/_itemTips/Description");
+            var first = Text(Find<Loading>(), "_itemTips/Title");
+            var firstDescription = Text(Find<Loading>(), "_itemTips/Description");
             game.Wait(6f);
-            var second = game.Text("Title/_itemTips/_itemTips/Title");
+            var second = Text(Find<Loading>(), "_itemTips/Title");
 
             Assert.Equal(new HashSet<string> { "Bombs", "Stamina" }, new HashSet<string> { first, second });
             Assert.Equal(first == "Bombs" ? "Line up four" : "It comes back", firstDescription);
