@@ -602,7 +602,7 @@ namespace UnityEngine
                 }
                 else if (IsSerializableClass(t)) v = Setting(t, owner);
                 // the first field of an engine component type the object already carries is that component
-                else if (owner != null && Engine.IsEngineType(t) && !typeof(Transform).IsAssignableFrom(t) && ownTypes.Add(t) && owner.GetComponents(t).Length > 0) v = owner.GetComponents(t)[0];
+                else if (owner != null && Engine.IsEngineType(t) && !typeof(Transform).IsAssignableFrom(t) && ownTypes.Add(t) && owner.GetComponents(t).FirstOrDefault() is Component own) v = own;
                 else if (owner != null && typeof(Object).IsAssignableFrom(t)) v = Engine.PrefabFact(heldBy?[0]) is string fact && fact.StartsWith("= ") ? Wired(target, fact.Substring(2), t) : Placeholder(t, f.Name, owner, heldBy);
                 if (v != null) f.SetValue(target, v);
             }
