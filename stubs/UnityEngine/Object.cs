@@ -544,7 +544,7 @@ namespace UnityEngine
             var child = GameObject.MakePlaceholder(name, holder.transform);
             holder.m_FillDepth = child.m_FillDepth = owner.m_FillDepth + 1;
             child.m_HeldBy = heldBy;
-            // the prefab list: an object that starts inactive, one whose holder carries a tag, a Text's starting contents
+            // the prefab list: an object that starts inactive, one whose holder carries a tag, a Text's starting contents, a renderer's sorting order
             var fact = Engine.PrefabFact(heldBy?[0]) ?? "";
             if (fact == "inactive") child.m_ActiveSelf = false;
             if (fact.StartsWith("tag ")) holder.tag = fact.Substring(4);
@@ -552,6 +552,7 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(t)) return child.transform;
             var c = child.AddComponent(ct);
             if (c is UI.Text text && fact.StartsWith("text ")) text.text = fact.Substring(5);
+            if (c is Renderer renderer && fact.StartsWith("order ")) renderer.sortingOrder = int.Parse(fact.Substring(6));
             return c;
         }
 

@@ -11,7 +11,7 @@ public class BoardTests
     const int P = (int)PIECE_TYPE.PINK;
 
     /// <summary>Four colours in a pattern where no swap makes a line; PINK is free for each test's pieces.</summary>
-    static int[] Pattern()
+    internal static int[] Pattern()
     {
         var types = new int[N * N];
         for (int y = 0; y < N; y++)
@@ -20,7 +20,7 @@ public class BoardTests
         return types;
     }
 
-    static int[] With(int[] types, int value, params (int x, int y)[] cells)
+    internal static int[] With(int[] types, int value, params (int x, int y)[] cells)
     {
         foreach (var c in cells) types[c.x + c.y * N] = value;
         return types;
@@ -64,7 +64,7 @@ public class BoardTests
         return pm.InputManager.GetComponent<Camera>().WorldToScreenPoint(world);
     }
 
-    static void Swipe(int x, int y, int dx, int dy)
+    internal static void Swipe(int x, int y, int dx, int dy)
     {
         LeanTouch.SimulateFingerDown(0, Screen(x, y));
         LeanTouch.SimulateFingerSet(0, Screen(x + dx, y + dy));

@@ -299,13 +299,18 @@ public class QuestTests
             game.Serve("user_tutorial", @"{""api_return"": {""step"": 4, ""sub_step"": 0}}");
             PlayerPrefs.SetString("user_id", "1");
             game.Start(SceneList);
+            // a board whose one move (to row 0) leaves the cells it hinted with no move, and one move higher up on the right
+            Assert.True(Engine.RunUntil(() => PuzzleManager.instance != null, 60f));
+            PuzzleManager.instance.Spawner.startPieces = BoardTests.With(BoardTests.Pattern(), (int)PIECE_TYPE.PINK, (0, 0), (1, 0), (2, 1), (4, 3), (5, 3), (6, 2)).ToList();
+            PuzzleManager.instance.Spawner.startPieceCategory = new int[49].ToList();
             Assert.True(Engine.RunUntil(() => InState("waveFirstStart") || InState("inputWait"), 60f));
             Assert.True(Dungeon.IsTutorial());
             Assert.Equal(4, Dungeon.GetHolder().icons.Count);
 
-            // tap through each guide; when a guide asks for a match, the board makes one
+            // tap through each guide; a guided match is swiped on the highlighted cells, any other match the board makes
             var proxy = UserDataManager.instance.Proxy;
-            int lastSubStep = 0, lastWave = 0;
+            int lastSubStep = 0, lastWave = 0, guided = 0, swipe = 0;
+            List<Vector2> hinted = null;
             Assert.True(Engine.RunUntil(() =>
             {
                 lastSubStep = Math.Max(lastSubStep, proxy.TutorialSubStep);
@@ -313,6 +318,17 @@ public class QuestTests
                 var guide = All<PopupTutorial>().FirstOrDefault(p => p.isActiveAndEnabled);
                 if (InState("skillMenuWait")) { if (!Dungeon.GetHolder().skillMenu.IsOK) Dungeon.GetHolder().skillMenu.OnOk(); }
                 else if (guide != null) guide.OnClick_OK();
+                else if (PuzzleManager.instance != null && PuzzleManager.instance.InputManager.HitLockList != null && PuzzleManager.instance.Processor.CallMatchFuntion != null)
+                {
+                    var cells = PuzzleManager.instance.InputManager.HitLockList;
+                    if (cells != hinted) { hinted = cells; guided++; swipe = 0; }
+                    if (PuzzleManager.instance.Spawner.IsAllIdle())
+                    {
+                        var cell = cells[swipe / 4 % cells.Count];
+                        var dir = new[] { (1, 0), (-1, 0), (0, 1), (0, -1) }[swipe++ % 4];
+                        BoardTests.Swipe((int)cell.x, (int)cell.y, dir.Item1, dir.Item2);
+                    }
+                }
                 else if (PuzzleManager.instance != null && PuzzleManager.instance.Processor.CallMatchFuntion != null && (InState("inputWait") || InState("acceptPuzzle")))
                 {
                     foreach (var type in new[] { PIECE_TYPE.RED, PIECE_TYPE.BLUE, PIECE_TYPE.GREEN, PIECE_TYPE.YELLOW })
@@ -321,6 +337,7 @@ public class QuestTests
                 }
                 return Find<ResultHandler>() != null;
             }, 120f));
+            Assert.Equal(3, guided);
             Assert.Equal(7, lastSubStep);
             Assert.Equal(2, lastWave);
             var result = Find<ResultHandler>();

@@ -44,7 +44,8 @@ public class PieceInput : MonoBehaviour
 
 	void Update()
 	{
-		if (m_IsLock)
+		// 誘導中（HitLockList）はそのヒントを作り直さない
+		if (m_IsLock || HitLockList != null)
 		{
 			return;
 		}

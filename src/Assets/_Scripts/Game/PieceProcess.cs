@@ -17,6 +17,17 @@ public class PieceProcess : MonoBehaviour
 	/// </summary>
 	public NoParameterDel CallMatchFuntion;
 
+	/// <summary>
+	/// 入れ替えでマッチした（補充の時に今のヒントを消す）
+	/// </summary>
+	bool m_IsHintOld;
+
+	void Start()
+	{
+		// 前の盤面のヒントを残さない
+		PieceUtils.HintPosition.Clear();
+	}
+
 	void Update()
 	{
 		if (!IsStarted)
@@ -27,6 +38,13 @@ public class PieceProcess : MonoBehaviour
 		if (!IsVacant())
 		{
 			return;
+		}
+
+		// マッチした後の最初の補充で前のヒントを消す（次のヒントは今の盤面から作られる）
+		if (m_IsHintOld)
+		{
+			m_IsHintOld = false;
+			PieceUtils.HintPosition.Clear();
 		}
 
 		// 残ったピースを落としてから、空いたマスを上から補充する
@@ -71,6 +89,7 @@ public class PieceProcess : MonoBehaviour
 			return;
 		}
 
+		m_IsHintOld = true;
 		if (CallMatchFuntion != null)
 		{
 			CallMatchFuntion();
