@@ -251,7 +251,7 @@ public class ShopTests
             items.Add("{\"id\":" + id + ",\"name\":\"item" + id + "\",\"description\":\"\",\"type\":2,\"effect_value_1\":0,\"enabled\":0,\"limit\":99}");
         game.Write("StreamingAssets/AssetBundles/master_data/mst_item.json", "[" + string.Join(",", items) + "]");
         game.Write("StreamingAssets/AssetBundles/master_data/mst_exp_character.json",
-            "[" + string.Join(",", Enumerable.Range(1, 30).Select(lv => "{\"lv\":" + lv + ",\"exp\":" + (lv - 1) * 80 + ",\"rarity\":1}")) + "]");
+            "[" + string.Join(",", Enumerable.Range(1, 50).Select(lv => "{\"lv\":" + lv + ",\"exp\":" + (lv - 1) * 80 + ",\"rarity\":1}")) + "]");
     }
 
     [Fact]
@@ -282,6 +282,19 @@ public class ShopTests
             Assert.Equal("アカネ", Text(Find<GachaResultEffectManager>(), "_textName"));
             Assert.Equal(200, UserDataManager.instance.Proxy.DataResultUseExpItem.exp);
             Assert.Null(UserDataManager.instance.Proxy.UserItem);
+
+            // two books on a rarity-3 character (ミドリ): her level-up effect
+            UIManager.ShowPopup("PopupItemList", new Dictionary<string, object> { { "char", 3 }, { "evo", 0 } });
+            game.Wait(2f);
+            Find<PopupItemList>().OnClickItem(0);
+            game.Wait(1f);
+            detail = Find<PopupItemDetail>();
+            detail.OnClickPlus();
+            Assert.Equal("3", Text(detail, "m_TextNumItemAfter"));
+            detail.OnClickOK();
+            game.Wait(5f);
+            Assert.Single(All<GachaResultEffectManager>(), e => Text(e, "_textName") == "ミドリ");
+            Assert.DoesNotContain(game.Log, l => l.StartsWith("Exception"));
         }
     }
 

@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// シーンの基底クラス
-/// Awake で m_SceneStart を設定し、準備ができたら m_State を READY にする
+/// Awake で m_SceneStart を設定し、準備ができたら m_State を READY にする（m_SceneStart のないシーンはヘッダーを出してそのまま READY）
 /// </summary>
 public abstract class SceneBase : MonoBehaviour
 {
@@ -24,6 +24,11 @@ public abstract class SceneBase : MonoBehaviour
 		if (m_SceneStart != null)
 		{
 			StartCoroutine(m_SceneStart);
+		}
+		else
+		{
+			UIManager.DrawShareMenu(true, true, true);
+			m_State = SCENE_STATE.READY;
 		}
 		float waitTime = 0f;
 		while (m_State != SCENE_STATE.READY && (MaxTrasitionWaitTime <= 0f || waitTime < MaxTrasitionWaitTime))

@@ -356,7 +356,7 @@ public class PopupItemDetail : UIPopup
 		else
 		{
 			StaticMonoBehaviour<ResourceManager>.instance.SetupCharacterGcThumbnailById(m_TargetChar, obj.transform.Find("Character/CharacterImg").GetComponent<Image>());
-			obj.transform.Find("Character/CharacterImg/SupportFrame").GetComponent<Image>().sprite = m_SpriteElement[m_Cm.rarity];
+			obj.transform.Find("Character/CharacterImg/SupportFrame").GetComponent<Image>().sprite = m_SpriteElement[m_Cm.rarity - 1];
 			obj.transform.Find("Character/Character_white").GetComponent<Image>().sprite = null;
 			StaticMonoBehaviour<ResourceManager>.instance.SetupCharacterGcThumbnailById(m_TargetChar, obj.transform.Find("Character/Character_BL").GetComponent<Image>());
 			obj.GetComponent<GachaResultEffectManager>().SetParam(m_TargetChar, null, m_StateEffect, 1, null, m_SpriteIconItem[m_ItemMaster.id - 1]);
