@@ -555,9 +555,17 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>The object the prefab list says is wired in another field of the target, as the given type.</summary>
+        /// <summary>The object the prefab list says is wired in another field of the target (or, named Type.field, in a field of
+        /// the scene's component of that type, filled first if still empty), as the given type.</summary>
         static object Wired(object target, string field, Type t)
         {
+            var dot = field.IndexOf('.');
+            if (dot > 0)
+            {
+                target = Object.FindObjectOfType(Engine.ComponentNamed(field.Substring(0, dot)));
+                field = field.Substring(dot + 1);
+                FillDefaults(target, ((Component)target).gameObject, field);
+            }
             var o = Fields(target.GetType()).First(x => x.Name == field).GetValue(target);
             var go = o as GameObject ?? ((Component)o).gameObject;
             return t == typeof(GameObject) ? go : typeof(Transform).IsAssignableFrom(t) ? go.transform : (object)go.GetComponent(t);
@@ -568,12 +576,12 @@ namespace UnityEngine
         /// <summary>What deserialization leaves in fields a scene or prefab would have set: empty strings, arrays and lists
         /// (an array of components or settings that each carry a kind, a public enum not declared in them, gets one per kind), new serializable objects, blank assets,
         /// and, for engine and game components, a fresh object carrying that component
-        /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner).</summary>
-        internal static void FillDefaults(object target, GameObject owner = null)
+        /// (inside a blank holder of its own, so that code reaching the field's parent touches the holder, not the owner); only the field named only, if given.</summary>
+        internal static void FillDefaults(object target, GameObject owner = null, string only = null)
         {
             var holders = target is Component && owner != null ? owner.m_HeldBy ?? new string[0] : null;
             var ownTypes = new HashSet<Type>();
-            foreach (var f in Fields(target.GetType()))
+            foreach (var f in Fields(target.GetType()).Where(x => only == null || x.Name == only))
             {
                 if (f.GetValue(target) != null && !(f.GetValue(target) is Object uo && !uo)) continue;
                 var heldBy = holders == null ? null : new[] { target.GetType().Name + "." + f.Name }.Concat(holders).ToArray();

@@ -185,18 +185,23 @@ public class QuestTests
         {
             var finish = Path.Combine(game.ServerData, "puzzle_finish.json");
             File.WriteAllText(finish, File.ReadAllText(finish).Replace(@"""reward"": null", @"""reward"": {""obj_kind"": 1, ""obj_id"": 0, ""obj_value"": 10}"));
+            var start = Path.Combine(game.ServerData, "puzzle_start.json");
+            File.WriteAllText(start, File.ReadAllText(start).Replace(@"""is_boss"": true, ""drop"": false", @"""is_boss"": true, ""drop"": true"));
             var dungeon = Battle(game);
 
-            // wave 1 of 2: every hero hits (+200% for ten pieces over three), both enemies fall and the boss wave comes
+            // wave 1 of 2: every hero hits (+200% for ten pieces over three), both enemies fall, the first one's
+            // treasure box is collected into the header and the boss wave comes
             Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.GREEN, 13), (PIECE_TYPE.YELLOW, 13));
             Assert.Equal(1, dungeon.WaveIndex);
             Assert.Equal(new List<int> { 600 }, EnemyHp(dungeon));
             Assert.True(dungeon.GetEnemyHolder().icons[0].IsBoss);
+            Assert.Equal("x1", Text(dungeon.puzzleHeader, "treasuText"));
 
-            // the boss wave is the last: the quest is cleared and sent, and the result follows
+            // the boss wave is the last: its box is collected, the quest is cleared and sent, and the result follows
             Turn(game, 0, (PIECE_TYPE.BLUE, 13), (PIECE_TYPE.YELLOW, 13));
             Assert.True(dungeon.isQuestEnd);
             Assert.False(dungeon.isPlayerDead);
+            Assert.Equal("x2", Text(dungeon.puzzleHeader, "treasuText"));
             Assert.True(Shown<ResultHandler>(30f));
             var result = Find<ResultHandler>();
             Assert.True(Engine.RunUntil(() => Text(result, "_textAddCoin") == "120", 15f));
@@ -239,7 +244,7 @@ public class QuestTests
     {
         using (var game = new GameRun())
         {
-            // the save of a quest left in wave 2 of 2 after turn 3: the party at 500 HP, the boss at 250
+            // the save of a quest left in wave 2 of 2 after turn 3: the party at 500 HP, the boss at 250, a box dropped in each wave
             var save = new PuzzleSaveData
             {
                 turn_count = 3, wave_index = 1, player_hp = 500,
@@ -260,6 +265,7 @@ public class QuestTests
                         new EnemySaveData { wave_index = 0, position_index = 0, master_id = 1, hp = 0, active_turn = 1, is_drop = true },
                         new EnemySaveData { wave_index = 0, position_index = 1, master_id = 1, hp = 0, active_turn = 1 },
                         new EnemySaveData { wave_index = 1, position_index = 0, master_id = 2, hp = 250, active_turn = 1, is_boss = true },
+                        new EnemySaveData { wave_index = 1, position_index = 1, master_id = 1, hp = 0, active_turn = 1, is_drop = true },
                     },
                 },
             };
@@ -278,7 +284,8 @@ public class QuestTests
             var dungeon = Dungeon;
             Assert.Equal(1, dungeon.WaveIndex);
             Assert.Equal(500, dungeon.GetHolder().hp);
-            Assert.Equal(new List<int> { 250 }, EnemyHp(dungeon));
+            Assert.Equal(new List<int> { 0, 250 }, EnemyHp(dungeon));
+            Assert.Equal("2", Text(dungeon.puzzleHeader, "treasuText"));
             Assert.True(dungeon.GetHolder().icons[0].IsSkillOK());
             Assert.Equal(1, PuzzleDataManager.startQuestParam.stage_id);
 

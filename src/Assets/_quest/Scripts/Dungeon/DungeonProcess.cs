@@ -114,6 +114,7 @@ public class DungeonProcess : MonoBehaviour
             RestorationEnemy();
             RestorationPlayer();
 
+            WaveIndex = saveData.wave_index;
             int treasu = 0;
             for (int i = 0; i <= WaveIndex; i++)
             {
@@ -135,7 +136,6 @@ public class DungeonProcess : MonoBehaviour
             QuestLog = StaticMonoBehaviour<UserDataManager>.instance.Proxy.QuestLog;
             PuzzleLog = StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLog;
             TurnCount = saveData.turn_count;
-            WaveIndex = saveData.wave_index;
             comboProcess.Max = PuzzleLog.MaxCombo;
 
             pieceSpawner.startPieces = saveData.piece_type_list;
@@ -162,6 +162,7 @@ public class DungeonProcess : MonoBehaviour
             RestorationEnemy();
             RestorationPlayer();
 
+            WaveIndex = saveData.wave_index;
             int treasu = 0;
             for (int i = 0; i <= WaveIndex; i++)
             {
@@ -180,7 +181,6 @@ public class DungeonProcess : MonoBehaviour
             QuestLog = new QuestLog(saveData);
             PuzzleLog = new PuzzleLog(saveData);
             TurnCount = saveData.turn_count;
-            WaveIndex = saveData.wave_index;
             comboProcess.Max = PuzzleLog.MaxCombo;
 
             pieceSpawner.startPieces = saveData.piece_type_list;
