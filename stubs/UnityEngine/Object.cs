@@ -544,10 +544,11 @@ namespace UnityEngine
             var child = GameObject.MakePlaceholder(name, holder.transform);
             holder.m_FillDepth = child.m_FillDepth = owner.m_FillDepth + 1;
             child.m_HeldBy = heldBy;
-            // the prefab list: an object that starts inactive, one whose holder carries a tag, a Text's starting contents, a renderer's sorting order
+            // the prefab list: an object that starts inactive, one whose holder (or itself) carries a tag, a Text's starting contents, a renderer's sorting order
             var fact = Engine.PrefabFact(heldBy?[0]) ?? "";
             if (fact == "inactive") child.m_ActiveSelf = false;
             if (fact.StartsWith("tag ")) holder.tag = fact.Substring(4);
+            if (fact.StartsWith("own tag ")) child.tag = fact.Substring(8);
             if (t == typeof(GameObject)) return child;
             if (typeof(Transform).IsAssignableFrom(t)) return child.transform;
             var c = child.AddComponent(ct);

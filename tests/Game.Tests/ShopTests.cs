@@ -203,6 +203,8 @@ public class ShopTests
             game.Home();
             UIManager.OpenMenuExchangeHeart();
             game.Wait(2f);
+            // the header's stamina shown over the popup
+            Assert.Contains(All<StatusUpdater>(), s => s.GetComponents<UnityEngine.UI.Text>().Any(t => t.text == "20/30"));
             ServeUserInfo(game, ("diamond", 80), ("heart", 30));
             Find<PopupHeartsExchange>().CheckDiamond("0");
             game.Wait(1f);
