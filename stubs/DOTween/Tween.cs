@@ -22,7 +22,7 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal const float Eps = 1e-5f;
-        internal object target;
+        internal object target, id;
         internal float delay, duration, elapsedDelay, position;
         internal int loops = 1, completedLoops, createdFrame;
         internal LoopType loopType;
@@ -376,12 +376,19 @@ namespace DG.Tweening
 
         public static DG.Tweening.Sequence Sequence() { return new DG.Tweening.Sequence(); }
 
-        /// <summary>Kills the tweens whose target is the given object; returns how many.</summary>
+        /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
         public static int Kill(object target, bool complete = false)
         {
             if (target == null) return 0;
-            var list = s_Tweens.Where(t => t.active && Equals(t.target, target)).ToList();
+            var list = s_Tweens.Where(t => t.active && (Equals(t.target, target) || Equals(t.id, target))).ToList();
             foreach (var t in list) t.Kill(complete, true);
+            return list.Count;
+        }
+        /// <summary>Sends the tweens whose target or id is the given object to their end; returns how many.</summary>
+        public static int Complete(object targetOrId)
+        {
+            var list = s_Tweens.Where(t => t.active && targetOrId != null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))).ToList();
+            foreach (var t in list) t.DoComplete();
             return list.Count;
         }
         public static int KillAll(bool complete = false)

@@ -105,7 +105,8 @@ public class QuestPuzzleHeader : MonoBehaviour {
 	/// </summary>
 	public void AddCoin(int getCoin){
 
-		DOTween.To(()=> Coin, x => Coin = x, coin + getCoin , 0.5f);
+		DOTween.Complete(this);
+		DOTween.To(()=> Coin, x => Coin = x, coin + getCoin , 0.5f).SetId(this);
 	}
 
 	/// <summary>
