@@ -65,7 +65,7 @@ public class CurveInfo {
 		// sin curve
 		float sin = Mathf.Sin (t * Mathf.PI);
 
-		float sign = m_Dy / Mathf.Abs(m_Dy);
+		float sign = Mathf.Sign(m_Dy);
 		Vector3 pos = m_Origin;
 		pos.x += t * m_Dx;
 		pos.y += t * m_Dy;
