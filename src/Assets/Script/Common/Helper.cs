@@ -17,7 +17,8 @@ public static class Helper
 			GameObject found = FindChildRecursive(child, name, includeInactive);
 			if (found != null) return found;
 		}
-		return parent.Find(name).gameObject;
+		Transform direct = parent.Find(name);
+		return direct != null ? direct.gameObject : null;
 	}
 
 	private static GameObject FindChildRecursive(Transform parent, string name, bool includeInactive)
