@@ -161,17 +161,17 @@ public class PopupCharacterDetail : UIPopup
 		UIEvolutionStar insEvoStar = Instantiate( evoStar, spownEvoStar ) as UIEvolutionStar;
 		insEvoStar.Evolution(evo);
 
-		ResourceManager.instance.SetupSkillIconById( skillMt.icon, skillIcon );
+		if( skillMt != null ) ResourceManager.instance.SetupSkillIconById( skillMt.icon, skillIcon );
 		textFragmentNum.text					= fragmentNum.ToString();
 		textFragmentNumMax.text					= fragmentMax.ToString();
-		textSkillName.text						= skillMt.name;
+		textSkillName.text						= skillMt != null ? skillMt.name : string.Empty;
 		bool isMax = skillLv == 6;
 		textSkillLv.text						= CardUtility.SkillLvString( skillLv , isMax );
 		if( isMax ){
 			textSkillLv.color = Color.red;
 		}
 		textSkillTurn.text						= skillTurn.ToString();
-		textSkillDetail.text					= skillMt.description;
+		textSkillDetail.text					= skillMt != null ? skillMt.description : string.Empty;
 		textIpTitle.text						= ipMt.name;
 		textCharaDetail.text					= personMt.description;
 		buttonSKillDetail.onClick.AddListener(() =>OnButtonClick(buttonSKillDetail));
