@@ -551,6 +551,7 @@ public class Piece : MonoBehaviour {
                 index = i;
                 continue;
             }
+            break;
         }
         return index;
     }
