@@ -85,7 +85,7 @@ public class SEndlessList : EndlessList {
 			// 有効にしていないデータならIndexが一番先頭に近くなるように設定する
 			else
 			{
-				int nextIndex = ( tmpDataIndex - ( onePageCount + 1 ) );
+				int nextIndex = Mathf.Max( 0, tmpDataIndex - ( onePageCount + 1 ) );
 				items[i].SetData( datas[nextIndex], nextIndex );
 
 				items[i].RectTransform.anchoredPosition = new Vector2(items[i].RectTransform.anchoredPosition.x, 1 * itemHeight );
