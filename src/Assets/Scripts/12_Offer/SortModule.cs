@@ -52,7 +52,7 @@ public class SortModule
 			var master = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(assignUserCharcter.master_id);
 
 			// レアリティかエレメントのソートリストに、キャラのものが含まれてたら次
-			if (sortListRare.Contains(master.rarity) || sortListElement.Contains(master.attribute))
+			if (sortListRare.Contains(master.rarity) || sortListElement.Contains(master.attribute) || ContainsCharacterID(sortListCharacter, master.person_id))
 			{
 				continue;
 			}
