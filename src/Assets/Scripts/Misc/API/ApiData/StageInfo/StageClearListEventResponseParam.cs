@@ -15,7 +15,7 @@ public class StageClearListEventResponseParam : ResponseUnpack
 		var returnDic = data.GetChildAsDict("api_return");
 		var shoplistDic = returnDic.GetChildAsList("stage_clear_list_event");
 		
-		System.Type stage = Utility.StringToType("ApiData.StageClearList");
+		System.Type stage = Utility.StringToType("ApiData.StageOpenList");
 		System.Type list = MasterData.Utility.CreateGenericType(typeof(List<>), stage);
 		List<ApiData.StageOpenList> stageData = (List<ApiData.StageOpenList>)MasterTableUtil.ParseFromObject( shoplistDic, list);
 
