@@ -198,9 +198,9 @@ public class OpeningProcess : MonoBehaviour {
 
 	void AddFrontChara(AvatarType type, GameObject spawnPoint, int index, int idOverride = 0, bool evolveOverride = false)
 	{
-		ApiData.EnemyData enemy = m_Enemies[index];
-		int masterId = enemy.chara_id;
-		bool bEvolve = enemy.evolution > 0;
+		ApiData.EnemyData enemy = m_Enemies != null ? m_Enemies[index] : null;
+		int masterId = enemy != null ? enemy.chara_id : 0;
+		bool bEvolve = enemy != null && enemy.evolution > 0;
 		if (idOverride > 0)
 		{
 			bEvolve = evolveOverride;
