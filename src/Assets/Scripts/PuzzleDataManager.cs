@@ -360,8 +360,11 @@ public class PuzzleDataManager {
 
 			var saveParams = APIParamBuilder.MakeRequestParam<PuzzleSaveRequestParam>(saveApi);
             saveParams.status = -1;
-            StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.status = saveParams.status;
-            StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.data = saveParams.data;
+            if (StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad != null)
+            {
+                StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.status = saveParams.status;
+                StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.data = saveParams.data;
+            }
 
 			data[saveApi.ToString().ToLower()] = saveParams.Pack();
 #endregion
