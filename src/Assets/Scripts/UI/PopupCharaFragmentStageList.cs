@@ -65,6 +65,12 @@ public class PopupCharaFragmentStageList : UIPopup
 	{
 		textNoOpenQuest.enabled = false;
 
+		if(piece == null)
+		{
+			textNoOpenQuest.enabled = true;
+			yield break;
+		}
+
 		var clearList = UserDataManager.instance.Proxy.StageClearList;
 		if(clearList == null)
 		{
