@@ -99,7 +99,10 @@ public class MasterTableUtil
             }
             else
             {
-                str = strObject;
+                if ( destinationType != typeof( string ) && !MasterData.Utility.TryParse( strObject, destinationType, out destinationObject ) )
+                {
+                    Debug.LogError( "変換できない:" + destinationType.AssemblyQualifiedName );
+                }
             }
         }
         else if ( sourceObject is IList )
