@@ -32,7 +32,7 @@ public class PieceRandomGenerator
 	}
 	
 	public int Index(int x, int y) {
-		return x + y * PuzzleDataManager.MaxRow;
+		return x + y * PuzzleDataManager.MaxColumn;
 	}
 	
 	public bool InBoard(int x, int y) {

@@ -125,7 +125,7 @@ public class PieceSpawner : MonoBehaviour
 		
 		for( int y = PuzzleDataManager.MaxRow - 1; 0 <= y; --y ) {
 			for( int x = 0; x < PuzzleDataManager.MaxColumn; ++x ) {
-				int index = x + y * PuzzleDataManager.MaxRow;
+				int index = x + y * PuzzleDataManager.MaxColumn;
 				int type = startPieces[index];
 				int category = startPieceCategory[index];
 				PrefabSprite = GetSpriteByName( GetSpriteName( type, category ) );
@@ -289,7 +289,7 @@ public class PieceSpawner : MonoBehaviour
         List<int> result = new List<int>( Enumerable.Repeat( 0, PuzzleDataManager.PIECE_BOARD_NUM() ) );
         for( int y = PuzzleDataManager.MaxRow - 1; 0 <= y; --y ) {
             for( int x = 0; x < PuzzleDataManager.MaxColumn; ++x ) {
-                int index = x + y * PuzzleDataManager.MaxRow;
+                int index = x + y * PuzzleDataManager.MaxColumn;
                 result[index] = (int)PieceList[x, y].GetComponent<Piece>().PieceType;
             }
         }
@@ -301,7 +301,7 @@ public class PieceSpawner : MonoBehaviour
 		List<int> result = new List<int>( Enumerable.Repeat( 0, PuzzleDataManager.PIECE_BOARD_NUM() ) );
 		for( int y = PuzzleDataManager.MaxRow - 1; 0 <= y; --y ) {
 			for( int x = 0; x < PuzzleDataManager.MaxColumn; ++x ) {
-				int index = x + y * PuzzleDataManager.MaxRow;
+				int index = x + y * PuzzleDataManager.MaxColumn;
 				result[index] = (int)PieceList[x, y].GetComponent<Piece>().Category;
 			}
 		}

@@ -25,7 +25,7 @@ public class StartAppear : PassiveBase
 		{
 			get
 			{
-				return (int)index.x + (int)(index.y) * PuzzleDataManager.MaxRow;
+				return (int)index.x + (int)(index.y) * PuzzleDataManager.MaxColumn;
 			}
 		}
 		

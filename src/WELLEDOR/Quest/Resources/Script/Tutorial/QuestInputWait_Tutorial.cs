@@ -419,7 +419,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 var x = iX;
                 var y = iY;
 
-                var index = x + y * PuzzleDataManager.MaxRow;
+                var index = x + y * PuzzleDataManager.MaxColumn;
 
                 piece.SetPieceType((PIECE_TYPE)pieceId[index]);
                 piece.SetCategory(PIECE_CATEGORY.NORMAL);
