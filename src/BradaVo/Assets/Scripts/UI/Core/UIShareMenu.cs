@@ -6,7 +6,7 @@ public class UIShareMenu : UIBase
 
 	protected override void OnInitialized() {}
 	
-	void Awake() {
+	protected override void BeforeInit() {
 		SetUserInfo();	// ユーザ情報を更新
 	}
 
