@@ -69,7 +69,16 @@ public class AttributionColor : AttributeBridge
 	{
 		var list = new List<Vector2>();
 
-		for ( int i = 0; i < skillValue; i++ ) {
+		int eligibleCount = 0;
+		for ( int x = 0; x < PuzzleDataManager.MaxColumn; x++ ) {
+			for ( int y = 0; y < PuzzleDataManager.MaxRow; y++ ) {
+				var candidate = new Vector2( x, y );
+				if ( !IsAttributionIncluded( candidate ) && IsNormalPiece( candidate ) )
+					eligibleCount++;
+			}
+		}
+
+		for ( int i = 0; i < skillValue && i < eligibleCount; i++ ) {
 
 			var tempIndex = PieceUtils.GetRandomIndex();
 			
