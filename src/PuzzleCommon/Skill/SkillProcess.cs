@@ -74,7 +74,11 @@ public class SkillProcess : MonoBehaviour
 			param.subIndex = e.skillParam.category;
 			ActiveSkillBase instance = m_Factory.CreateActiveSkillLogic(param);
 			
-			if (instance == null) continue;
+			if (instance == null)
+			{
+				e.skillInstanceId = -1;
+				continue;
+			}
 			
 			instance.Prepare(e.skillParam, e.ActorId(), e.SkillLv());
 			skillData.Add(skillIdCounter, instance);	
@@ -89,6 +93,8 @@ public class SkillProcess : MonoBehaviour
 		
 		foreach (var e in holder.icons)
 		{
+			if (!skillData.ContainsKey(e.skillInstanceId)) continue;
+			
 			QUEST_CUTIN_ID id;
 			Table.TryGetValue(e.Attribute(), out id);
 			
