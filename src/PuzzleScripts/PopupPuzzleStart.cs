@@ -32,6 +32,7 @@ public class PopupPuzzleStart : UIPopup
 
 
 	StageListItemData _stageListItemData;
+	ItemStage _itemStage;
 
 	List<DeckCharaFrame> deckCharas = new List<DeckCharaFrame>();
 
@@ -173,7 +174,9 @@ public class PopupPuzzleStart : UIPopup
         _itemStagePrefab.rectTransform.localPosition = Vector3.zero;
         _itemStagePrefab.rectTransform.localScale = Vector3.one;
         _itemStagePrefab.gameObject.SetActive(false);
+        if (_itemStage != null) Destroy(_itemStage.gameObject);
         var itemStage = Instantiate(_itemStagePrefab, _transItemStage);
+        _itemStage = itemStage;
         UIManager.SetEnableButtons(itemStage.gameObject, false);
         itemStage.gameObject.SetActive(true);
         itemStage.Setup(_stageListItemData, false);
