@@ -101,7 +101,9 @@ public class PopupHeartExchangeConfirm : UIPopup {
 		}
 		
 		if( HTTP.PacketSuccession( packetNumber ) == false ){
-			yield return null;
+			m_BtnYes.enabled	= true;
+			m_BtnNo.enabled		= true;
+			yield break;
 		}
 		
 		HTTPPacket packet = StaticMonoBehaviour<UserDataManager>.instance.FetchUserInfo();
