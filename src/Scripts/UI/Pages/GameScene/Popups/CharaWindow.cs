@@ -174,6 +174,7 @@ public class CharaWindow : UIPopup
             }
             else
             {
+                _maxCount++;
                 m_MainTextLvNext.text = string.Empty;
                 m_ImgGageLV.fillAmount = 1F;
             }
