@@ -69,7 +69,7 @@ public class PopupShortageHeart : UIPopup
 			yield return null;
 		}
 		if(!HTTP.PacketSuccession(number)){
-			yield return null;
+			yield break;
 		}
 
 		//通信終了後、ヘッダー更新
