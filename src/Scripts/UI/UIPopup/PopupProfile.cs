@@ -38,6 +38,7 @@ public class PopupProfile : UIPopup
         base.Init(_Data, _CallBackOnDone);
         SetupName();
         SetupId();
+        SetupCode();
         SetupFrontChara();
         SetupTotalLogin();
     }
