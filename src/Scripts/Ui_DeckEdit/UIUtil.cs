@@ -47,7 +47,7 @@ public class UIUtil : MonoBehaviour
 	public static void Normalize(GameObject target)
 	{
         target.transform.localScale = Vector3.one;             // localScale = 1
-        target.transform.position = Vector3.zero;       // position = 0
+        target.transform.localPosition = Vector3.zero;       // localPosition = 0
         target.transform.localRotation = Quaternion.identity;  // localRotation = identity
 
         var rect = target.GetComponent<RectTransform>();
