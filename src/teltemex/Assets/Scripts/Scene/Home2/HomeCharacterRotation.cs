@@ -60,7 +60,7 @@ public class HomeCharacterRotation : MonoBehaviour
 
             var renderer = item.GetComponentInChildren<Renderer>();
 
-            int charaId = userCharacter.chara_id[i];
+            int charaId = userCharacter.chara_id.Where(x => x > 0).ElementAt(i);
             ResourceManager.instance.SetupCharacterStandById(charaId, (Sprite sprite) => {
 
                 renderer.material.SetTexture("_MainTex", sprite.texture);
