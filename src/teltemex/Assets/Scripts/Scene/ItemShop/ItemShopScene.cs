@@ -56,7 +56,10 @@ public class ItemShopScene : SceneBase
 
         _shopItemList = UserDataManager.instance.Proxy.ShopList;
         if (_shopItemList == null || _shopItemList.Count <= 0 || _shopItemList[0].shop_item == null)
+        {
+            _shopItemList = null;
             yield break;
+        }
 
         foreach (ApiData.ShopItem Item in _shopItemList[0].shop_item)
         {
