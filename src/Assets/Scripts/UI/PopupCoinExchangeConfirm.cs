@@ -74,7 +74,9 @@ public class PopupCoinExchangeConfirm : UIPopup {
 
 		if(!HTTP.PacketSuccession( packetNumber ) )
 		{
-			yield return null;
+			m_BtnYes.enabled = true;
+			m_BtnNo.enabled = true;
+			yield break;
 		}
 
 		//---------- ここまで処理を巻き戻してから先へ進む ----------
