@@ -74,6 +74,11 @@ public class QuestTests
             var popup = Find<PopupPuzzleStart>();
             Assert.Equal("合計HP:" + HP, Text(popup, "_textTotalHp"));
             Assert.Equal("合計回復力:" + RECOVERY, Text(popup, "_textTotalRec"));
+            // going through the parties keeps one stage row
+            Click("PopupPuzzleStart.OnRightButton");
+            Click("PopupPuzzleStart.OnLeftButton");
+            game.Wait(1f);
+            Assert.Single(popup.GetComponentsInChildren<ItemStage>());
 
             Click("PopupPuzzleStart.OnOK");
             Assert.True(Engine.RunUntil(() => InState("inputWait"), 60f));

@@ -123,6 +123,7 @@ public class SettingsTests
     {
         using (var game = new GameRun())
         {
+            game.Serve("user_info", File.ReadAllText(Path.Combine(game.ServerData, "user_info.json")).Replace("\"transfer_code\": \"\"", "\"transfer_code\": \"TC12345\""));
             game.Home();
             Click("Main.OnClickButton 8");
             Assert.True(Shown<PopupSetting>());
@@ -139,6 +140,8 @@ public class SettingsTests
             Assert.Equal("IDをコピーしました", Text(Find<PopupCommon>(), "m_MessageLabel"));
             Click("PopupCommon.OnOK");
             Assert.True(Gone<PopupCommon>());
+            Click("PopupProfile.OnCopyCode");
+            Assert.Equal("TC12345", Clipboard.Text);
 
             // the server keeps whatever name it is sent; an empty or emoji-only name must not reach it
             game.Serve("user_info", File.ReadAllText(Path.Combine(game.ServerData, "user_info.json")).Replace("プレイヤー", "新しい名前"));

@@ -209,6 +209,16 @@ public class ShopTests
             Find<PopupHeartsExchange>().CheckDiamond("0");
             game.Wait(1f);
             var confirm = Find<PopupHeartExchangeConfirm>();
+
+            // a refused recovery shows the server's error, not a result
+            game.Serve("user_recovery", "{\"retry\":2,\"error_code\":20001,\"api_return\":{}}");
+            confirm.OnYES();
+            Assert.True(Shown<PopupCommon>());
+            Click("PopupCommon.OnOK");
+            game.Wait(2f);
+            Assert.False(confirm.m_Result.gameObject.activeSelf);
+
+            game.Serve("user_recovery", "{}");
             confirm.OnYES();
             game.Wait(3f);
 
