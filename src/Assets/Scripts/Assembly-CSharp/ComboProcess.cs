@@ -129,7 +129,7 @@ public class ComboProcess : MonoBehaviour
               
 				ComboParent.SetActive( true );
                 
-				ComboCntLabel.Value = (int)m_ComboCount;
+				ComboCntLabel.Value = m_ComboCount;
 				ComboCntAnim.Play( "ComboUp", 0, 0.0f );
 				//最大コンボ数よりも大きい場合はおきかえ
 				if( m_ComboCount > m_MaxCombo )
@@ -141,7 +141,7 @@ public class ComboProcess : MonoBehaviour
 			else		//コンボが1よりも少ない場合はコンボ非表示
 			{
 				ComboParent.SetActive( false );
-				ComboCntLabel.Value = (int)m_ComboCount;
+				ComboCntLabel.Value = m_ComboCount;
 			}
 			m_ChangeComboText = false;
 		}
