@@ -54,13 +54,11 @@ public class PuzzleLog {
     {
         foreach (var type in LogPieceTypeTable)
         {
-            var dictionary = DestroyedPiecesType;
-            dictionary[(int)type] += match.DeletePieceCount(type);
+            DestroyedPiecesType[(int)type] += match.DeletePieceCount(type);
         }
         foreach (var category in LogPieceCategoryTable)
         {
-            var dictionary = DestroyedBombCategory;
-            dictionary[(int)category] += match.DeleteBombCount(category);
+            DestroyedBombCategory[(int)category] += match.DeleteBombCount(category);
         }
     }
 
