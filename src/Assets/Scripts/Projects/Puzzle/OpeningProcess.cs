@@ -206,14 +206,14 @@ public class OpeningProcess : MonoBehaviour {
 			bEvolve = evolveOverride;
 			masterId = idOverride;
 		}
-		GameObject size = CommonAvatarLoader.instance.LoadByMasterId(masterId, type, bEvolve, AVATAR_SIZE.SMALL, false);
-		m_LoadedGO.Add(size);
-		UIUtil.AddChild(spawnPoint, size);
-		UIUtil.Normalize(size);
+		GameObject avatar = CommonAvatarLoader.instance.LoadByMasterId(masterId, type, bEvolve, AVATAR_SIZE.SMALL, false);
+		m_LoadedGO.Add(avatar);
+		UIUtil.AddChild(spawnPoint, avatar);
+		UIUtil.Normalize(avatar);
 		// FieldCharacterBase can't handle anything other than large
 		float largeScale = CommonAvatarLoader.instance.GetSize(AVATAR_SIZE.LARGE);
-		size.transform.localScale = new Vector3(largeScale, largeScale, largeScale);
-		StartCoroutine(HaltCharacterAnimation(size));
+		avatar.transform.localScale = new Vector3(largeScale, largeScale, largeScale);
+		StartCoroutine(HaltCharacterAnimation(avatar));
 	}
 
 	IEnumerator HaltCharacterAnimation(GameObject go)
