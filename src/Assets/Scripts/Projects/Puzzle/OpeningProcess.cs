@@ -173,7 +173,7 @@ public class OpeningProcess : MonoBehaviour {
 		AddFrontChara(AvatarType.PLAYER, m_PlayerSpawnPoints[index], index, m_FrontChara, bEvolve);
 		if (PuzzleDataManager.AdventData != null)
 		{
-			if (PuzzleDataManager.AdventData.type != 2)
+			if (PuzzleDataManager.AdventData.type != (int)ADVENT_MODE.SCORE)
 			{
 				Color c = Color.white;
 				c.a = 0f;
