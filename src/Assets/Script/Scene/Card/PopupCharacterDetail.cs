@@ -165,7 +165,7 @@ public class PopupCharacterDetail : UIPopup
 		textFragmentNum.text					= fragmentNum.ToString();
 		textFragmentNumMax.text					= fragmentMax.ToString();
 		textSkillName.text						= skillMt != null ? skillMt.name : string.Empty;
-		bool isMax = skillLv == 6;
+		bool isMax = skillLv == (int)SKILL_LEVEL.LEVEL_SIX;
 		textSkillLv.text						= CardUtility.SkillLvString( skillLv , isMax );
 		if( isMax ){
 			textSkillLv.color = Color.red;
