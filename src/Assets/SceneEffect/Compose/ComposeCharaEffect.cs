@@ -125,11 +125,11 @@ public class ComposeCharaEffect : MonoBehaviour {
 	}
 
 	public void Compute() {
-		var a = StaticMonoBehaviour<MasterDataManager>.instance.GetExpFrontByExpForNow(mstCharacter.rarity, userCharacter.max_level, preExp + expAdd);
-		var b = StaticMonoBehaviour<MasterDataManager>.instance.GetExpFrontByLevel(Mathf.Min(a.lv + 1, userCharacter.max_level), mstCharacter.rarity);
+		var behindExpLevel = StaticMonoBehaviour<MasterDataManager>.instance.GetExpFrontByExpForNow(mstCharacter.rarity, userCharacter.max_level, preExp + expAdd);
+		var nextExpLevel = StaticMonoBehaviour<MasterDataManager>.instance.GetExpFrontByLevel(Mathf.Min(behindExpLevel.lv + 1, userCharacter.max_level), mstCharacter.rarity);
 
-		bool isLevelCap = a.lv >= userCharacter.max_level;
-		int expPerLevel = b.exp - a.exp;
+		bool isLevelCap = behindExpLevel.lv >= userCharacter.max_level;
+		int expPerLevel = nextExpLevel.exp - behindExpLevel.exp;
 
 		// 1sec 0.5Lv上がるイメージ
 		int add = Mathf.Max(1, (int)(expPerLevel * Time.deltaTime * 0.5f));
