@@ -10,12 +10,12 @@ public class StateMachine
 
 	public StateMachine()
 	{
-		var enp = new QuestEmpty();
+		var empty = new QuestEmpty();
 
 		this.Name = "empty";
-		this.Add( this.Name, enp );
+		this.Add( this.Name, empty );
 
-		this.currentState = enp;
+		this.currentState = empty;
 	}
 
 	public void Update()
