@@ -118,9 +118,9 @@ public class DungeonProcess : MonoBehaviour
             int treasu = 0;
             for (int i = 0; i <= WaveIndex; i++)
             {
-                IEnumerable<QuestEnemyIcon> heavyEnemy = qHolder[i].icons.Where(e => e.IsHPZero());
+                IEnumerable<QuestEnemyIcon> defeatedEnemies = qHolder[i].icons.Where(e => e.IsHPZero());
 
-                foreach (var icon in heavyEnemy)
+                foreach (var icon in defeatedEnemies)
                 {
                     if (IsDropEnemy(icon.positionIndex, i))
                     {
@@ -166,9 +166,9 @@ public class DungeonProcess : MonoBehaviour
             int treasu = 0;
             for (int i = 0; i <= WaveIndex; i++)
             {
-                IEnumerable<QuestEnemyIcon> heavyEnemy = qHolder[i].icons.Where(e => e.IsHPZero());
+                IEnumerable<QuestEnemyIcon> defeatedEnemies = qHolder[i].icons.Where(e => e.IsHPZero());
 
-                foreach (var icon in heavyEnemy)
+                foreach (var icon in defeatedEnemies)
                 {
                     if (IsDropEnemy(icon.positionIndex, i))
                     {
