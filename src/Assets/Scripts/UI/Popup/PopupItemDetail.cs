@@ -389,10 +389,10 @@ public class PopupItemDetail : UIPopup
 			{
 				if (expFrontMaster.lv < m_Cm.max_level)
 				{
-					int num = expFrontMaster2.exp - expFrontMaster.exp;
-					int num2 = m_Uc.exp + m_ItemMaster.effect_value_1 * m_NumItemUse - expFrontMaster.exp;
-					Debug.Log("have : " + num2 + " / need : " + num);
-					m_GageExp.fillAmount = (float)num2 / (float)num;
+					int needExp = expFrontMaster2.exp - expFrontMaster.exp;
+					int haveExp = m_Uc.exp + m_ItemMaster.effect_value_1 * m_NumItemUse - expFrontMaster.exp;
+					Debug.Log("have : " + haveExp + " / need : " + needExp);
+					m_GageExp.fillAmount = (float)haveExp / (float)needExp;
 				}
 				else
 				{
@@ -429,10 +429,10 @@ public class PopupItemDetail : UIPopup
 			{
 				if (expSkillMaster.lv < m_Sm.max_level)
 				{
-					int num3 = expSkillByLevel.exp - expSkillMaster.exp;
-					int num4 = m_Uc.skill_exp + m_ItemMaster.effect_value_1 * m_NumItemUse - expSkillMaster.exp;
-					Debug.Log("have : " + num4 + " / need : " + num3);
-					m_GageExp.fillAmount = (float)num4 / (float)num3;
+					int needExp = expSkillByLevel.exp - expSkillMaster.exp;
+					int haveExp = m_Uc.skill_exp + m_ItemMaster.effect_value_1 * m_NumItemUse - expSkillMaster.exp;
+					Debug.Log("have : " + haveExp + " / need : " + needExp);
+					m_GageExp.fillAmount = (float)haveExp / (float)needExp;
 				}
 				else
 				{
