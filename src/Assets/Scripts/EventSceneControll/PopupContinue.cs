@@ -47,10 +47,10 @@ public class PopupContinue : UIPopup
     public void OnNo()
     {
         // コンティニューしない確認ポップアップへ
-        System.Action<object> cbod = m_CallBackOnDone;
+        System.Action<object> callBackOnDone = m_CallBackOnDone;
         m_CallBackOnDone = null;
         this.Hide();
-        UIManager.ShowPopup("PopupConfirmNoContinue", new Dictionary<string, object>(), cbod);
+        UIManager.ShowPopup("PopupConfirmNoContinue", new Dictionary<string, object>(), callBackOnDone);
     }
 
 }
