@@ -26,7 +26,7 @@ public class PieceSpriteEffect : MonoBehaviour
 		
 		var pieceEffectName = "Effect";
 
-		if (m_EffectIndex == 100) {
+		if (m_EffectIndex == (int)PIECE_TYPE.TREASURE) {
 			pieceEffectName = "Effect";
 		}
 
