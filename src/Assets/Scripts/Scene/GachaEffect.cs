@@ -111,7 +111,7 @@ public class GachaEffect : SceneBase
 			// ダミーデータを創造
 			GachaResult gachaResult = new GachaResult();
 			gachaResult.chara_id           = 0;						// これがないと何故かガチャのときにエラーになる。
-			gachaResult.obj_kind           = 130;
+			gachaResult.obj_kind           = (int)ItemIcon.KIND_CHARACTER;
 			gachaResult.obj_id             = 17;			// サクラちゃん
 			gachaResult.obj_value          = 1;
 			listResult = new List<GachaResult>() { gachaResult };
@@ -135,7 +135,7 @@ public class GachaEffect : SceneBase
 			GachaResult r = listResult[i];
 			if (r.chara_id > 0 && r.obj_kind == 0)
 			{
-			    r.obj_kind = 130;
+			    r.obj_kind = (int)ItemIcon.KIND_CHARACTER;
 				r.obj_id = r.chara_id;
 			}
 			int rarity = 0;
