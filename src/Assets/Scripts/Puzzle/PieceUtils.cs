@@ -811,19 +811,19 @@ public class PieceUtils
             List<Vector2> row = GetMatchesInRow(piece.PieceType, (int)v.y, (int)v.x);
             List<Vector2> col = GetMatchesInColumn(piece.PieceType, (int)v.x, (int)v.y);
 
-            if (row.Count >= 3)
+            if (row.Count >= PuzzleDataManager.MINMUM_MATCH_COUNT)
             {
                 tempList = row;
             }
 
-            if (col.Count >= 3)
+            if (col.Count >= PuzzleDataManager.MINMUM_MATCH_COUNT)
             {
                 tempList = col;
             }
 
             Swap(src, v);
 
-            if (tempList.Count >= 3)
+            if (tempList.Count >= PuzzleDataManager.MINMUM_MATCH_COUNT)
             {
                 tempList.Add(src);          // src 위치를 포함 시킨다. 
                 tempList.Remove(v);
@@ -867,7 +867,7 @@ public class PieceUtils
 
                 Piece p = GetObjectFromList(col, row).GetComponent<Piece>();
                 m_HintPositions = GetHints(p);
-                if (m_HintPositions.Count >= 3)
+                if (m_HintPositions.Count >= PuzzleDataManager.MINMUM_MATCH_COUNT)
                 {
                     return;
 
