@@ -212,7 +212,7 @@ public class MatchProcess : MonoBehaviour
         int total = totalRow + totalColumn;
 
         //射線消除的處理順序
-        if (totalRow >= 3)
+        if (totalRow >= PuzzleDataManager.MINMUM_MATCH_COUNT)
         {
             int xx, len;
             for (xx = 0, len = totalRow; xx < len; xx++)
@@ -231,7 +231,7 @@ public class MatchProcess : MonoBehaviour
                     piece_target.RemoveOrder = (int)Vector2.Distance(piece_target.PositionMap, target.PositionMap);
             }
         }
-        if (totalColumn >= 3)
+        if (totalColumn >= PuzzleDataManager.MINMUM_MATCH_COUNT)
         {
             int xx, len;
             for (xx = 0, len = totalColumn; xx < len; xx++)
@@ -252,13 +252,13 @@ public class MatchProcess : MonoBehaviour
         }
 
         //原本的消除射線的判定
-        if (total == 3)
+        if (total == PuzzleDataManager.MINMUM_MATCH_COUNT)
         {
             //一般配對
             PuzzleManager.instance.ComboProcessor.AddComboCount();
             DestroyProcess(skipPos, target, rowList, columnList);
         }
-        else if (total > 3)
+        else if (total > PuzzleDataManager.MINMUM_MATCH_COUNT)
         {
             PuzzleManager.instance.ComboProcessor.AddComboCount();
             //接觸到炸彈棋子 不產生炸彈
@@ -312,12 +312,12 @@ public class MatchProcess : MonoBehaviour
     {
         bool result = false;
         //兩軸判定為消除，兩軸消除個數相加大於等於6(注意，十字形的棋盤會有此情形出現，所以上面有判定十字形狀)
-        if (colCount == 5 || rowCount == 5)
+        if (colCount == PuzzleDataManager.COLOR_BOMB_MATCH_COUNT || rowCount == PuzzleDataManager.COLOR_BOMB_MATCH_COUNT)
         {
             target.SetPieceType(PIECE_TYPE.COLOR);
             result = true;
         }
-        else if ((colCount + rowCount) >= 6)
+        else if ((colCount + rowCount) >= PuzzleDataManager.AREA_BOMB_MATCH_COUNT)
         {
             target.ChangeCategory(PIECE_CATEGORY.AREA);
             result = true;
@@ -329,7 +329,7 @@ public class MatchProcess : MonoBehaviour
     {
         bool result = false;
 
-        if (count == 4)
+        if (count == PuzzleDataManager.LINE_BOMB_MATCH_COUNT)
         {
             PIECE_CATEGORY bombType = (isColumn ? PIECE_CATEGORY.HLINE :
                                             PIECE_CATEGORY.VLINE);
