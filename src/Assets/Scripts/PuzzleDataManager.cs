@@ -120,7 +120,7 @@ public class PuzzleDataManager {
 
 		if (upRate > 0) {
 			float newRate = rate + upRate;
-			float sabun = 100f - newRate;
+			float sabun = TOTAL_FILL_RATE - newRate;
 			float newOther = sabun / (count - 1);
 			for (int i = 0; i < count; i++) {
 				m_ColorFillRate[i] = ((int)type == i ? newRate : newOther);
