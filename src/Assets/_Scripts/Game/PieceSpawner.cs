@@ -164,13 +164,13 @@ public class PieceSpawner : MonoBehaviour
 	private void SetupPieceLife(Piece piece) {
 		switch(piece.Category) {
 		case PIECE_CATEGORY.AREA:
-				piece.Life = 1;
+				piece.Life = PuzzleDataManager.AREA_BOMB_LIFE;
 			break;
 		case PIECE_CATEGORY.BREAKABLE_ONE_LIFE:
-				piece.Life = 1;
+				piece.Life = PuzzleDataManager.ONE_LIFE;
 			break;
 		case PIECE_CATEGORY.BREAKABLE_TWO_LIFE:
-				piece.Life = 2;
+				piece.Life = PuzzleDataManager.TWO_LIFE;
 			break;
 		}
 	}

@@ -762,13 +762,13 @@ public class Piece : MonoBehaviour {
 
         switch (Category) {
             case PIECE_CATEGORY.AREA:
-                Life = 1;
+                Life = PuzzleDataManager.AREA_BOMB_LIFE;
                 break;
             case PIECE_CATEGORY.BREAKABLE_ONE_LIFE:
-                Life = 1;
+                Life = PuzzleDataManager.ONE_LIFE;
                 break;
             case PIECE_CATEGORY.BREAKABLE_TWO_LIFE:
-                Life = 2;
+                Life = PuzzleDataManager.TWO_LIFE;
                 break;
             default:
                 Life = 0;
