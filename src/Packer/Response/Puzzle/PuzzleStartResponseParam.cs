@@ -31,7 +31,7 @@ public class PuzzleStartResponseParam : ResponseUnpack
 		var puzzleStart = (PuzzleStart)MasterTableUtil.ParseFromObject(puzzle_start, Utility.StringToType("ApiData.PuzzleStart"));
 		var enemy = (Dictionary<string, object>)puzzle_start.GetChildAsDict("enemy");
 
-		var typeList_PuzzleEnemyEnemyBillingData =
+		var typeList_PuzzleEnemy =
 			(typeof(List<>)).CreateGenericType(
 				Utility.StringToType("ApiData.PuzzleEnemy")
 			);
@@ -39,7 +39,7 @@ public class PuzzleStartResponseParam : ResponseUnpack
 		foreach (var temp in enemy)
 		{
 			puzzleStart.enemy[System.Convert.ToInt32(temp.Key)] =
-				(List<PuzzleEnemy>)MasterTableUtil.ParseFromObject(temp.Value, typeList_PuzzleEnemyEnemyBillingData);
+				(List<PuzzleEnemy>)MasterTableUtil.ParseFromObject(temp.Value, typeList_PuzzleEnemy);
 		}
 		proxy.PuzzleStart = puzzleStart;
 		QuestUtility.WaveNumSet();
