@@ -19,9 +19,9 @@ public class PuzzleLoadResponseParam : ResponseUnpack
 		base.Unpack(json);
 		var root = (Dictionary<string, object>)m_Data;
 		var api_return = root.GetChildAsDict("api_return");
-		var puzzle_mission_reward = api_return.GetChildAsDict("puzzle_load");
+		var puzzle_load = api_return.GetChildAsDict("puzzle_load");
 
-		var puzzleLoad = MasterTableUtil.ParseFromObject<PuzzleLoad>(puzzle_mission_reward);
+		var puzzleLoad = MasterTableUtil.ParseFromObject<PuzzleLoad>(puzzle_load);
 		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad = puzzleLoad;
 		Debug.Log("PuzzleLoad");
 		if (puzzleLoad == null)
