@@ -18,7 +18,7 @@ public class ItemDeckMember : MonoBehaviour
     private Text _textAtt;
     [SerializeField]
     private Text _textHeel;
-    //- issue601 サポートスキルを表示字追加
+    //- サポートスキルを表示字追加
     [SerializeField]
     private Text _textSkill;
     public UnityAction<ItemDeckMember> onChangeMember;
@@ -29,7 +29,7 @@ public class ItemDeckMember : MonoBehaviour
         this._textHp.text = userCharacter.hp.ToString();
         this._textAtt.text = userCharacter.attack.ToString();
         this._textHeel.text = userCharacter.recovery.ToString();
-        //- issue601 サポートスキルを表示字追加
+        //- サポートスキルを表示字追加
         var nowSkillMaster = StaticMonoBehaviour<MasterDataManager>.instance.GetSkillById(StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(userCharacter.master_id).skill_id, userCharacter.skill_level);
         this._textSkill.text = nowSkillMaster.description;
         this._itemIcon.Setup(userCharacter.master_id);
