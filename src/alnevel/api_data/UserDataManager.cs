@@ -257,7 +257,7 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
     public HTTPPacket FetchUserCharacters(bool skipCharaSet = false)
     {
         m_IsBusy = true;
-        //2017-03-21 #0016154 所持アバター一覧API反映漏れで、他端末データ引継ぎケースで【探検の条件】系の脱出方法で変わらない現象不具合
+        //2017-03-21 所持アバター一覧API反映漏れで、他端末データ引継ぎケースで【探検の条件】系の脱出方法で変わらない現象不具合
         var dict = new Dictionary<string, object>();
         dict[API.CHARACTER_LIST.ToString().ToLower()] = MasterData.Utility.NewDictionary;
         if( skipCharaSet == false ) dict[API.CHARACTER_SET.ToString().ToLower()] = MasterData.Utility.NewDictionary;
