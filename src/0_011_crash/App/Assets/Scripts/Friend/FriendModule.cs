@@ -59,7 +59,7 @@ public class FriendModule
         Dictionary<string, System.Object> dict = new Dictionary<string, System.Object>();
         dict["title"] = "フレンド解除";
         dict["message"] = "フレンドの解除が完了しました";
-        dict["type"] = 0;
+        dict["type"] = UIManager.TYPE_OK;
 
         UIManager.ShowPopup("PopupCommon", dict, null);
     }
