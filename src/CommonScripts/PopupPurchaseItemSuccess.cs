@@ -63,7 +63,7 @@ public class PopupPurchaseItemSuccess : UIPopup
 			moneyIcon = _diamondIcon;
 		}
 
-		if(_shopItem.obj_kind == 150)
+		if(_shopItem.obj_kind == (int)ItemIcon.KIND_ITEM)
 		{
 			ResourceManager.instance.SetupItemIconById(_itemMaster.id, _icon);
 			if(_icon.sprite == null)
@@ -73,7 +73,7 @@ public class PopupPurchaseItemSuccess : UIPopup
 
 			_itemName.text = _itemMaster.name + " x " + _shopItem.obj_value.ToString();
 		}
-		else if(_shopItem.obj_kind == 160)
+		else if(_shopItem.obj_kind == (int)ItemIcon.KIND_CHARACTER_PIECE)
 		{
 			ResourceManager.instance.SetupCharacterPartsNoframeById(_masterCharacter.id, _icon);
 			if(_icon.sprite == null)

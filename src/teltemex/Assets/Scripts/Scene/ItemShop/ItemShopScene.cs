@@ -63,12 +63,12 @@ public class ItemShopScene : SceneBase
 
         foreach (ApiData.ShopItem Item in _shopItemList[0].shop_item)
         {
-            if (Item.obj_kind == 150)
+            if (Item.obj_kind == (int)ItemIcon.KIND_ITEM)
             {
                 MasterData.ItemMaster masterItem = MasterDataManager.instance.GetItemById(Item.obj_id);
                 if (masterItem == null) continue;
             }
-            else if (Item.obj_kind == 160)
+            else if (Item.obj_kind == (int)ItemIcon.KIND_CHARACTER_PIECE)
             {
                 MasterData.MasterCharcter masterChara = MasterDataManager.instance.GetCharaById(Item.obj_id);
                 if (masterChara == null) continue;
