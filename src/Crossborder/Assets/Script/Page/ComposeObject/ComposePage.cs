@@ -116,10 +116,10 @@ public class ComposePage : MonoBehaviour
 
 		buttonOk.OnClickWhenEffectOver = () =>
 		{
-			var bizz = showList.FindAll((e) => e.UseNum > 0);
-			if (bizz.Count > 0)
+			var usedFrames = showList.FindAll((e) => e.UseNum > 0);
+			if (usedFrames.Count > 0)
 			{
-				StartCoroutine(OnItemCompose(bizz));
+				StartCoroutine(OnItemCompose(usedFrames));
 			}
 		};
 
@@ -148,9 +148,9 @@ public class ComposePage : MonoBehaviour
 
 	void ZeroUseButtonActivate()
 	{
-		bool isBizz = showList.Any((e) => e.UseNum > 0);
-		buttonOk.SetButtonActive(isBizz);
-		buttonCancel.SetButtonActive(isBizz);
+		bool isAnyUsed = showList.Any((e) => e.UseNum > 0);
+		buttonOk.SetButtonActive(isAnyUsed);
+		buttonCancel.SetButtonActive(isAnyUsed);
 	}
 
 	public void UpdateUIParam()
