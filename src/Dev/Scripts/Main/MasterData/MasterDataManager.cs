@@ -299,7 +299,7 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 			return null;
 		}
 
-		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < 5000).ToList();
+		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < CardUtility.ENEMY_CHARACTER_ID_OVER).ToList();
 		return ret;
 	}
 
@@ -312,7 +312,7 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 			return null;
 		}
 
-		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < 5000).Select(x => x.id).ToList();
+		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < CardUtility.ENEMY_CHARACTER_ID_OVER).Select(x => x.id).ToList();
 		return ret;
 	}
 
