@@ -269,9 +269,9 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 		if (global == null) return false;
 
 		var controls = global.vfx_control_ids;
-		var contols = controls.Split(',');
+		var controlIds = controls.Split(',');
 
-		bool flag = contols.Contains(id);
+		bool flag = controlIds.Contains(id);
 
 		return flag;
 	}
