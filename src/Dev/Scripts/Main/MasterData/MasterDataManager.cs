@@ -271,9 +271,7 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 		var controls = global.vfx_control_ids;
 		var controlIds = controls.Split(',');
 
-		bool flag = controlIds.Contains(id);
-
-		return flag;
+		return controlIds.Contains(id);
 	}
 	// ---------------------------------------------------------------------
 
