@@ -48,7 +48,7 @@ public class CategoryBridge : SkillPuzzleBridge
 			piece.SkillAffection (() => {
 				RecheckCategoryForLine ();
 				piece.ChangeCategory (m_Category);
-				piece.ChangeDrawOrder ( 2 );
+				piece.ChangeDrawOrder ( Piece.DEFAULT_DRAW_ORDER );
 			});
 		}
 	}

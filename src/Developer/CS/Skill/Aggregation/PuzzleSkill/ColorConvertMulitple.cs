@@ -61,7 +61,7 @@ public class ColorConvertMultiple : AttributionColor
 					// 再チェックを通過。
 					if ( m_Color.Contains(piece.PieceType) ){
 						piece.SetPieceType (m_AttributeColor);
-						piece.ChangeDrawOrder ( 2 );
+						piece.ChangeDrawOrder ( Piece.DEFAULT_DRAW_ORDER );
 						PuzzleManager.instance.MatchProcessor.PieceMatchProcess (piece);
 					}
 				});

@@ -52,7 +52,7 @@ public class AttributionColor : AttributeBridge
 
 				piece.SetPieceType (m_AttributeColor);
 
-				piece.ChangeDrawOrder ( 2 );
+				piece.ChangeDrawOrder ( Piece.DEFAULT_DRAW_ORDER );
 
 				PuzzleManager.instance.MatchProcessor.PieceMatchProcess(piece);
 			});
@@ -180,7 +180,7 @@ private void ChangePieceColor()
 
 				piece.SkillAffection (() => {
 					piece.SetPieceType (m_AttributeColor);
-					piece.ChangeDrawOrder ( 2 );
+					piece.ChangeDrawOrder ( Piece.DEFAULT_DRAW_ORDER );
 
 					PuzzleManager.instance.MatchProcessor.PieceMatchProcess(piece);
 				});

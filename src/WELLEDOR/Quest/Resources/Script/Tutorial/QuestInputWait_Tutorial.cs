@@ -116,7 +116,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 GameObject obj = PieceUtils.GetObjectFromList(iX, iY);
                 if (obj == null) { continue; }
                 Piece piece = obj.GetComponent<Piece>();
-                piece.ChangeDrawOrder(2);
+                piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
             }
         }
 		while(PieceUtils.HintPosition == null || PieceUtils.HintPosition.Count == 0) { PieceUtils.MakeHint(); }
@@ -151,7 +151,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
             Piece piece = obj.GetComponent<Piece>();
             piece.SkillAffection(() =>
             {
-                piece.ChangeDrawOrder(2);
+                piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
             });
         }
     }
@@ -414,7 +414,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 GameObject obj = PieceUtils.GetObjectFromList(iX, iY);
                 if (obj == null) { continue; }
                 Piece piece = obj.GetComponent<Piece>();
-                piece.ChangeDrawOrder(2);
+                piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
 
                 var x = iX;
                 var y = iY;
