@@ -33,19 +33,19 @@ public class FourBurst : SkillBridge
 		var list = new List<Vector2>();
 
 		for (int i = 0; i < PuzzleDataManager.MaxColumn; i++) {
-			list.Add ( new Vector2 ((float)i, (float)(PuzzleDataManager.MaxRow -1))  );
+			list.Add ( new Vector2 (i, PuzzleDataManager.MaxRow -1)  );
 		}
 
 		for (int i = 0; i < PuzzleDataManager.MaxColumn; i++) {
-			list.Add ( new Vector2 ((float)i, 0)  );
+			list.Add ( new Vector2 (i, 0)  );
 		}
 
 		for (int i = 0; i < PuzzleDataManager.MaxRow; i++) {
-			list.Add ( new Vector2 (0, (float)i)  );
+			list.Add ( new Vector2 (0, i)  );
 		}
 
 		for (int i = 0; i < PuzzleDataManager.MaxRow; i++) {
-			list.Add ( new Vector2 ((float)(PuzzleDataManager.MaxColumn-1), (float)i)  );
+			list.Add ( new Vector2 (PuzzleDataManager.MaxColumn-1, i)  );
 		}
 
 		return list;
