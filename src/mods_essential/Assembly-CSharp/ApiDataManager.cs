@@ -29,11 +29,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.SetEventInfo);
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		string c = API.EVENT_INFO.ToString().ToLower();
-		b[(object)c] = (object)MasterData.Utility.NewDictionary;
-		System.Collections.IDictionary e = b;
-		OnHTTPRequestEvent f = a;
-		return HTTP.Request((object)e, (System.Collections.Generic.Dictionary<string, string>)null, f, false).packetNumber;
+		b[(object)API.EVENT_INFO.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
+		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
 	}
 
 	public void SetEventInfo(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -61,11 +58,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		EventPointRequestParam b = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
 		b.game_id = event_id;
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = API.EVENT_POINT.ToString().ToLower();
-		c[(object)d] = b.Pack();
-		System.Collections.IDictionary f = c;
-		OnHTTPRequestEvent g = a;
-		return HTTP.Request((object)f, (System.Collections.Generic.Dictionary<string, string>)null, g, false).packetNumber;
+		c[(object)API.EVENT_POINT.ToString().ToLower()] = b.Pack();
+		return HTTP.Request((object)c, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
 	}
 
 	public void SetEventPoint(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -83,15 +77,11 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		EventPointRequestParam b = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
 		b.game_id = event_id;
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = API.EVENT_POINT.ToString().ToLower();
-		c[(object)d] = b.Pack();
+		c[(object)API.EVENT_POINT.ToString().ToLower()] = b.Pack();
 		EventNextRewardPointRequestParam f = APIParamBuilder.MakeRequestParam<EventNextRewardPointRequestParam>(API.EVENT_NEXT_REWARD_POINT);
 		f.game_id = event_id;
-		string g = API.EVENT_NEXT_REWARD_POINT.ToString().ToLower();
-		c[(object)g] = f.Pack();
-		System.Collections.IDictionary i = c;
-		OnHTTPRequestEvent j = a;
-		return HTTP.Request((object)i, (System.Collections.Generic.Dictionary<string, string>)null, j, false).packetNumber;
+		c[(object)API.EVENT_NEXT_REWARD_POINT.ToString().ToLower()] = f.Pack();
+		return HTTP.Request((object)c, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
 	}
 
 	public void SetEventPointWithNextReward(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -109,11 +99,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.OnGetTransferCode);
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		string c = API.TRANSFER_INFO.ToString().ToLower();
-		b[(object)c] = (object)MasterData.Utility.NewDictionary;
-		System.Collections.IDictionary e = b;
-		OnHTTPRequestEvent f = a;
-		return HTTP.Request((object)e, (System.Collections.Generic.Dictionary<string, string>)null, f, false).packetNumber;
+		b[(object)API.TRANSFER_INFO.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
+		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
 	}
 
 	private void OnGetTransferCode(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -142,13 +129,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		a.password = pass;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.OnTransferDo);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = API.TRANSFER_DO.ToString().ToLower();
-		c[(object)d] = a.Pack();
+		c[(object)API.TRANSFER_DO.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/init/exec";
-		string g = f;
-		System.Collections.IDictionary h = c;
-		OnHTTPRequestEvent i = b;
-		return HTTP.Request(g, (object)h, (System.Collections.Generic.Dictionary<string, string>)null, i, false).packetNumber;
+		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
 	}
 
 	public int RequestTransferAccountCreate(string email, string pass1, string pass2) {
@@ -160,13 +143,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		a.password_confirm = pass2;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferAccountCreate);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower();
-		c[(object)d] = a.Pack();
+		c[(object)API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		string g = f;
-		System.Collections.IDictionary h = c;
-		OnHTTPRequestEvent i = b;
-		return HTTP.Request(g, (object)h, (System.Collections.Generic.Dictionary<string, string>)null, i, false).packetNumber;
+		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
 	}
 
 	private void ResponseTransferAccountCreate(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -186,13 +165,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		a.account_before = email_old;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferAccountEdit);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower();
-		c[(object)d] = a.Pack();
+		c[(object)API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		string g = f;
-		System.Collections.IDictionary h = c;
-		OnHTTPRequestEvent i = b;
-		return HTTP.Request(g, (object)h, (System.Collections.Generic.Dictionary<string, string>)null, i, false).packetNumber;
+		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
 	}
 
 	private void ResponseTransferAccountEdit(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -213,13 +188,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		a.password_before = pass_old;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferPasswordEdit);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = API.TRANSFER_PASSWORD_EDIT.ToString().ToLower();
-		c[(object)d] = a.Pack();
+		c[(object)API.TRANSFER_PASSWORD_EDIT.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		string g = f;
-		System.Collections.IDictionary h = c;
-		OnHTTPRequestEvent i = b;
-		return HTTP.Request(g, (object)h, (System.Collections.Generic.Dictionary<string, string>)null, i, false).packetNumber;
+		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
 	}
 
 	private void ResponseTransferPasswordEdit(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -234,11 +205,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	public int FetchTitleBanners() {
 		this.m_IsBusy = true;
 		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		string b = API.MASTER_NEWS.ToString().ToLower();
-		a[(object)b] = (object)MasterData.Utility.NewDictionary;
+		a[(object)API.MASTER_NEWS.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
 		if (StaticMonoBehaviour<UserDataManager>.instance.TutorialSystem.IsTutorialDone) {
-			string d = API.ASSET_CACHE_SIZE.ToString().ToLower();
-			a[(object)d] = (object)MasterData.Utility.NewDictionary;
+			a[(object)API.ASSET_CACHE_SIZE.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
 		}
 		return HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnTitleBannerFetch), false).packetNumber;
 	}
@@ -258,8 +227,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public HTTPPacket FetchTutorialGachaResult() {
 		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		string b = API.GASHA_FIRST.ToString().ToLower();
-		a[(object)b] = (object)MasterData.Utility.NewDictionary;
+		a[(object)API.GASHA_FIRST.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
 		HTTPPacket d = HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, (OnHTTPRequestEvent)null, false);
 		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
 		return d;
@@ -272,13 +240,11 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		b.status = (int)status;
 		if (data != null) {
 			System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-			string d = "PUZZLE_SAVE_DATA".ToLower();
-			c[(object)d] = data.Pack();
+			c[(object)"PUZZLE_SAVE_DATA".ToLower()] = data.Pack();
 			b.data = MiniJSON.Json.Serialize(c);
 		}
 		System.Collections.IDictionary e = MasterData.Utility.NewDictionary;
-		string f = a.ToString().ToLower();
-		e[(object)f] = b.Pack();
+		e[(object)a.ToString().ToLower()] = b.Pack();
 		return HTTP.Request((object)e, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), true).packetNumber;
 	}
 
@@ -292,8 +258,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.status = b.status;
 		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.data = b.data;
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		string d = a.ToString().ToLower();
-		c[(object)d] = b.Pack();
+		c[(object)a.ToString().ToLower()] = b.Pack();
 		return HTTP.Request((object)c, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), false).packetNumber;
 	}
 
@@ -305,8 +270,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		API a = API.PUZZLE_LOAD;
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		string c = a.ToString().ToLower();
-		b[(object)c] = (object)MasterData.Utility.NewDictionary;
+		b[(object)a.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
 		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnPuzzleLoadResponse), false).packetNumber;
 	}
 
@@ -322,8 +286,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public HTTPPacket VersionCheck() {
 		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		string b = API.VERSION_CHECK.ToString().ToLower();
-		a[(object)b] = (object)MasterData.Utility.NewDictionary;
+		a[(object)API.VERSION_CHECK.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
 		HTTPPacket d = HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, (OnHTTPRequestEvent)null, false);
 		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
 		return d;
@@ -338,8 +301,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		API a = API.PUZZLE_STAMINA_RECOVERY;
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		string c = a.ToString().ToLower();
-		b[(object)c] = (object)MasterData.Utility.NewDictionary;
+		b[(object)a.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
 		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnStaminaRecoveryResponse), false).packetNumber;
 	}
 
