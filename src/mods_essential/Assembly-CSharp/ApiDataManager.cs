@@ -29,8 +29,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.SetEventInfo);
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[(object)API.EVENT_INFO.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
-		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
+		b[API.EVENT_INFO.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(b, null, a, false).packetNumber;
 	}
 
 	public void SetEventInfo(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -58,8 +58,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		EventPointRequestParam b = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
 		b.game_id = event_id;
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)API.EVENT_POINT.ToString().ToLower()] = b.Pack();
-		return HTTP.Request((object)c, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
+		c[API.EVENT_POINT.ToString().ToLower()] = b.Pack();
+		return HTTP.Request(c, null, a, false).packetNumber;
 	}
 
 	public void SetEventPoint(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -77,11 +77,11 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		EventPointRequestParam b = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
 		b.game_id = event_id;
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)API.EVENT_POINT.ToString().ToLower()] = b.Pack();
+		c[API.EVENT_POINT.ToString().ToLower()] = b.Pack();
 		EventNextRewardPointRequestParam f = APIParamBuilder.MakeRequestParam<EventNextRewardPointRequestParam>(API.EVENT_NEXT_REWARD_POINT);
 		f.game_id = event_id;
-		c[(object)API.EVENT_NEXT_REWARD_POINT.ToString().ToLower()] = f.Pack();
-		return HTTP.Request((object)c, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
+		c[API.EVENT_NEXT_REWARD_POINT.ToString().ToLower()] = f.Pack();
+		return HTTP.Request(c, null, a, false).packetNumber;
 	}
 
 	public void SetEventPointWithNextReward(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -99,8 +99,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.OnGetTransferCode);
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[(object)API.TRANSFER_INFO.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
-		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, a, false).packetNumber;
+		b[API.TRANSFER_INFO.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(b, null, a, false).packetNumber;
 	}
 
 	private void OnGetTransferCode(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -122,20 +122,20 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	}
 
 	public int RequestTransferDoVer2(string email, string pass) {
-		Debug.Log((object)("-------------------------------------------------- RequestTransferDoVer2(email : " + email + ")"));
+		Debug.Log("-------------------------------------------------- RequestTransferDoVer2(email : " + email + ")");
 		this.m_IsBusy = true;
 		TransferDoRequestParam a = APIParamBuilder.MakeRequestParam<TransferDoRequestParam>(API.TRANSFER_DO);
 		a.account = email;
 		a.password = pass;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.OnTransferDo);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)API.TRANSFER_DO.ToString().ToLower()] = a.Pack();
+		c[API.TRANSFER_DO.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/init/exec";
-		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
+		return HTTP.Request(f, c, null, b, false).packetNumber;
 	}
 
 	public int RequestTransferAccountCreate(string email, string pass1, string pass2) {
-		Debug.Log((object)("-------------------------------------------------- RequestTransferAccountCreate(email : " + email + ")"));
+		Debug.Log("-------------------------------------------------- RequestTransferAccountCreate(email : " + email + ")");
 		this.m_IsBusy = true;
 		TransferAccountCreateRequestParam a = APIParamBuilder.MakeRequestParam<TransferAccountCreateRequestParam>(API.TRANSFER_ACCOUNT_CREATE);
 		a.account = email;
@@ -143,9 +143,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		a.password_confirm = pass2;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferAccountCreate);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower()] = a.Pack();
+		c[API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
+		return HTTP.Request(f, c, null, b, false).packetNumber;
 	}
 
 	private void ResponseTransferAccountCreate(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -158,16 +158,16 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	}
 
 	public int RequestTransferAccountEdit(string email, string email_old) {
-		Debug.Log((object)("-------------------------------------------------- RequestTransferAccountEdit(email : " + email + " / email_old : " + email_old + ")"));
+		Debug.Log("-------------------------------------------------- RequestTransferAccountEdit(email : " + email + " / email_old : " + email_old + ")");
 		this.m_IsBusy = true;
 		TransferAccountEditRequestParam a = APIParamBuilder.MakeRequestParam<TransferAccountEditRequestParam>(API.TRANSFER_ACCOUNT_EDIT);
 		a.account = email;
 		a.account_before = email_old;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferAccountEdit);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower()] = a.Pack();
+		c[API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
+		return HTTP.Request(f, c, null, b, false).packetNumber;
 	}
 
 	private void ResponseTransferAccountEdit(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -180,7 +180,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	}
 
 	public int RequestTransferPasswordEdit(string pass1, string pass2, string pass_old) {
-		Debug.Log((object)("-------------------------------------------------- RequestTransferPasswordEdit()"));
+		Debug.Log("-------------------------------------------------- RequestTransferPasswordEdit()");
 		this.m_IsBusy = true;
 		TransferPasswordEditRequestParam a = APIParamBuilder.MakeRequestParam<TransferPasswordEditRequestParam>(API.TRANSFER_PASSWORD_EDIT);
 		a.password = pass1;
@@ -188,9 +188,9 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		a.password_before = pass_old;
 		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferPasswordEdit);
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)API.TRANSFER_PASSWORD_EDIT.ToString().ToLower()] = a.Pack();
+		c[API.TRANSFER_PASSWORD_EDIT.ToString().ToLower()] = a.Pack();
 		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		return HTTP.Request(f, (object)c, (System.Collections.Generic.Dictionary<string, string>)null, b, false).packetNumber;
+		return HTTP.Request(f, c, null, b, false).packetNumber;
 	}
 
 	private void ResponseTransferPasswordEdit(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -205,11 +205,11 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	public int FetchTitleBanners() {
 		this.m_IsBusy = true;
 		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		a[(object)API.MASTER_NEWS.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
+		a[API.MASTER_NEWS.ToString().ToLower()] = MasterData.Utility.NewDictionary;
 		if (StaticMonoBehaviour<UserDataManager>.instance.TutorialSystem.IsTutorialDone) {
-			a[(object)API.ASSET_CACHE_SIZE.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
+			a[API.ASSET_CACHE_SIZE.ToString().ToLower()] = MasterData.Utility.NewDictionary;
 		}
-		return HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnTitleBannerFetch), false).packetNumber;
+		return HTTP.Request(a, null, new OnHTTPRequestEvent(this.OnTitleBannerFetch), false).packetNumber;
 	}
 
 	private void OnTitleBannerFetch(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -227,8 +227,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public HTTPPacket FetchTutorialGachaResult() {
 		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		a[(object)API.GASHA_FIRST.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
-		HTTPPacket d = HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, (OnHTTPRequestEvent)null, false);
+		a[API.GASHA_FIRST.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		HTTPPacket d = HTTP.Request(a, null, null, false);
 		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
 		return d;
 	}
@@ -240,12 +240,12 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		b.status = (int)status;
 		if (data != null) {
 			System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-			c[(object)"PUZZLE_SAVE_DATA".ToLower()] = data.Pack();
+			c["PUZZLE_SAVE_DATA".ToLower()] = data.Pack();
 			b.data = MiniJSON.Json.Serialize(c);
 		}
 		System.Collections.IDictionary e = MasterData.Utility.NewDictionary;
-		e[(object)a.ToString().ToLower()] = b.Pack();
-		return HTTP.Request((object)e, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), true).packetNumber;
+		e[a.ToString().ToLower()] = b.Pack();
+		return HTTP.Request(e, null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), true).packetNumber;
 	}
 
 	public int RequestClearPuzzleSave() {
@@ -258,8 +258,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.status = b.status;
 		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.data = b.data;
 		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[(object)a.ToString().ToLower()] = b.Pack();
-		return HTTP.Request((object)c, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), false).packetNumber;
+		c[a.ToString().ToLower()] = b.Pack();
+		return HTTP.Request(c, null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), false).packetNumber;
 	}
 
 	private void OnPuzzleSaveResponse(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -270,8 +270,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		API a = API.PUZZLE_LOAD;
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[(object)a.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
-		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnPuzzleLoadResponse), false).packetNumber;
+		b[a.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(b, null, new OnHTTPRequestEvent(this.OnPuzzleLoadResponse), false).packetNumber;
 	}
 
 	private void OnPuzzleLoadResponse(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -286,8 +286,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public HTTPPacket VersionCheck() {
 		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		a[(object)API.VERSION_CHECK.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
-		HTTPPacket d = HTTP.Request((object)a, (System.Collections.Generic.Dictionary<string, string>)null, (OnHTTPRequestEvent)null, false);
+		a[API.VERSION_CHECK.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		HTTPPacket d = HTTP.Request(a, null, null, false);
 		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
 		return d;
 	}
@@ -301,8 +301,8 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		this.m_IsBusy = true;
 		API a = API.PUZZLE_STAMINA_RECOVERY;
 		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[(object)a.ToString().ToLower()] = (object)MasterData.Utility.NewDictionary;
-		return HTTP.Request((object)b, (System.Collections.Generic.Dictionary<string, string>)null, new OnHTTPRequestEvent(this.OnStaminaRecoveryResponse), false).packetNumber;
+		b[a.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(b, null, new OnHTTPRequestEvent(this.OnStaminaRecoveryResponse), false).packetNumber;
 	}
 
 	private void OnStaminaRecoveryResponse(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -323,7 +323,7 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		}
 		System.DateTime c = System.DateTime.Now;
 		string d = infoIncluded ? b.info_end : b.to_date;
-		System.DateTime e = System.DateTime.ParseExact(d, "yyyy-MM-dd HH:mm:ss", (System.IFormatProvider)null);
+		System.DateTime e = System.DateTime.ParseExact(d, "yyyy-MM-dd HH:mm:ss", null);
 		return System.DateTime.Compare(c, e) >= 0;
 	}
 
