@@ -27,17 +27,17 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public int RequestEventInfo() {
 		this.m_IsBusy = true;
-		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.SetEventInfo);
-		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[API.EVENT_INFO.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-		return HTTP.Request(b, null, a, false).packetNumber;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.SetEventInfo);
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.EVENT_INFO.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	public void SetEventInfo(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			EventInfoResponseParam b = APIParamBuilder.MakeResponseParam<EventInfoResponseParam>(API.EVENT_INFO);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			EventInfoResponseParam responseParam = APIParamBuilder.MakeResponseParam<EventInfoResponseParam>(API.EVENT_INFO);
+			responseParam.Unpack(response);
 			this.m_IsBusy = false;
 		}
 	}
@@ -54,69 +54,69 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public int RequestEventPoint(int event_id) {
 		this.m_IsBusy = true;
-		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.SetEventPoint);
-		EventPointRequestParam b = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
-		b.game_id = event_id;
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[API.EVENT_POINT.ToString().ToLower()] = b.Pack();
-		return HTTP.Request(c, null, a, false).packetNumber;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.SetEventPoint);
+		EventPointRequestParam param = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
+		param.game_id = event_id;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.EVENT_POINT.ToString().ToLower()] = param.Pack();
+		return HTTP.Request(dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	public void SetEventPoint(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			EventPointResponseParam b = APIParamBuilder.MakeResponseParam<EventPointResponseParam>(API.EVENT_POINT);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			EventPointResponseParam responseParam = APIParamBuilder.MakeResponseParam<EventPointResponseParam>(API.EVENT_POINT);
+			responseParam.Unpack(response);
 		}
 		this.m_IsBusy = false;
 	}
 
 	public int RequestEventPointWithNextReward(int event_id) {
 		this.m_IsBusy = true;
-		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.SetEventPointWithNextReward);
-		EventPointRequestParam b = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
-		b.game_id = event_id;
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[API.EVENT_POINT.ToString().ToLower()] = b.Pack();
-		EventNextRewardPointRequestParam f = APIParamBuilder.MakeRequestParam<EventNextRewardPointRequestParam>(API.EVENT_NEXT_REWARD_POINT);
-		f.game_id = event_id;
-		c[API.EVENT_NEXT_REWARD_POINT.ToString().ToLower()] = f.Pack();
-		return HTTP.Request(c, null, a, false).packetNumber;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.SetEventPointWithNextReward);
+		EventPointRequestParam pointParam = APIParamBuilder.MakeRequestParam<EventPointRequestParam>(API.EVENT_POINT);
+		pointParam.game_id = event_id;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.EVENT_POINT.ToString().ToLower()] = pointParam.Pack();
+		EventNextRewardPointRequestParam nextRewardParam = APIParamBuilder.MakeRequestParam<EventNextRewardPointRequestParam>(API.EVENT_NEXT_REWARD_POINT);
+		nextRewardParam.game_id = event_id;
+		dict[API.EVENT_NEXT_REWARD_POINT.ToString().ToLower()] = nextRewardParam.Pack();
+		return HTTP.Request(dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	public void SetEventPointWithNextReward(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			EventPointResponseParam b = APIParamBuilder.MakeResponseParam<EventPointResponseParam>(API.EVENT_POINT);
-			b.Unpack(a);
-			EventNextRewardPointResponseParam c = APIParamBuilder.MakeResponseParam<EventNextRewardPointResponseParam>(API.EVENT_NEXT_REWARD_POINT);
-			c.Unpack(a);
+			string response = (string)packet.response;
+			EventPointResponseParam pointResponseParam = APIParamBuilder.MakeResponseParam<EventPointResponseParam>(API.EVENT_POINT);
+			pointResponseParam.Unpack(response);
+			EventNextRewardPointResponseParam nextRewardResponseParam = APIParamBuilder.MakeResponseParam<EventNextRewardPointResponseParam>(API.EVENT_NEXT_REWARD_POINT);
+			nextRewardResponseParam.Unpack(response);
 		}
 		this.m_IsBusy = false;
 	}
 
 	public int RequestTransferCode() {
 		this.m_IsBusy = true;
-		OnHTTPRequestEvent a = new OnHTTPRequestEvent(this.OnGetTransferCode);
-		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[API.TRANSFER_INFO.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-		return HTTP.Request(b, null, a, false).packetNumber;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.OnGetTransferCode);
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.TRANSFER_INFO.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	private void OnGetTransferCode(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			TransferInfoResponseParam b = APIParamBuilder.MakeResponseParam<TransferInfoResponseParam>(API.TRANSFER_INFO);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			TransferInfoResponseParam responseParam = APIParamBuilder.MakeResponseParam<TransferInfoResponseParam>(API.TRANSFER_INFO);
+			responseParam.Unpack(response);
 			this.m_IsBusy = false;
 		}
 	}
 
 	private void OnTransferDo(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			TransferDoResponseParam b = APIParamBuilder.MakeResponseParam<TransferDoResponseParam>(API.TRANSFER_DO);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			TransferDoResponseParam responseParam = APIParamBuilder.MakeResponseParam<TransferDoResponseParam>(API.TRANSFER_DO);
+			responseParam.Unpack(response);
 			this.m_IsBusy = false;
 		}
 	}
@@ -124,35 +124,35 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	public int RequestTransferDoVer2(string email, string pass) {
 		Debug.Log("-------------------------------------------------- RequestTransferDoVer2(email : " + email + ")");
 		this.m_IsBusy = true;
-		TransferDoRequestParam a = APIParamBuilder.MakeRequestParam<TransferDoRequestParam>(API.TRANSFER_DO);
-		a.account = email;
-		a.password = pass;
-		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.OnTransferDo);
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[API.TRANSFER_DO.ToString().ToLower()] = a.Pack();
-		string f = GlobalSettings.SERVER_URL + "v1/init/exec";
-		return HTTP.Request(f, c, null, b, false).packetNumber;
+		TransferDoRequestParam param = APIParamBuilder.MakeRequestParam<TransferDoRequestParam>(API.TRANSFER_DO);
+		param.account = email;
+		param.password = pass;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.OnTransferDo);
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.TRANSFER_DO.ToString().ToLower()] = param.Pack();
+		string url = GlobalSettings.SERVER_URL + "v1/init/exec";
+		return HTTP.Request(url, dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	public int RequestTransferAccountCreate(string email, string pass1, string pass2) {
 		Debug.Log("-------------------------------------------------- RequestTransferAccountCreate(email : " + email + ")");
 		this.m_IsBusy = true;
-		TransferAccountCreateRequestParam a = APIParamBuilder.MakeRequestParam<TransferAccountCreateRequestParam>(API.TRANSFER_ACCOUNT_CREATE);
-		a.account = email;
-		a.password = pass1;
-		a.password_confirm = pass2;
-		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferAccountCreate);
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower()] = a.Pack();
-		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		return HTTP.Request(f, c, null, b, false).packetNumber;
+		TransferAccountCreateRequestParam param = APIParamBuilder.MakeRequestParam<TransferAccountCreateRequestParam>(API.TRANSFER_ACCOUNT_CREATE);
+		param.account = email;
+		param.password = pass1;
+		param.password_confirm = pass2;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.ResponseTransferAccountCreate);
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.TRANSFER_ACCOUNT_CREATE.ToString().ToLower()] = param.Pack();
+		string url = GlobalSettings.SERVER_URL + "v1/api/exec";
+		return HTTP.Request(url, dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	private void ResponseTransferAccountCreate(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			TransferAccountCreateResponseParam b = APIParamBuilder.MakeResponseParam<TransferAccountCreateResponseParam>(API.TRANSFER_ACCOUNT_CREATE);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			TransferAccountCreateResponseParam responseParam = APIParamBuilder.MakeResponseParam<TransferAccountCreateResponseParam>(API.TRANSFER_ACCOUNT_CREATE);
+			responseParam.Unpack(response);
 			this.m_IsBusy = false;
 		}
 	}
@@ -160,21 +160,21 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	public int RequestTransferAccountEdit(string email, string email_old) {
 		Debug.Log("-------------------------------------------------- RequestTransferAccountEdit(email : " + email + " / email_old : " + email_old + ")");
 		this.m_IsBusy = true;
-		TransferAccountEditRequestParam a = APIParamBuilder.MakeRequestParam<TransferAccountEditRequestParam>(API.TRANSFER_ACCOUNT_EDIT);
-		a.account = email;
-		a.account_before = email_old;
-		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferAccountEdit);
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower()] = a.Pack();
-		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		return HTTP.Request(f, c, null, b, false).packetNumber;
+		TransferAccountEditRequestParam param = APIParamBuilder.MakeRequestParam<TransferAccountEditRequestParam>(API.TRANSFER_ACCOUNT_EDIT);
+		param.account = email;
+		param.account_before = email_old;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.ResponseTransferAccountEdit);
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.TRANSFER_ACCOUNT_EDIT.ToString().ToLower()] = param.Pack();
+		string url = GlobalSettings.SERVER_URL + "v1/api/exec";
+		return HTTP.Request(url, dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	private void ResponseTransferAccountEdit(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			TransferAccountEditResponseParam b = APIParamBuilder.MakeResponseParam<TransferAccountEditResponseParam>(API.TRANSFER_ACCOUNT_EDIT);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			TransferAccountEditResponseParam responseParam = APIParamBuilder.MakeResponseParam<TransferAccountEditResponseParam>(API.TRANSFER_ACCOUNT_EDIT);
+			responseParam.Unpack(response);
 			this.m_IsBusy = false;
 		}
 	}
@@ -182,84 +182,84 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 	public int RequestTransferPasswordEdit(string pass1, string pass2, string pass_old) {
 		Debug.Log("-------------------------------------------------- RequestTransferPasswordEdit()");
 		this.m_IsBusy = true;
-		TransferPasswordEditRequestParam a = APIParamBuilder.MakeRequestParam<TransferPasswordEditRequestParam>(API.TRANSFER_PASSWORD_EDIT);
-		a.password = pass1;
-		a.password_confirm = pass2;
-		a.password_before = pass_old;
-		OnHTTPRequestEvent b = new OnHTTPRequestEvent(this.ResponseTransferPasswordEdit);
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[API.TRANSFER_PASSWORD_EDIT.ToString().ToLower()] = a.Pack();
-		string f = GlobalSettings.SERVER_URL + "v1/api/exec";
-		return HTTP.Request(f, c, null, b, false).packetNumber;
+		TransferPasswordEditRequestParam param = APIParamBuilder.MakeRequestParam<TransferPasswordEditRequestParam>(API.TRANSFER_PASSWORD_EDIT);
+		param.password = pass1;
+		param.password_confirm = pass2;
+		param.password_before = pass_old;
+		OnHTTPRequestEvent onHTTPRequestEvent = new OnHTTPRequestEvent(this.ResponseTransferPasswordEdit);
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.TRANSFER_PASSWORD_EDIT.ToString().ToLower()] = param.Pack();
+		string url = GlobalSettings.SERVER_URL + "v1/api/exec";
+		return HTTP.Request(url, dict, null, onHTTPRequestEvent, false).packetNumber;
 	}
 
 	private void ResponseTransferPasswordEdit(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			TransferPasswordEditResponseParam b = APIParamBuilder.MakeResponseParam<TransferPasswordEditResponseParam>(API.TRANSFER_PASSWORD_EDIT);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			TransferPasswordEditResponseParam responseParam = APIParamBuilder.MakeResponseParam<TransferPasswordEditResponseParam>(API.TRANSFER_PASSWORD_EDIT);
+			responseParam.Unpack(response);
 			this.m_IsBusy = false;
 		}
 	}
 
 	public int FetchTitleBanners() {
 		this.m_IsBusy = true;
-		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		a[API.MASTER_NEWS.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.MASTER_NEWS.ToString().ToLower()] = MasterData.Utility.NewDictionary;
 		if (StaticMonoBehaviour<UserDataManager>.instance.TutorialSystem.IsTutorialDone) {
-			a[API.ASSET_CACHE_SIZE.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+			dict[API.ASSET_CACHE_SIZE.ToString().ToLower()] = MasterData.Utility.NewDictionary;
 		}
-		return HTTP.Request(a, null, new OnHTTPRequestEvent(this.OnTitleBannerFetch), false).packetNumber;
+		return HTTP.Request(dict, null, new OnHTTPRequestEvent(this.OnTitleBannerFetch), false).packetNumber;
 	}
 
 	private void OnTitleBannerFetch(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string a = (string)packet.response;
-			MasterNewsResponseParam b = APIParamBuilder.MakeResponseParam<MasterNewsResponseParam>(API.MASTER_NEWS);
-			b.Unpack(a);
+			string response = (string)packet.response;
+			MasterNewsResponseParam newsResponseParam = APIParamBuilder.MakeResponseParam<MasterNewsResponseParam>(API.MASTER_NEWS);
+			newsResponseParam.Unpack(response);
 			if (StaticMonoBehaviour<UserDataManager>.instance.TutorialSystem.IsTutorialDone) {
-				AssetCacheSizeResponseParam c = APIParamBuilder.MakeResponseParam<AssetCacheSizeResponseParam>(API.ASSET_CACHE_SIZE);
-				c.Unpack(a);
+				AssetCacheSizeResponseParam cacheSizeResponseParam = APIParamBuilder.MakeResponseParam<AssetCacheSizeResponseParam>(API.ASSET_CACHE_SIZE);
+				cacheSizeResponseParam.Unpack(response);
 			}
 		}
 		this.m_IsBusy = false;
 	}
 
 	public HTTPPacket FetchTutorialGachaResult() {
-		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		a[API.GASHA_FIRST.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-		HTTPPacket d = HTTP.Request(a, null, null, false);
-		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
-		return d;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.GASHA_FIRST.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		HTTPPacket packet = HTTP.Request(dict, null, null, false);
+		packet.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
+		return packet;
 	}
 
 	public int RequestPuzzleSave(ApiData.QUEST_RESTORATION_STATE status, PuzzleSaveData data = null) {
 		this.m_IsBusy = true;
-		API a = API.PUZZLE_SAVE;
-		PuzzleSaveRequestParam b = APIParamBuilder.MakeRequestParam<PuzzleSaveRequestParam>(a);
-		b.status = (int)status;
+		API api = API.PUZZLE_SAVE;
+		PuzzleSaveRequestParam param = APIParamBuilder.MakeRequestParam<PuzzleSaveRequestParam>(api);
+		param.status = (int)status;
 		if (data != null) {
-			System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-			c["PUZZLE_SAVE_DATA".ToLower()] = data.Pack();
-			b.data = MiniJSON.Json.Serialize(c);
+			System.Collections.IDictionary saveDataDict = MasterData.Utility.NewDictionary;
+			saveDataDict["PUZZLE_SAVE_DATA".ToLower()] = data.Pack();
+			param.data = MiniJSON.Json.Serialize(saveDataDict);
 		}
-		System.Collections.IDictionary e = MasterData.Utility.NewDictionary;
-		e[a.ToString().ToLower()] = b.Pack();
-		return HTTP.Request(e, null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), true).packetNumber;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[api.ToString().ToLower()] = param.Pack();
+		return HTTP.Request(dict, null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), true).packetNumber;
 	}
 
 	public int RequestClearPuzzleSave() {
 		this.m_IsBusy = true;
-		API a = API.PUZZLE_SAVE;
-		PuzzleSaveRequestParam b = APIParamBuilder.MakeRequestParam<PuzzleSaveRequestParam>(a);
-		b.status = 0;
-		b.data = string.Empty;
+		API api = API.PUZZLE_SAVE;
+		PuzzleSaveRequestParam param = APIParamBuilder.MakeRequestParam<PuzzleSaveRequestParam>(api);
+		param.status = 0;
+		param.data = string.Empty;
 		StaticMonoBehaviour<UserDataManager>.instance.Proxy.IsRestorationData = false;
-		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.status = b.status;
-		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.data = b.data;
-		System.Collections.IDictionary c = MasterData.Utility.NewDictionary;
-		c[a.ToString().ToLower()] = b.Pack();
-		return HTTP.Request(c, null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), false).packetNumber;
+		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.status = param.status;
+		StaticMonoBehaviour<UserDataManager>.instance.Proxy.PuzzleLoad.data = param.data;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[api.ToString().ToLower()] = param.Pack();
+		return HTTP.Request(dict, null, new OnHTTPRequestEvent(this.OnPuzzleSaveResponse), false).packetNumber;
 	}
 
 	private void OnPuzzleSaveResponse(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -268,28 +268,28 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public int FetchPuzzleLoad() {
 		this.m_IsBusy = true;
-		API a = API.PUZZLE_LOAD;
-		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[a.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-		return HTTP.Request(b, null, new OnHTTPRequestEvent(this.OnPuzzleLoadResponse), false).packetNumber;
+		API api = API.PUZZLE_LOAD;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[api.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(dict, null, new OnHTTPRequestEvent(this.OnPuzzleLoadResponse), false).packetNumber;
 	}
 
 	private void OnPuzzleLoadResponse(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
-		API a = API.PUZZLE_LOAD;
+		API api = API.PUZZLE_LOAD;
 		if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE) {
-			string b = (string)packet.response;
-			PuzzleLoadResponseParam c = APIParamBuilder.MakeResponseParam<PuzzleLoadResponseParam>(a);
-			c.Unpack(b);
+			string response = (string)packet.response;
+			PuzzleLoadResponseParam responseParam = APIParamBuilder.MakeResponseParam<PuzzleLoadResponseParam>(api);
+			responseParam.Unpack(response);
 		}
 		this.m_IsBusy = false;
 	}
 
 	public HTTPPacket VersionCheck() {
-		System.Collections.IDictionary a = MasterData.Utility.NewDictionary;
-		a[API.VERSION_CHECK.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-		HTTPPacket d = HTTP.Request(a, null, null, false);
-		d.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
-		return d;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[API.VERSION_CHECK.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		HTTPPacket packet = HTTP.Request(dict, null, null, false);
+		packet.urlOverride = GlobalSettings.SERVER_URL + "v1/init/exec";
+		return packet;
 	}
 
 	public bool VersionUp {
@@ -299,10 +299,10 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 
 	public int PuzzleStaminaRecovery() {
 		this.m_IsBusy = true;
-		API a = API.PUZZLE_STAMINA_RECOVERY;
-		System.Collections.IDictionary b = MasterData.Utility.NewDictionary;
-		b[a.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-		return HTTP.Request(b, null, new OnHTTPRequestEvent(this.OnStaminaRecoveryResponse), false).packetNumber;
+		API api = API.PUZZLE_STAMINA_RECOVERY;
+		System.Collections.IDictionary dict = MasterData.Utility.NewDictionary;
+		dict[api.ToString().ToLower()] = MasterData.Utility.NewDictionary;
+		return HTTP.Request(dict, null, new OnHTTPRequestEvent(this.OnStaminaRecoveryResponse), false).packetNumber;
 	}
 
 	private void OnStaminaRecoveryResponse(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet) {
@@ -316,24 +316,24 @@ public class ApiDataManager : StaticMonoBehaviour<ApiDataManager>
 		if (!this.IsEventExists()) {
 			return true;
 		}
-		object a = this.GetApiData(ApiDataEnum.EVENT_INFO);
-		ApiData.EventInfo b = ((System.Collections.Generic.List<ApiData.EventInfo>)a)[0];
-		if (eventId != b.id) {
+		object eventInfoList = this.GetApiData(ApiDataEnum.EVENT_INFO);
+		ApiData.EventInfo eventInfo = ((System.Collections.Generic.List<ApiData.EventInfo>)eventInfoList)[0];
+		if (eventId != eventInfo.id) {
 			return true;
 		}
-		System.DateTime c = System.DateTime.Now;
-		string d = infoIncluded ? b.info_end : b.to_date;
-		System.DateTime e = System.DateTime.ParseExact(d, "yyyy-MM-dd HH:mm:ss", null);
-		return System.DateTime.Compare(c, e) >= 0;
+		System.DateTime now = System.DateTime.Now;
+		string endDate = infoIncluded ? eventInfo.info_end : eventInfo.to_date;
+		System.DateTime endTime = System.DateTime.ParseExact(endDate, "yyyy-MM-dd HH:mm:ss", null);
+		return System.DateTime.Compare(now, endTime) >= 0;
 	}
 
 	public bool IsEventExists() {
-		object a = this.GetApiData(ApiDataEnum.EVENT_INFO);
-		if (a == null) {
+		object eventInfoList = this.GetApiData(ApiDataEnum.EVENT_INFO);
+		if (eventInfoList == null) {
 			return false;
 		}
-		int b = ((System.Collections.Generic.List<ApiData.EventInfo>)a).Count;
-		if (b <= 0) {
+		int count = ((System.Collections.Generic.List<ApiData.EventInfo>)eventInfoList).Count;
+		if (count <= 0) {
 			return false;
 		}
 		return true;
