@@ -9,7 +9,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)(this.game_id.ToString() + " : " + banner));
+			Debug.Log(this.game_id.ToString() + " : " + banner);
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace ApiData
 				text += fieldInfo.Name;
 				text = text + " : " + fieldInfo.GetValue(this).ToString();
 			}
-			Debug.Log((object)text);
+			Debug.Log(text);
 		}
 	}
 }

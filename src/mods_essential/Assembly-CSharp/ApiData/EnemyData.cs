@@ -13,7 +13,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ id, " : ", name, " : ", coin, " : ", hp, " : ", chara_id, " : ", evolution }));
+			Debug.Log(string.Concat(new object[]{ id, " : ", name, " : ", coin, " : ", hp, " : ", chara_id, " : ", evolution }));
 		}
 
 		public void Setup(MasterData.EnemyMaster master) {

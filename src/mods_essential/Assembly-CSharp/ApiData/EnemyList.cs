@@ -26,7 +26,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{
+			Debug.Log(string.Concat(new object[]{
 				advent_id, " : ", description, " : ", difficulty, " : ", enemy_id, " : ", gift_id, " : ", heart, " : ", name, " : ", target_1, " : ", target_2, " : ", target_3, " : ", target_type, " : ", target_value_1, " : ", target_value_2, " : ", target_value_3
 			}));
 		}

@@ -14,7 +14,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{
+			Debug.Log(string.Concat(new object[]{
 				bingo_info, " : ", comp_reward_obj_id, " : ", comp_reward_obj_kind, " : ", comp_reward_obj_value, " : ", play_group_id, " : ", play_sheet_id, " : ", group_list
 			}));
 		}
@@ -31,7 +31,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ clear, " : ", mission_id, " : ", text, " : ", current, " : ", max }));
+			Debug.Log(string.Concat(new object[]{ clear, " : ", mission_id, " : ", text, " : ", current, " : ", max }));
 		}
 	}
 
@@ -41,7 +41,7 @@ namespace ApiData
 		public System.Collections.Generic.List<SheetInfo> sheet_info { get; set; }
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ play_group_id, " : ", play_sheet_id, " : ", sheet_info }));
+			Debug.Log(string.Concat(new object[]{ play_group_id, " : ", play_sheet_id, " : ", sheet_info }));
 		}
 	}
 
@@ -56,7 +56,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ to_date, " : ", group_id, " : ", sheet_id, " : ", sheet_order, " : ", bingo_reward }));
+			Debug.Log(string.Concat(new object[]{ to_date, " : ", group_id, " : ", sheet_id, " : ", sheet_order, " : ", bingo_reward }));
 		}
 	}
 
@@ -71,7 +71,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ bingo_line, " : ", obj_kind, " : ", obj_id, " : ", obj_value, " : ", clear }));
+			Debug.Log(string.Concat(new object[]{ bingo_line, " : ", obj_kind, " : ", obj_id, " : ", obj_value, " : ", clear }));
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ next_point, " : ", rest_point, " : ", reward }));
+			Debug.Log(string.Concat(new object[]{ next_point, " : ", rest_point, " : ", reward }));
 		}
 	}
 
@@ -24,7 +24,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ obj_kind, " : ", obj_id, " : ", obj_value }));
+			Debug.Log(string.Concat(new object[]{ obj_kind, " : ", obj_id, " : ", obj_value }));
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)event_point);
+			Debug.Log(event_point);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace ApiData
 		}
 
 		public void Dump() {
-			Debug.Log((object)string.Concat(new object[]{ event_id, " : ", schedule_id, " : ", category, " : ", name, " : ", enabled, " : ", from_date, " : ", to_date, " : ", ranking_state }));
+			Debug.Log(string.Concat(new object[]{ event_id, " : ", schedule_id, " : ", category, " : ", name, " : ", enabled, " : ", from_date, " : ", to_date, " : ", ranking_state }));
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace ApiData
 				text += propertyInfo.Name;
 				text = text + " : " + propertyInfo.GetValue(this, null);
 			}
-			Debug.Log((object)text);
+			Debug.Log(text);
 		}
 	}
 }
