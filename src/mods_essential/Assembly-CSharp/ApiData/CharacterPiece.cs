@@ -16,9 +16,8 @@ namespace ApiData
 		public void Dump() {
 			string text = string.Empty;
 			System.Reflection.FieldInfo[] fields = base.GetType().GetFields();
-			System.Reflection.FieldInfo[] array = fields;
-			for (int i = 0; i < array.Length; i++) {
-				System.Reflection.FieldInfo fieldInfo = array[i];
+			for (int i = 0; i < fields.Length; i++) {
+				System.Reflection.FieldInfo fieldInfo = fields[i];
 				text += fieldInfo.Name;
 				text = text + " : " + fieldInfo.GetValue(this).ToString();
 			}

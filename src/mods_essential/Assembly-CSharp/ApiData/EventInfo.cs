@@ -26,8 +26,7 @@ namespace ApiData
 		public int flag_inherit_total_point { get; set; }
 
 		public System.DateTime ToDate() {
-			System.DateTime dateTime = System.DateTime.ParseExact(this.to_date, "yyyy-MM-dd HH:mm:ss", null);
-			return dateTime;
+			return System.DateTime.ParseExact(this.to_date, "yyyy-MM-dd HH:mm:ss", null);
 		}
 
 		public void Dump() {

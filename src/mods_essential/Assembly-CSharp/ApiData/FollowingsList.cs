@@ -22,9 +22,8 @@ namespace ApiData
 		public void Dump() {
 			string text = string.Empty;
 			System.Reflection.PropertyInfo[] properties = base.GetType().GetProperties();
-			System.Reflection.PropertyInfo[] array = properties;
-			for (int i = 0; i < array.Length; i++) {
-				System.Reflection.PropertyInfo propertyInfo = array[i];
+			for (int i = 0; i < properties.Length; i++) {
+				System.Reflection.PropertyInfo propertyInfo = properties[i];
 				text += propertyInfo.Name;
 				text = text + " : " + propertyInfo.GetValue(this, null);
 			}
