@@ -42,22 +42,22 @@ public class PopupBattleList : UIPopup
     {
         foreach(ApiData.BattleInfo _Info in m_BattleInfo)
         {
-            Action _OnSeelct = null;
+            Action _OnSelect = null;
             switch((GameType)_Info.game_id)
             {
                 case GameType.DEFAULT:
-                    _OnSeelct = () => { Debug.LogError("todo"); Hide(); };
+                    _OnSelect = () => { Debug.LogError("todo"); Hide(); };
                     break;
                 case GameType.EVENT:
-                    _OnSeelct = () => {  };
+                    _OnSelect = () => {  };
                     break;
                 case GameType.ADVENT:
-                    _OnSeelct = () => { UIManager.ShowPopup("PopupStrongEnemyList"); };
+                    _OnSelect = () => { UIManager.ShowPopup("PopupStrongEnemyList"); };
                     break;
             }
             StartCoroutine(DownloadBanner(_Info.banner, (_BannerImage) =>
             {
-                AddBattleWidget(_BannerImage, _OnSeelct);
+                AddBattleWidget(_BannerImage, _OnSelect);
             }));
         }
     }
