@@ -42,12 +42,12 @@ public class AttackCutin : QuestAnimeBase
 
         float startScale = 0.1f;
         float scale = 1f;
-        float scale2 = 1.5f;
+        float startScaleY = 1.5f;
         float endScale = 1f;
 
         trans.pivot = openPivot;
         trans.localPosition = openScalePosition;
-        trans.localScale = new Vector3(startScale, scale2, 1f);
+        trans.localScale = new Vector3(startScale, startScaleY, 1f);
         trans.DOScaleX(scale, 0.2f);
         trans.DOScaleY(endScale, 0.1f);
     }
@@ -56,12 +56,12 @@ public class AttackCutin : QuestAnimeBase
     {
         float startScale = 1;
         float scale = 0;
-        float scale2 = 1;
+        float startScaleY = 1;
         float endScale = 0.5f;
 
         trans.pivot = closePivot;
         trans.localPosition = closeScalePosition;
-        trans.localScale = new Vector3(startScale, scale2, 1f);
+        trans.localScale = new Vector3(startScale, startScaleY, 1f);
         trans.DOScaleX(scale, 0.2f).OnComplete(() =>
         {
             image.enabled = false;
