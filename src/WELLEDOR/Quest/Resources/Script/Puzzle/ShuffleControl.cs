@@ -45,7 +45,7 @@ public class ShuffleControl : MonoBehaviour
         inputManager = GameObject.Find("GameCamera").GetComponent<PieceInput>();
 
         // シャッフルカウンター生成
-        cd_WaitShuffle = new Countdown(0.35f, () =>
+        cd_WaitShuffle = new Countdown(PuzzleDataManager.SHUFFLE_START_DELAY, () =>
         {
             if (!PuzzleManager.instance.TimeProcessor.IsEnd())
             {
@@ -61,7 +61,7 @@ public class ShuffleControl : MonoBehaviour
         });
 
         // シャッフルエフェクトカウンター生成
-        cd_WaitShuffleEffect = new Countdown(0.7f, () =>
+        cd_WaitShuffleEffect = new Countdown(PuzzleDataManager.SHUFFLE_EFFECT_TIME, () =>
         {
             if (!PuzzleManager.instance.TimeProcessor.IsEnd())
             {
