@@ -231,7 +231,7 @@ public class ShuffleControl : MonoBehaviour
                 if (PieceUtils.GetObjectFromList(iX, iY))
                 {
                     Piece piece = PieceUtils.GetObjectFromList(iX, iY).GetComponent<Piece>();
-                    if (PieceUtils.GetHints(piece).Count >= 3)
+                    if (PieceUtils.GetHints(piece).Count >= PuzzleDataManager.MINMUM_MATCH_COUNT)
                     {
                         // シャッフル不要は、fasle
                         return false;
