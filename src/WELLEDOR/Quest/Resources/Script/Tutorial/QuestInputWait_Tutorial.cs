@@ -71,13 +71,13 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 break;
             case 3:
                 {
-                    IEnumerator routine = OnSequenceThaad_MatchGuide();
+                    IEnumerator routine = OnSequenceThird_MatchGuide();
                     this.routine = CoroutineProcessor.Start(routine);
                 }
                 break;
             case 4:
                 {
-                    IEnumerator routine = OnSequenceForce();
+                    IEnumerator routine = OnSequenceFour();
                     this.routine = CoroutineProcessor.Start(routine);
                 }
                 break;
@@ -305,7 +305,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
     /// <summary>
     /// 3-5
     /// </summary>
-    IEnumerator OnSequenceThaad_MatchGuide()
+    IEnumerator OnSequenceThird_MatchGuide()
     {
         input.Lock();
 
@@ -350,7 +350,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
     /// <summary>
     /// ハート
     /// </summary>
-    IEnumerator OnSequenceForce()
+    IEnumerator OnSequenceFour()
     {
         this.HintPieceHide();
         hits = null;
