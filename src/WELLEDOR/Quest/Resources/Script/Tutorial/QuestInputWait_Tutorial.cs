@@ -65,32 +65,27 @@ public class QuestInputWait_Tutorial : QuestComputeBase
 		{
             case 2:
                 {
-                    IEnumerator routine = OnSequenceSecond_MatchGuide();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceSecond_MatchGuide());
                 }
                 break;
             case 3:
                 {
-                    IEnumerator routine = OnSequenceThird_MatchGuide();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceThird_MatchGuide());
                 }
                 break;
             case 4:
                 {
-                    IEnumerator routine = OnSequenceFour();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceFour());
                 }
                 break;
             case 5:
                 {
-                    IEnumerator routine = OnSequenceFive();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceFive());
                 }
                 break;
             case 6:
                 {
-                    IEnumerator routine = OnSequenceSix();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceSix());
                 }
                 break;
             default:
@@ -416,10 +411,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 Piece piece = obj.GetComponent<Piece>();
                 piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
 
-                var x = iX;
-                var y = iY;
-
-                var index = x + y * PuzzleDataManager.MaxColumn;
+                var index = iX + iY * PuzzleDataManager.MaxColumn;
 
                 piece.SetPieceType((PIECE_TYPE)pieceId[index]);
                 piece.SetCategory(PIECE_CATEGORY.NORMAL);
