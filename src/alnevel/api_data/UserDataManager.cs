@@ -1474,10 +1474,10 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
         if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE)
         {
             var response = (string) packet.response;
-            var respRetetionReward = APIParamBuilder.MakeResponseParam<TrainingRewardResponseParam>(API.TRAINING_REWARD);
-            respRetetionReward.Unpack(response);
-            var respReqestList = APIParamBuilder.MakeResponseParam<TrainingNoticeResponseParam>(API.TRAINING_NOTICE);
-            respReqestList.Unpack(response);
+            var respReward = APIParamBuilder.MakeResponseParam<TrainingRewardResponseParam>(API.TRAINING_REWARD);
+            respReward.Unpack(response);
+            var respNotice = APIParamBuilder.MakeResponseParam<TrainingNoticeResponseParam>(API.TRAINING_NOTICE);
+            respNotice.Unpack(response);
         }
         m_IsBusy = false;
     }
