@@ -1065,9 +1065,9 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
         dict[api.ToString().ToLower()] = param.Pack();
         dict[API.MISSION_REWARD.ToString().ToLower()] = MasterData.Utility.NewDictionary;
         dict[API.CHARACTER_SET.ToString().ToLower()] = MasterData.Utility.NewDictionary;
-        var param_b = APIParamBuilder.MakeRequestParam<EventBingoInfoRequestParam>(API.EVENT_BINGO_INFO);
-        param_b.event_id = event_id;
-        dict[API.EVENT_BINGO_INFO.ToString().ToLower()] = param_b.Pack();
+        var bingoParam = APIParamBuilder.MakeRequestParam<EventBingoInfoRequestParam>(API.EVENT_BINGO_INFO);
+        bingoParam.event_id = event_id;
+        dict[API.EVENT_BINGO_INFO.ToString().ToLower()] = bingoParam.Pack();
 
         return HTTP.Request(dict,null,onHTTPRequestEvent).packetNumber;
     }
@@ -1385,10 +1385,10 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
 
         var dict=new Dictionary<string,object>();
 
-        var param_1 = APIParamBuilder.MakeRequestParam<TrainingRequestRequestParam>(API.TRAINING_REQUEST);
-        param_1.friend_id = friendId;
-        param_1.type = (int)type;
-        dict[API.TRAINING_REQUEST.ToString().ToLower()] = param_1.Pack();
+        var requestParam = APIParamBuilder.MakeRequestParam<TrainingRequestRequestParam>(API.TRAINING_REQUEST);
+        requestParam.friend_id = friendId;
+        requestParam.type = (int)type;
+        dict[API.TRAINING_REQUEST.ToString().ToLower()] = requestParam.Pack();
         if (type == TRAINING_OFFER_ACTION.ACCEPT_OFFER)
         {
             dict[API.TRAINING_RELATION_LIST.ToString().ToLower()] = MasterData.Utility.NewDictionary;
@@ -1424,8 +1424,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
         if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE)
         {
             var response = (string) packet.response;
-            var respRetetionList = APIParamBuilder.MakeResponseParam<TrainingRelationListResponseParam>(API.TRAINING_RELATION_LIST);
-            respRetetionList.Unpack(response);
+            var respRelationList = APIParamBuilder.MakeResponseParam<TrainingRelationListResponseParam>(API.TRAINING_RELATION_LIST);
+            respRelationList.Unpack(response);
             var respReqestList = APIParamBuilder.MakeResponseParam<TrainingRequestListResponseParam>(API.TRAINING_REQUEST_LIST);
             respReqestList.Unpack(response);
         }
