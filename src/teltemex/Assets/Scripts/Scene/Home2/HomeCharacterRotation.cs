@@ -167,15 +167,14 @@ public class HomeCharacterRotation : MonoBehaviour
             {
                 var trans = _transCharacters.GetChild(i);
 
-                var grandParent = trans;
                 var pivot = trans.GetChild(0);
 
                 // pivot を中央から後方にずらしてカメラ方向へ回転させることで疑似的に傾かせる(ビルボードするので中央に影が寄らない)
                 // 回転軸でもあるので中央の座標をpivotの座標、ズレを元に疑似的に回転させる
-                var vector = grandParent.position - _transCharacters.position;
+                var vector = trans.position - _transCharacters.position;
                 float distZeroToOne = Mathf.Clamp(vector.z, 0.0f, _radius) / _radius;
                 var notVector = _camera.transform.right * (distZeroToOne * _backOffsetPosX);
-                pivot.position = grandParent.position + notVector;
+                pivot.position = trans.position + notVector;
             }
         }
     }
