@@ -173,8 +173,8 @@ public class HomeCharacterRotation : MonoBehaviour
                 // 回転軸でもあるので中央の座標をpivotの座標、ズレを元に疑似的に回転させる
                 var vector = trans.position - _transCharacters.position;
                 float distZeroToOne = Mathf.Clamp(vector.z, 0.0f, _radius) / _radius;
-                var notVector = _camera.transform.right * (distZeroToOne * _backOffsetPosX);
-                pivot.position = trans.position + notVector;
+                var backOffset = _camera.transform.right * (distZeroToOne * _backOffsetPosX);
+                pivot.position = trans.position + backOffset;
             }
         }
     }
