@@ -269,11 +269,9 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 		if (global == null) return false;
 
 		var controls = global.vfx_control_ids;
-		var contols = controls.Split(',');
+		var controlIds = controls.Split(',');
 
-		bool flag = contols.Contains(id);
-
-		return flag;
+		return controlIds.Contains(id);
 	}
 	// ---------------------------------------------------------------------
 
@@ -299,7 +297,7 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 			return null;
 		}
 
-		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < 5000).ToList();
+		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < CardUtility.ENEMY_CHARACTER_ID_OVER).ToList();
 		return ret;
 	}
 
@@ -312,7 +310,7 @@ public class MasterDataManager : StaticMonoBehaviour<MasterDataManager>
 			return null;
 		}
 
-		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < 5000).Select(x => x.id).ToList();
+		var ret = ((List<MasterData.MasterCharcter>)itr).Where(e => e.id < CardUtility.ENEMY_CHARACTER_ID_OVER).Select(x => x.id).ToList();
 		return ret;
 	}
 

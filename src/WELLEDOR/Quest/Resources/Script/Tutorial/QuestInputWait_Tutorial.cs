@@ -65,32 +65,27 @@ public class QuestInputWait_Tutorial : QuestComputeBase
 		{
             case 2:
                 {
-                    IEnumerator routine = OnSequenceSecond_MatchGuide();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceSecond_MatchGuide());
                 }
                 break;
             case 3:
                 {
-                    IEnumerator routine = OnSequenceThaad_MatchGuide();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceThird_MatchGuide());
                 }
                 break;
             case 4:
                 {
-                    IEnumerator routine = OnSequenceForce();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceFour());
                 }
                 break;
             case 5:
                 {
-                    IEnumerator routine = OnSequenceFive();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceFive());
                 }
                 break;
             case 6:
                 {
-                    IEnumerator routine = OnSequenceSix();
-                    this.routine = CoroutineProcessor.Start(routine);
+                    this.routine = CoroutineProcessor.Start(OnSequenceSix());
                 }
                 break;
             default:
@@ -116,7 +111,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 GameObject obj = PieceUtils.GetObjectFromList(iX, iY);
                 if (obj == null) { continue; }
                 Piece piece = obj.GetComponent<Piece>();
-                piece.ChangeDrawOrder(2);
+                piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
             }
         }
 		while(PieceUtils.HintPosition == null || PieceUtils.HintPosition.Count == 0) { PieceUtils.MakeHint(); }
@@ -151,7 +146,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
             Piece piece = obj.GetComponent<Piece>();
             piece.SkillAffection(() =>
             {
-                piece.ChangeDrawOrder(2);
+                piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
             });
         }
     }
@@ -305,7 +300,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
     /// <summary>
     /// 3-5
     /// </summary>
-    IEnumerator OnSequenceThaad_MatchGuide()
+    IEnumerator OnSequenceThird_MatchGuide()
     {
         input.Lock();
 
@@ -350,7 +345,7 @@ public class QuestInputWait_Tutorial : QuestComputeBase
     /// <summary>
     /// ハート
     /// </summary>
-    IEnumerator OnSequenceForce()
+    IEnumerator OnSequenceFour()
     {
         this.HintPieceHide();
         hits = null;
@@ -414,12 +409,9 @@ public class QuestInputWait_Tutorial : QuestComputeBase
                 GameObject obj = PieceUtils.GetObjectFromList(iX, iY);
                 if (obj == null) { continue; }
                 Piece piece = obj.GetComponent<Piece>();
-                piece.ChangeDrawOrder(2);
+                piece.ChangeDrawOrder(Piece.DEFAULT_DRAW_ORDER);
 
-                var x = iX;
-                var y = iY;
-
-                var index = x + y * PuzzleDataManager.MaxColumn;
+                var index = iX + iY * PuzzleDataManager.MaxColumn;
 
                 piece.SetPieceType((PIECE_TYPE)pieceId[index]);
                 piece.SetCategory(PIECE_CATEGORY.NORMAL);
