@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using miniJSON;
+using MiniJSON;
 
 public class PopupPuzzleStartSE : UIPopup
 {

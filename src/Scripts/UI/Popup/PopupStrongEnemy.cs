@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
-using miniJSON;
+using MiniJSON;
 
 using System.Collections.Generic;
 
