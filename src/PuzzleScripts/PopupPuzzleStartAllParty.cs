@@ -63,7 +63,7 @@ public class PopupPuzzleStartAllParty : UIPopup
 		var rTexBlockType = Resources.LoadAll< Sprite >( "Texture/BlockType" );
 		for( int i = 0; i < m_SpriteElement.Length; i++ )
 		{
-			m_SpriteElement[ i ] = rTexBlockType.Where( s => s.name == ( ( int )i ).ToString() + "_0" ).FirstOrDefault();
+			m_SpriteElement[ i ] = rTexBlockType.Where( s => s.name == i.ToString() + "_0" ).FirstOrDefault();
 		}
 
         onClickClose = Helper.GetFromDic<NoParameterDel>(_Data, "onClickClose");
@@ -115,8 +115,8 @@ public class PopupPuzzleStartAllParty : UIPopup
 
 	void CheckMergeBonusText( UserCharacter front, UserCharacter support)
 	{
-		MasterData.MasterCharcter frontMaster = MasterDataManager.instance.GetCharaById( ( int )front.master_id );
-		MasterData.MasterCharcter supportMaster = MasterDataManager.instance.GetCharaById( ( int )support.master_id );
+		MasterData.MasterCharcter frontMaster = MasterDataManager.instance.GetCharaById( front.master_id );
+		MasterData.MasterCharcter supportMaster = MasterDataManager.instance.GetCharaById( support.master_id );
 		if( frontMaster.attribute != supportMaster.attribute )
 		{
 			return;
@@ -146,7 +146,7 @@ public class PopupPuzzleStartAllParty : UIPopup
 
 		MasterData.MasterCharcter characterMaster = MasterDataManager.instance.GetCharaById( userCharacter.master_id );
 		var elementImg = Helper.FindChild<Image>( rt, "element" );
-		elementImg.sprite = m_SpriteElement[ ( int )characterMaster.attribute ];
+		elementImg.sprite = m_SpriteElement[ characterMaster.attribute ];
 
 		var value = Helper.FindChild<Text>( rt, "value" );
 		value.text = string.Format( "+{0:0}", ( int )GetScoreBonus( userCharacter ) );

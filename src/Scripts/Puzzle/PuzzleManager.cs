@@ -392,7 +392,7 @@ public class PuzzleManager : SceneBase
         var param = new Dictionary<string, object>();
         param["title"] = "通信エラー";
         param["message"] = "通信に失敗しました。\n再送信しますか？";
-        param["type"] = (int)1;
+        param["type"] = 1;
 
         UIManager.ShowPopup("PopupCommon", param, (System.Object data) =>
         {

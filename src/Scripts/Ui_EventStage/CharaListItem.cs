@@ -79,7 +79,7 @@ public class CharaListItem : HorEndlessListItem
         GameObject avatar = StaticMonoBehaviour<CommonAvatarLoader>.instance.LoadByMasterId(id, AvatarType.PLAYER, m_Data.CharaData.evolve > 0, AVATAR_SIZE.MEDIUM, true);
         UIUtil.AddChild(m_SpawnPoint.gameObject, avatar);
         var chara = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(id);
-        m_RarityIcon.sprite = m_Rarity[(int)chara.rarity];
+        m_RarityIcon.sprite = m_Rarity[chara.rarity];
         m_LevelStar.Setup(StaticMonoBehaviour<UserDataManager>.instance.GetUserCharacterByMasterId(id).level);
     }
 
@@ -91,7 +91,7 @@ public class CharaListItem : HorEndlessListItem
         }
         StaticMonoBehaviour<ResourceManager>.instance.SetupCharacterThumbnailById(id, m_SupportCharaIcon);
         var chara = StaticMonoBehaviour<MasterDataManager>.instance.GetCharaById(id);
-        m_RarityIcon.sprite = m_Rarity[(int)chara.rarity];
+        m_RarityIcon.sprite = m_Rarity[chara.rarity];
         m_LevelStar.Setup(StaticMonoBehaviour<UserDataManager>.instance.GetUserCharacterByMasterId(id).level);
     }
 
