@@ -48,7 +48,6 @@ public class SkillPuzzleBridge : ActiveSkillBase
 	protected bool IsIndexExists(Vector2 index, List<Vector2> list)
 	{
 		var comp = new Predicate<UnityEngine.Vector2>(x => { return x == index;});
-		var aa = list.FindIndex(comp);
-		return aa >= 0;
+		return list.FindIndex(comp) >= 0;
 	}
 }
