@@ -10,10 +10,10 @@ public class ColorIncidence : PassiveBase
 	
 	public override void Setup ()
 	{
-		m_DataManager.SetupFillRate(m_TargetType, X(m_Power));
+		m_DataManager.SetupFillRate(m_TargetType, ToFloat(m_Power));
 	}
 	
-	float X(int value)
+	float ToFloat(int value)
 	{
 		return (float)value;
 	}
