@@ -89,7 +89,7 @@ public class CharaWindow : UIPopup
     /// </summary>
     private void SetViewChar()
     {
-        int _a, _b;
+        int _levelExp, _gainedExp;
         int _maxCount = 0;
 
         m_BtnChangeCharEvo.SetActive(false);
@@ -144,10 +144,10 @@ public class CharaWindow : UIPopup
             // 経験値
             if (m_Uc.skill_level < m_Sm.max_level)
             {
-                _a = _SkillMasterSelectAfter.exp - _SkillMasterSelectCurrent.exp;
-                _b = m_Uc.skill_exp - _SkillMasterSelectCurrent.exp; ;
-                m_MainTextLvSkillNext.text = "あと " + (_a - _b).ToString();
-                m_ImgGageLVSkill.fillAmount = (float)_b / (float)_a;
+                _levelExp = _SkillMasterSelectAfter.exp - _SkillMasterSelectCurrent.exp;
+                _gainedExp = m_Uc.skill_exp - _SkillMasterSelectCurrent.exp; ;
+                m_MainTextLvSkillNext.text = "あと " + (_levelExp - _gainedExp).ToString();
+                m_ImgGageLVSkill.fillAmount = (float)_gainedExp / (float)_levelExp;
             }
             else
             {
@@ -167,10 +167,10 @@ public class CharaWindow : UIPopup
             // 経験値
             if (_FrontMasterSelectAfter != null)
             {
-                _a = _FrontMasterSelectAfter.exp - _FrontMasterSelectCurrent.exp;
-                _b = m_Uc.exp - _FrontMasterSelectCurrent.exp; ;
-                m_MainTextLvNext.text = "あと " + (_a - _b).ToString();
-                m_ImgGageLV.fillAmount = (float)_b / (float)_a;
+                _levelExp = _FrontMasterSelectAfter.exp - _FrontMasterSelectCurrent.exp;
+                _gainedExp = m_Uc.exp - _FrontMasterSelectCurrent.exp; ;
+                m_MainTextLvNext.text = "あと " + (_levelExp - _gainedExp).ToString();
+                m_ImgGageLV.fillAmount = (float)_gainedExp / (float)_levelExp;
             }
             else
             {
