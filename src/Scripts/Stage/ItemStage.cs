@@ -249,11 +249,11 @@ public class ItemStage : Graphic
 
 		for (int i = 0; i < _stage.GetMissionId().Count; i++)
 		{
-			MasterData.MstStageMission stageMission1 = StaticMonoBehaviour<MasterDataManager>.instance.GetStageMissionById(_stage.GetMissionId()[i]);
+			MasterData.MstStageMission mstStageMission = StaticMonoBehaviour<MasterDataManager>.instance.GetStageMissionById(_stage.GetMissionId()[i]);
 
 			var dropItem = Instantiate(_itemMissionPrefab, _transMissions);
 			dropItem.gameObject.SetActive(true);
-			dropItem.Setup( stageMission1, stageMission);
+			dropItem.Setup( mstStageMission, stageMission);
 		}
 
 		//★生成
@@ -269,11 +269,11 @@ public class ItemStage : Graphic
 
 		for (int i = 0; i < _stage.GetMissionId().Count; i++)
 		{
-			MasterData.MstStageMission stageMission1 = StaticMonoBehaviour<MasterDataManager>.instance.GetStageMissionById(_stage.GetMissionId()[i]);
+			MasterData.MstStageMission mstStageMission = StaticMonoBehaviour<MasterDataManager>.instance.GetStageMissionById(_stage.GetMissionId()[i]);
 
 			var dropItem = Instantiate(_itemMissionStarPrefab, _transMissionStars);
 			dropItem.gameObject.SetActive(true);
-			dropItem.sprite = stageMission.clear_missoin_id.Where(x => x == stageMission1.id).Count() > 0 ? _spriteMissionStars[1] : _spriteMissionStars[0];
+			dropItem.sprite = stageMission.clear_missoin_id.Where(x => x == mstStageMission.id).Count() > 0 ? _spriteMissionStars[1] : _spriteMissionStars[0];
 
 	
 		}
