@@ -173,10 +173,10 @@ public class SkillPage : MonoBehaviour
     {
         // 全部0なら決定、リセットボタンはブロック
         {
-            bool isZero = showList.Any(e => e.UseNum > 0);
+            bool isAnyUsed = showList.Any(e => e.UseNum > 0);
 
-            buttonOk.SetButtonActive(isZero);
-            buttonCancel.SetButtonActive(isZero);
+            buttonOk.SetButtonActive(isAnyUsed);
+            buttonCancel.SetButtonActive(isAnyUsed);
         }
     }
 
