@@ -21,7 +21,7 @@ public class PopupHeartExchangeConfirm : UIPopup {
 		
 		m_Price.Value	= 20;
 		if( _Data != null && _Data.ContainsKey( "isQuest" ) ){
-			Test();
+			ShowQuestResult();
 		}
 	}
 	
@@ -64,7 +64,7 @@ public class PopupHeartExchangeConfirm : UIPopup {
 	}
 	
 #region Gacha, Quest add
-	private	void Test()
+	private	void ShowQuestResult()
 	{
 		Dictionary<string, object>	dict	= new Dictionary<string, object>();
 		dict["Before"]		= m_Data["Before"];
