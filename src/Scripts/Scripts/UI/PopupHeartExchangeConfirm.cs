@@ -44,8 +44,8 @@ public class PopupHeartExchangeConfirm : UIPopup {
 		int diamond = userInfo.diamond + userInfo.free_diamond;
 		
 		if(diamond < 20){
-			var data2 = new Dictionary<string, object>();
-			UIManager.ShowPopup("PopupShortageDiamond", data2, (data) => {
+			var param = new Dictionary<string, object>();
+			UIManager.ShowPopup("PopupShortageDiamond", param, (data) => {
 				if( data != null ){
 					if(((Dictionary<string, object>)data).ContainsKey("confirm") && (bool)((Dictionary<string, object>)data)["confirm"] == true) {
 						UIManager.OpenMenuBuyDiamond();
