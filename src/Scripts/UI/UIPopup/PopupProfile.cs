@@ -71,8 +71,8 @@ public class PopupProfile : UIPopup
     void SetupTotalLogin()
     {
         int currentFrontCharaId = UserDataManager.instance.Proxy.FrontChara;
-        ApiData.UserInfo currentChara = UserDataManager.instance.Proxy.UserInfoData;
-        _textTotalLogin.text = currentChara.login_days.ToString();
+        ApiData.UserInfo userInfo = UserDataManager.instance.Proxy.UserInfoData;
+        _textTotalLogin.text = userInfo.login_days.ToString();
     }
 
     public void OnCopy()
