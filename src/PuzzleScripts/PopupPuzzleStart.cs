@@ -334,7 +334,7 @@ public class PopupPuzzleStart : UIPopup
 
         _textTotalHp.text = "合計HP:" + totalHp;
         _textTotalRec.text = "合計回復力:" + totalRec;
-		_textDeckIndex.text = ( deckIndex + 1 ).ToString() + "/" + 5;
+		_textDeckIndex.text = ( deckIndex + 1 ).ToString() + "/" + DeckUtility.MAX_DECK_NUM;
 
 
 		var skipTicket = UserDataManager.instance.Proxy.QuestTicketList.FirstOrDefault();
