@@ -112,7 +112,7 @@ public class ItemGacha : MonoBehaviour {
 
 		// ボタン
 		int useEventPoint = 0;
-		ApiData.GachaList eventPointGacha = itemData.m_Member.FirstOrDefault(x => x.payment_id == 1003);
+		ApiData.GachaList eventPointGacha = itemData.m_Member.FirstOrDefault(x => x.payment_id == (int)GameCurrency.EVENT_POINT);
 		_eventPoint.gameObject.SetActive(eventPointGacha != null);
 		if(eventPointGacha != null) {
 			StaticMonoBehaviour<ApiDataManager>.instance.RequestEventPoint(eventPointGacha.event_id);
