@@ -22,7 +22,7 @@ public class ItemGachaPickup : MonoBehaviour {
 
 	public IEnumerator OpSetup (ApiData.GachaList gachaList, ApiData.PickupIdList pickupIdList) {
 		MasterData.MasterCharcter mstCharacter = MasterDataManager.instance.GetCharaById(pickupIdList.chara_id);
-		MasterData.MasterSkill mstSkill = MasterDataManager.instance.GetSkillById(mstCharacter.skill_id, 6);
+		MasterData.MasterSkill mstSkill = MasterDataManager.instance.GetSkillById(mstCharacter.skill_id, SkillDefine.SKILL_MAX_LV);
 		yield return ResourceManager.instance.SetupCharacterCardById(mstCharacter.id, _imageCharacter);
 		_textName.text = mstCharacter.name;
 		_textHp.text = pickupIdList.max_hp.ToString();
