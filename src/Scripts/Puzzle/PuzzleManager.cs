@@ -314,7 +314,7 @@ public class PuzzleManager : SceneBase
         {
             if ((bool)((Dictionary<String, System.Object>)data)["confirm"])
             {
-                if (20 <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
+                if (QuestUtility.CONTINUE_DIA <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
                 {
                     DoContinue();
                 }
@@ -348,7 +348,7 @@ public class PuzzleManager : SceneBase
                 {
                     UIManager.OpenMenuBuyDiamond((System.Object result) => {
 
-                        if (20 <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
+                        if (QuestUtility.CONTINUE_DIA <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
                         {
                             DoContinue();
                         }
