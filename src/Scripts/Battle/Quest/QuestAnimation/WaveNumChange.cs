@@ -13,7 +13,7 @@ public class WaveNumChange : MonoBehaviour
 
     public void SetNowWave(int wave)
     {
-        Debug.Assert(wave > 0 && wave <= 4 ,"Wave数の数字テクスチャがありません");
+        Debug.Assert(wave > 0 && wave <= QuestUtility.MAX_WAVE_NUM ,"Wave数の数字テクスチャがありません");
         wave--;
         frontNum.sprite = numImages[wave];
     }
@@ -21,7 +21,7 @@ public class WaveNumChange : MonoBehaviour
 
     public void SetMaxWave(int waveMax)
     {
-        Debug.Assert(waveMax > 0 && waveMax <= 4, "Wave数の数字テクスチャがありません");
+        Debug.Assert(waveMax > 0 && waveMax <= QuestUtility.MAX_WAVE_NUM, "Wave数の数字テクスチャがありません");
         waveMax--;
         backNum.sprite = numImages[waveMax];
     }
