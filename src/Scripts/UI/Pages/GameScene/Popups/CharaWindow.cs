@@ -360,7 +360,7 @@ public class CharaWindow : UIPopup
                 while (spotType == 5);
 
 				globalParam.Spot = (VOICE_SPOT)spotType;
-				globalParam.Rarity = (VOICE_RARITY)(rarity < 2 ? 1 : 2);
+				globalParam.Rarity = rarity < 2 ? VOICE_RARITY.NORMAL : VOICE_RARITY.RARE;
 				AudioManager.PlayVoice(AudioConstants.GlobalVFX(globalParam), 1f, 128);
             }
         }
