@@ -103,10 +103,10 @@ public class OfferListHandler : MonoBehaviour
     /// </summary>
     private void SetupNoData()
     {
-        Transform transform = ParentContainerByType();
-        for (int i = transform.childCount - 1; i >= 0; i--)
+        Transform parent = ParentContainerByType();
+        for (int i = parent.childCount - 1; i >= 0; i--)
         {
-            GameObject.Destroy(transform.GetChild(i).gameObject);
+            GameObject.Destroy(parent.GetChild(i).gameObject);
         }
 		m_NoDataDisplay[(int)m_Type].SetActive(true);
     }
