@@ -24,8 +24,8 @@ public abstract class PassiveBase : Base.Object
 	void SetupPower()
 	{
 		var field = SkillBase.GetPowerLevels()[m_Level];
-		var name = m_Master.GetType().GetProperty(field);
-		var data = name.GetValue(m_Master, null);
+		var property = m_Master.GetType().GetProperty(field);
+		var data = property.GetValue(m_Master, null);
 
 		Debug.Log(m_Master.name + ":" + field + ":" + data);
 

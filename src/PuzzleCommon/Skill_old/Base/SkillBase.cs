@@ -55,8 +55,8 @@ public abstract class SkillBase : ActiveSkillBase
 	void SetupGauge()
 	{
 		var field = ChargeLevels[m_Level];
-		var name = m_Master.GetType().GetProperty(field);
-		var data = name.GetValue(m_Master, null);
+		var property = m_Master.GetType().GetProperty(field);
+		var data = property.GetValue(m_Master, null);
 		PuzzleDataManager.GaugeMaxValue[m_PlayerIndex] = (int)data;
 
 		SetupChargeUpIntimidation();
@@ -65,8 +65,8 @@ public abstract class SkillBase : ActiveSkillBase
 	void SetupPower()
 	{
 		var field = PowerLevels[m_Level];
-		var name = m_Master.GetType().GetProperty(field);
-		var data = name.GetValue(m_Master, null);
+		var property = m_Master.GetType().GetProperty(field);
+		var data = property.GetValue(m_Master, null);
 		Debug.Log(m_Master.name + ":" + field + ":" + data);
 
 		m_Power = (int)data;
