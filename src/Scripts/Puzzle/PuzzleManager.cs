@@ -314,7 +314,7 @@ public class PuzzleManager : SceneBase
         {
             if ((bool)((Dictionary<String, System.Object>)data)["confirm"])
             {
-                if (20 <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
+                if (QuestUtility.CONTINUE_DIA <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
                 {
                     DoContinue();
                 }
@@ -348,7 +348,7 @@ public class PuzzleManager : SceneBase
                 {
                     UIManager.OpenMenuBuyDiamond((System.Object result) => {
 
-                        if (20 <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
+                        if (QuestUtility.CONTINUE_DIA <= UserDataManager.instance.Proxy.UserInfoData.diamond + UserDataManager.instance.Proxy.UserInfoData.free_diamond)
                         {
                             DoContinue();
                         }
@@ -392,7 +392,7 @@ public class PuzzleManager : SceneBase
         var param = new Dictionary<string, object>();
         param["title"] = "通信エラー";
         param["message"] = "通信に失敗しました。\n再送信しますか？";
-        param["type"] = (int)1;
+        param["type"] = 1;
 
         UIManager.ShowPopup("PopupCommon", param, (System.Object data) =>
         {

@@ -21,7 +21,7 @@ public class PopupHeartExchangeConfirm : UIPopup {
 		
 		m_Price.Value	= 20;
 		if( _Data != null && _Data.ContainsKey( "isQuest" ) ){
-			Test();
+			ShowQuestResult();
 		}
 	}
 	
@@ -44,8 +44,8 @@ public class PopupHeartExchangeConfirm : UIPopup {
 		int diamond = userInfo.diamond + userInfo.free_diamond;
 		
 		if(diamond < 20){
-			var data2 = new Dictionary<string, object>();
-			UIManager.ShowPopup("PopupShortageDiamond", data2, (data) => {
+			var param = new Dictionary<string, object>();
+			UIManager.ShowPopup("PopupShortageDiamond", param, (data) => {
 				if( data != null ){
 					if(((Dictionary<string, object>)data).ContainsKey("confirm") && (bool)((Dictionary<string, object>)data)["confirm"] == true) {
 						UIManager.OpenMenuBuyDiamond();
@@ -64,7 +64,7 @@ public class PopupHeartExchangeConfirm : UIPopup {
 	}
 	
 #region Gacha, Quest add
-	private	void Test()
+	private	void ShowQuestResult()
 	{
 		Dictionary<string, object>	dict	= new Dictionary<string, object>();
 		dict["Before"]		= m_Data["Before"];
