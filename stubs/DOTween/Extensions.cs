@@ -18,8 +18,8 @@ namespace DG.Tweening
             return t;
         }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { if (t != null && !t.startupDone) t.isRelative = isRelative; return t; }
-        /// <summary>True: the tween runs on unscaled time (Time.timeScale does not touch it).</summary>
         public static T SetId<T>(this T t, object id) where T : Tween { if (t != null) t.id = id; return t; }
+        /// <summary>True: the tween runs on unscaled time (Time.timeScale does not touch it).</summary>
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { if (t != null) t.ignoreTimeScale = isIndependentUpdate; return t; }
         /// <summary>Plays from the given value to the current one; the target jumps to the given value at once.</summary>
         public static T From<T>(this T t, bool isRelative = false) where T : Tweener { if (t != null && t.active) t.SetFrom(isRelative); return t; }

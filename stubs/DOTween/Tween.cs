@@ -376,18 +376,22 @@ namespace DG.Tweening
 
         public static DG.Tweening.Sequence Sequence() { return new DG.Tweening.Sequence(); }
 
+        /// <summary>The playing tweens whose target or id is the given object.</summary>
+        static List<Tween> With(object targetOrId)
+        {
+            return targetOrId == null ? new List<Tween>() : s_Tweens.Where(t => t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))).ToList();
+        }
         /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
         public static int Kill(object target, bool complete = false)
         {
-            if (target == null) return 0;
-            var list = s_Tweens.Where(t => t.active && (Equals(t.target, target) || Equals(t.id, target))).ToList();
+            var list = With(target);
             foreach (var t in list) t.Kill(complete, true);
             return list.Count;
         }
         /// <summary>Sends the tweens whose target or id is the given object to their end; returns how many.</summary>
         public static int Complete(object targetOrId)
         {
-            var list = s_Tweens.Where(t => t.active && targetOrId != null && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))).ToList();
+            var list = With(targetOrId);
             foreach (var t in list) t.DoComplete();
             return list.Count;
         }
