@@ -279,8 +279,13 @@ public class SettingsTests
             game.Start(SceneList);
             Assert.True(Shown<PlotScene>(30f));
             Assert.False(CryptographicProtection.IsUserCreated());
-            // the plot's animation reaches its end
+            // the plot's animation reaches its end; the first user_init fails and NO asks the login to try again
+            var userInit = File.ReadAllText(Path.Combine(game.ServerData, "user_init.json"));
+            game.Serve("user_init", "{\"api_return\":{},\"error_code\":50001,\"retry\":1}");
             ((Animator)Field(Find<PlotScene>(), "_animator")).Play("Plot");
+            Assert.True(Shown<PopupCommon>(30f));
+            game.Serve("user_init", userInit);
+            Click("PopupCommon.OnNO");
 
             Assert.True(Shown<PuzzleManager>(60f));
             Assert.True(CryptographicProtection.IsUserCreated());

@@ -165,6 +165,17 @@ public class ShopTests
             Find<PopupCoinExchange>().CheckDiamond("0");
             game.Wait(1f);
             var confirm = Find<PopupCoinExchangeConfirm>();
+
+            // a refused exchange shows the server's error and gives the buttons back, with no result
+            game.Serve("payment_coin", "{\"retry\":2,\"error_code\":20001,\"api_return\":{}}");
+            confirm.OnYES();
+            Assert.True(Shown<PopupCommon>());
+            Click("PopupCommon.OnOK");
+            game.Wait(2f);
+            Assert.True(((EffectButton)Field(confirm, "m_BtnYes")).enabled);
+            Assert.False(confirm.m_Result.gameObject.activeSelf);
+
+            game.Serve("payment_coin", "{}");
             confirm.OnYES();
             game.Wait(3f);
 

@@ -250,8 +250,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             string response = (string)packet.response;
             var resp = APIParamBuilder.MakeResponseParam<CharacterSetResponseParam>(API.CHARACTER_SET);
             resp.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     public HTTPPacket FetchUserCharacters(bool skipCharaSet = false)
@@ -288,8 +288,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             var initResp = APIParamBuilder.MakeResponseParam<UserInitResponseParam>(API.USER_INIT);
             initResp.Unpack(response);
             LoginUser();
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     private void OnUserInfoFetch(HTTP_REQUEST_EVENT requestEvent, HTTPPacket packet)
@@ -318,8 +318,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             //アバター配置データ
             var charaSetResponse = APIParamBuilder.MakeResponseParam<CharacterSetResponseParam>(API.CHARACTER_SET);
             charaSetResponse.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     public HTTPPacket RequestChangeViewCharacterEvolution(int chara_id)
@@ -509,8 +509,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
         if (requestEvent == HTTP_REQUEST_EVENT.COMPLETE)
         {
             //所持ダイヤの量は記録しておくので更新は不要
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 	
 	public int RequestListExchangeHeart()
@@ -2059,9 +2059,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             var response = (string)packet.response;
             var responseParam = APIParamBuilder.MakeResponseParam<StageClearListEventResponseParam>(API.STAGE_CLEAR_LIST_EVENT);
             responseParam.Unpack(response);
-            
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     #endregion
@@ -2124,8 +2123,8 @@ public class UserDataManager : StaticMonoBehaviour<UserDataManager>
             var response = (string) packet.response;
             var resp = APIParamBuilder.MakeResponseParam<ShopBuyResponseParam>(API.SHOP_BUY);
             resp.Unpack(response);
-            m_IsBusy = false;
         }
+        m_IsBusy = false;
     }
 
     /// <summary>使用を待つ場面もあるかもしれないのでIEnumeratorを返します。使わなくてもいいならルーチンに回してください</summary>
