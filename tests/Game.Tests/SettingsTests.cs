@@ -180,7 +180,9 @@ public class SettingsTests
             Click("PopupTransferCode.OnClick_Ok");
             Assert.True(Engine.RunUntil(() => Text(code, "m_TxtInfoMail") == "player@example.com", 10f));
             Assert.Equal("secr*****", Text(code, "m_TxtInfoPass"));
-            Assert.Equal("secret123", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
+            // the device keeps the masked password and a hash to check it against, never the password
+            Assert.Equal("secr*****", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
+            Assert.DoesNotContain("secret123", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS_HASH));
 
             Click("PopupTransferCode.OnChange 2");
             Input("PopupTransferCode.m_ChangeMailOld other@example.com");
@@ -206,7 +208,7 @@ public class SettingsTests
             Click("PopupTransferCode.OnClick_Ok");
             Assert.True(Engine.RunUntil(() => Text(code, "m_TxtInfoPass") == "newp*****", 10f));
             Assert.Equal("new@example.com", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_MAIL));
-            Assert.Equal("newpass99", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
+            Assert.Equal("newp*****", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
         }
     }
 
@@ -247,6 +249,7 @@ public class SettingsTests
             Assert.Equal("データ引き継ぎ", Text(Find<PopupCommon>(), "m_TitleLable"));
             Assert.Equal("2", PlayerPrefs.GetString("user_id"));
             Assert.Equal("player@example.com", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_MAIL));
+            Assert.Equal("secr*****", PlayerPrefs.GetString(PopupTransferCode.SAVE_TOKEN_PASS));
             Click("PopupCommon.OnOK");
             Assert.True(Gone<PopupTransferCodeInput>());
         }

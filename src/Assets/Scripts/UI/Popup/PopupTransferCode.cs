@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 
 
 public class PopupTransferCode : UIPopup {
@@ -109,6 +110,8 @@ public class PopupTransferCode : UIPopup {
 
     public const string SAVE_TOKEN_MAIL = "Transfar_Mail";
     public const string SAVE_TOKEN_PASS = "Transfar_Pass";
+    public const string SAVE_TOKEN_PASS_HASH = "Transfar_PassHash";
+    private const int PASS_HASH_ITERATIONS = 10000;
     private const int MIN_PASS = 6; 
     private const int MAX_PASS = 12; 
     private const int DRAW_PASS = 4; 
@@ -213,7 +216,7 @@ public class PopupTransferCode : UIPopup {
         }
     }
 
-    private string TransfarPass(string pass)
+    private static string TransfarPass(string pass)
     {
         if(pass.Length >= MIN_PASS)
         {
@@ -234,6 +237,33 @@ public class PopupTransferCode : UIPopup {
         {
             return string.Empty;
         }
+    }
+
+    // パスワードそのものは端末に残さず、表示用の伏せ字と照合用のハッシュだけを保存する
+    public static void SavePass(string pass)
+    {
+        var salt = new byte[16];
+        using (var rng = RandomNumberGenerator.Create())
+        {
+            rng.GetBytes(salt);
+        }
+        PlayerPrefs.SetString(SAVE_TOKEN_PASS, TransfarPass(pass));
+        PlayerPrefs.SetString(SAVE_TOKEN_PASS_HASH, PassHash(pass, salt));
+    }
+
+    private static string PassHash(string pass, byte[] salt)
+    {
+        using (var kdf = new Rfc2898DeriveBytes(pass, salt, PASS_HASH_ITERATIONS, HashAlgorithmName.SHA256))
+        {
+            return Convert.ToBase64String(salt) + ":" + Convert.ToBase64String(kdf.GetBytes(32));
+        }
+    }
+
+    // 保存済のパスワードと一致するか
+    private static bool IsSavedPass(string pass)
+    {
+        string saved = PlayerPrefs.GetString(SAVE_TOKEN_PASS_HASH, string.Empty);
+        return saved.Length > 0 && PassHash(pass, Convert.FromBase64String(saved.Split(':')[0])) == saved;
     }
 
     // [おしおき]お問い合わせボタンを押下したときの処理
@@ -344,7 +374,7 @@ public class PopupTransferCode : UIPopup {
         // パスワードの変更
         if (type == TypeCheckTransfar.PASS_OLD)
         {
-            if (str1 != m_TxtPass)
+            if (!IsSavedPass(str1))
             {
                 Debug.Log("*** old pass mismatch.");
                 str_error = "登録済のパスワードと一致しません";
@@ -353,7 +383,7 @@ public class PopupTransferCode : UIPopup {
         }
         if (type == TypeCheckTransfar.PASS1)
         {
-            if (str1 == m_TxtPass)
+            if (IsSavedPass(str1))
             {
                 Debug.Log("*** input pass1 same as current.");
                 str_error = "新しいパスワードを入力してください";
@@ -386,13 +416,13 @@ public class PopupTransferCode : UIPopup {
             if (data.result)
             {
                 m_TxtMail = m_InputMail.text;
-                m_TxtPass = m_InputPass1.text;
+                m_TxtPass = TransfarPass(m_InputPass1.text);
 
                 m_TxtInfoMail.text = m_TxtMail;
                 m_TxtInfoPass.text = TransfarPass(m_TxtPass);
 
                 PlayerPrefs.SetString(SAVE_TOKEN_MAIL, m_TxtMail);
-                PlayerPrefs.SetString(SAVE_TOKEN_PASS, m_TxtPass);
+                SavePass(m_InputPass1.text);
 
                 m_ObjInput.SetActive(false);
                 m_ObjInfo.SetActive(true);
@@ -474,8 +504,8 @@ public class PopupTransferCode : UIPopup {
 
             if (data.result)
             {
-                m_TxtPass = m_ChangePass1.text;
-                PlayerPrefs.SetString(SAVE_TOKEN_PASS, m_TxtPass);
+                m_TxtPass = TransfarPass(m_ChangePass1.text);
+                SavePass(m_ChangePass1.text);
 
                 m_TxtInfoMail.text = m_TxtMail;
                 m_TxtInfoPass.text = TransfarPass(m_TxtPass);

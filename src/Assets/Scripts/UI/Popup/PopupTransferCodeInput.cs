@@ -167,7 +167,7 @@ public class PopupTransferCodeInput : UIPopup {
 
             //保存できるか分からない（削除する可能性があるかもしれない）のでここで保存しておく※再ダウンロードしたときの为
             PlayerPrefs.SetString(PopupTransferCode.SAVE_TOKEN_MAIL , transferDo.account_info.acount);
-            PlayerPrefs.SetString(PopupTransferCode.SAVE_TOKEN_PASS , transferDo.account_info.password);
+            PopupTransferCode.SavePass(transferDo.account_info.password);
 
             #region 再度ユーザーデータ処理
             var packet = StaticMonoBehaviour<UserDataManager>.instance.FetchUserInfo();
