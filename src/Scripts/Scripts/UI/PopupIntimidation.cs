@@ -102,6 +102,7 @@ public class PopupIntimidation : UIPopup
 		
 		foreach( var id in ids ) {
 			var instance = ResourceManager.ClonePrefabAsChild( m_SkillNameLabelPrefab, m_Content );
+			instance.GetComponent<Text>().text = StaticMonoBehaviour<MasterDataManager>.instance.GetSkillMasterByID( id ).name;
 			
 			if( charaSkillIds.Contains(id) ) {
 				instance.GetComponent<Outline>().effectColor = Color.red;
