@@ -56,12 +56,12 @@ public class QuestEnemyCompute : QuestComputeBase{
 		// プレイヤーのパズルが終わった時点で実行されるために
 		// 生成時点ですでに出来上がっている
 		var turnTextTask = new BattleTaskPerformer();
-		var tBase = new BattleTaskBase();
 
 		en.Closure((e) => {
 			if(e.IsHPZero()){
 				return;
 			}
+			var tBase = new BattleTaskBase();
 			if(e.IsAttackTurn()){
 				tBase.Add(e.TurnTextPerformance);
 			}else{
