@@ -11,6 +11,10 @@ public class StatusUpdater : MonoBehaviour
 	public void SetStatus(StatusHandler.STATUS status, int newValue = -1)
 	{
 		m_updatingStatus = status;
+        if(m_updatingStatus == StatusHandler.STATUS.Heart)
+        {
+            headerMenu = UIManager.GetHeaderMenuWithoutCreate();
+        }
 		UpdateStatus();
 
 		if(newValue >= 0)
@@ -18,11 +22,6 @@ public class StatusUpdater : MonoBehaviour
             m_LastValue = newValue;
 			m_StatusValue.forceSetValue(m_LastValue);
 		}
-
-        if(m_updatingStatus == StatusHandler.STATUS.Heart)
-        {
-            headerMenu = UIManager.GetHeaderMenuWithoutCreate();
-        }
 	}
 
 	void Awake()
