@@ -25,5 +25,6 @@ public class FollowingsListResponseParam : ResponseUnpack
 		Type tableType = Utility.StringToType("ApiData.FollowingsList");
 		Type genericListType = MasterData.Utility.CreateGenericType(typeof(List<>), tableType);
 		List<FollowingsList> t = (List<FollowingsList>)MasterTableUtil.ParseFromObject(list, genericListType);
+		UserDataManager.instance.UpdateUserData(UserDataType.FOLLOWINGS_LIST, t);
 	}
 }
