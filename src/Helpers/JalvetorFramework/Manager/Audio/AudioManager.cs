@@ -812,7 +812,7 @@ public class AudioManager : MonoBehaviour
 
             if (charaId > 0)
             {
-                cm = new MasterData.CharacterMaster();
+                cm = StaticMonoBehaviour<MasterDataManager>.instance.GetCharacterMasterByID(charaId);
             }
         }
 
