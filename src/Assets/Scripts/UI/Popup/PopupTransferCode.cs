@@ -416,13 +416,13 @@ public class PopupTransferCode : UIPopup {
             if (data.result)
             {
                 m_TxtMail = m_InputMail.text;
-                m_TxtPass = TransfarPass(m_InputPass1.text);
+                m_TxtPass = m_InputPass1.text;
 
                 m_TxtInfoMail.text = m_TxtMail;
                 m_TxtInfoPass.text = TransfarPass(m_TxtPass);
 
                 PlayerPrefs.SetString(SAVE_TOKEN_MAIL, m_TxtMail);
-                SavePass(m_InputPass1.text);
+                SavePass(m_TxtPass);
 
                 m_ObjInput.SetActive(false);
                 m_ObjInfo.SetActive(true);
@@ -504,8 +504,8 @@ public class PopupTransferCode : UIPopup {
 
             if (data.result)
             {
-                m_TxtPass = TransfarPass(m_ChangePass1.text);
-                SavePass(m_ChangePass1.text);
+                m_TxtPass = m_ChangePass1.text;
+                SavePass(m_TxtPass);
 
                 m_TxtInfoMail.text = m_TxtMail;
                 m_TxtInfoPass.text = TransfarPass(m_TxtPass);
